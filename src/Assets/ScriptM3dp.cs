@@ -104,6 +104,7 @@ public class M3DP
 	
 	public class Connection
 	{
+		[XmlType("ConnectionAlign")]
 		public enum Align
 		{
 			Left,
@@ -131,6 +132,7 @@ public class M3DP
 
 	public class Frame
 	{
+		[XmlType("FrameType")]
 		public enum Type
 		{
 			None,
@@ -161,6 +163,7 @@ public class M3DP
 
 		public class Content
 		{
+			[XmlType("ContentType")]
 			public enum Type
 			{
 				None,

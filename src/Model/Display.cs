@@ -12,7 +12,7 @@ public partial class Display
     /*
      * Init the variable containing all the Rect used by the player
      **/
-    public void init( MyModel.Param.Display param, M3DP.Type displayType )
+    public void init( MyModel.Param.Display param, global::M3DP.Type displayType )
     {
         this.screen      = new Vector2(param.screenWidth, param.screenHeight);
         float screenX    = 0;
@@ -35,7 +35,7 @@ public partial class Display
         float left = 0;
         float ratio = 0;
 
-        if (displayType == M3DP.Type.ZallanexTemplate01)
+        if (displayType == global::M3DP.Type.ZallanexTemplate01)
         {
             //dynamic
             dynWidth       = param.screenHeight * 0.533f;
@@ -77,7 +77,7 @@ public partial class Display
         }
 
 
-        if (displayType == M3DP.Type.ZallanexTemplate01)
+        if (displayType == global::M3DP.Type.ZallanexTemplate01)
         {
             // for template01
             //dynamic
@@ -216,7 +216,7 @@ public partial class Display
         _dynMiddleHDFullscreenRect = new Rect(x, param.screenHeight / 2 - fs.y / 2, fs.x, fs.y);
 
 
-        if (displayType == M3DP.Type.ZallanexTemplate01)
+        if (displayType == global::M3DP.Type.ZallanexTemplate01)
         {
             // for template 01
             //dynamic extend
@@ -539,6 +539,20 @@ public partial class Display
         this.setInRect(view.legendPannel, view.legendPannel.Pannel, _legendFullRect);
         this.setOutRect(view.legendPannel,view.legendPannel.Pannel, animationRect);
 
+    }
+
+    /*
+     * Compute the 16/9 preview size and its margins so that `column` columns of `itemPerColumn` previews
+     * fill the screen between its top and bottom tenth, each preview centered in its cell
+     **/
+    private void computeVideoMaxSize(Vector2 screenSize, int column, int itemPerColumn, ref Vector2 thumbnailSize, ref Vector2 offsetPosition)
+    {
+        float cellWidth = screenSize.x / column;
+        float cellHeight = screenSize.y * 0.8f / itemPerColumn;
+        float width = Mathf.Min(cellWidth * 0.9f, cellHeight * 0.9f / 9 * 16);
+
+        thumbnailSize = new Vector2(width, width / 16 * 9);
+        offsetPosition = new Vector2((cellWidth - thumbnailSize.x) / 2, (cellHeight - thumbnailSize.y) / 2);
     }
 
     private void buildVideoRectList(Vector2 screenSize, int itemCount, int column, int itemPerColumn, List<Rect> list)

@@ -400,7 +400,7 @@ public class ImageCoverFlow : MonoBehaviour {
 		return _currentItem.addonTexture;
 	}
 
-	public void addItem(int contentId, string textureName, string addonTextureName) {
+	public void addItem(int contentId, string textureName, string addonTextureName = null) {
 		Item item = new Item(textureName, addonTextureName);
 		item.contentId = contentId;
 		item.itemPosition = _listItem.Count;

@@ -333,7 +333,7 @@ public class MyController : MonoBehaviour {
 
         foreach (MyModel.Display.FullscreenRequest request in _model.display.listFullscreenRequest) {
             if (request.component == null || request.component == args.senderComponent) {
-                if (request.mode == MyModel.Display.FullscreenRequest.Mode.Undefined || request.mode == MyModel.Display.FullscreenRequest.Mode.Out) {
+                if (request.mode == MyModel.Display.FullscreenRequest.Mode.None || request.mode == MyModel.Display.FullscreenRequest.Mode.Out) {
                     onFullscreenMode(request);
                 }
                 else if (request.mode == MyModel.Display.FullscreenRequest.Mode.In) {

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.IO;
 
-using M3DP.Frame;
+using static M3DP.Frame;
 
 public class IndexData
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using M3DP;
+using static M3DP;
 using UnityEngine;
 partial class MyModel
 {
@@ -243,7 +243,7 @@ partial class MyModel
 
         public void reloadPartContent(MyModel model, MyView view)
         {
-            M3DP.Frame f = model.m3dp.getCurrentFrame();
+            global::M3DP.Frame f = model.m3dp.getCurrentFrame();
             if (f.questions.Count > 0 && f.questions[0].content_frame_id != -1)
                 f = model.m3dp.m3dp.getFrame(f.questions[0].content_frame_id);
             model.legend.unload(model);
@@ -278,13 +278,13 @@ partial class MyModel
             set { _name = value; }
         }
         
-        public M3DP.Title title
+        public global::M3DP.Title title
         {
             get { return _title; }
             set { _title = value; }
         }
 
-        public M3DP.Legend refLegend
+        public global::M3DP.Legend refLegend
         {
             get { return _refLegend; }
             set { _refLegend = value; }
@@ -331,7 +331,7 @@ partial class MyModel
             private Material _tmpMaterial;
             private Material[] _tmpMaterials;
             
-            private M3DP.Legend.Part _refPart; // data from xml of the 3dp-m package
+            private global::M3DP.Legend.Part _refPart; // data from xml of the 3dp-m package
             private GameObject _gameObject;
             private int _popupWindowId;
             private int _gameObjectCount;
@@ -429,7 +429,7 @@ partial class MyModel
                 set { _tmpMaterials = value; }
             }
 
-            public M3DP.Legend.Part refPart
+            public global::M3DP.Legend.Part refPart
             {
                 get { return _refPart; }
                 set { _refPart = value; }

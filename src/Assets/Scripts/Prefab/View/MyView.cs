@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using M3DP;
+using static M3DP;
 
 public class MyView : IViewComponent
 {
@@ -12,17 +12,17 @@ public class MyView : IViewComponent
 	public IViewComponent controllerView; // compass button view
 	public IViewComponent coverView;
 	public IViewComponent coverFlowView;
-	public IViewComponent dynamicPannel;
-	public IViewComponent hotspotView;
+	public DynamicPannel dynamicPannel;
+	public HotspotView hotspotView;
 	public IViewComponent imagePannelView;
 	public IViewComponent imageLightboxGalleryView;
-	public IViewComponent imageLightboxIndexerView;
-	public IViewComponent legendPannel;
+	public ImageGalleryIndexerView imageLightboxIndexerView;
+	public LegendPannel legendPannel;
 	public IViewComponent loadingView;
 	public IViewComponent loadingView2;
-	public IViewComponent marketDataView;
+	public MarketDataView marketDataView;
 	public IViewComponent marketToolsView;
-	public IViewComponent pieMenuView;
+	public PieMenuView pieMenuView;
 	public IViewComponent popupView;
 	public IViewComponent povView;
 	public IViewComponent qcmView;

@@ -5,8 +5,8 @@ public partial class MyModel {
 
 	public partial class Legend {
 
-                private M3DP.Title              _title;
-		private M3DP.Legend             _refLegend;
+                private global::M3DP.Title              _title;
+		private global::M3DP.Legend             _refLegend;
 
                 private bool                    _isActive;
                 private bool                    _modeOnlyUActive;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using NORVOZO;
+using static M3DP;
 
 public partial class MyModel
 {
@@ -153,8 +153,8 @@ public partial class MyModel
         private int _result;
         private bool _finished;
         private MyModel _model;
-        private List<global::NORVOZO.Frame.Question> _listQuestion;
-        private Dictionary<int, global::NORVOZO.Frame> _listQuestionContent;
+        private List<global::M3DP.Frame.Question> _listQuestion;
+        private Dictionary<int, global::M3DP.Frame> _listQuestionContent;
 
         public QCM(MyModel model)
         {
@@ -164,8 +164,8 @@ public partial class MyModel
             _goodAnswerCount = 0;
             _result = 0;
             _model = model;
-            _listQuestion = new List<global::NORVOZO.Frame.Question>();
-            _listQuestionContent = new Dictionary<int, global::NORVOZO.Frame>();
+            _listQuestion = new List<global::M3DP.Frame.Question>();
+            _listQuestionContent = new Dictionary<int, global::M3DP.Frame>();
 
         }
 
@@ -174,10 +174,10 @@ public partial class MyModel
             Alert.OnOk -= _model.qcm.onAlertOk;
             Alert.OnCancel -= _model.qcm.onAlertCancel;
 
-            if (_model.norvozo.getCurrentFrame().getConnection(0) != null)
-                _model.goNextFrame(_model.norvozo.getCurrentFrame().getConnection(0).frame_id);
+            if (_model.m3dp.getCurrentFrame().getConnection(0) != null)
+                _model.goNextFrame(_model.m3dp.getCurrentFrame().getConnection(0).frame_id);
             else
-                _model.goNextFrame(_model.norvozo.norvozo.getMainCover().id);
+                _model.goNextFrame(_model.m3dp.m3dp.getMainCover().id);
 
             _model.controller.initFrame();
         }
@@ -187,11 +187,11 @@ public partial class MyModel
             Alert.OnOk -= _model.qcm.onAlertOk;
             Alert.OnCancel -= _model.qcm.onAlertCancel;
 
-            _model.qcm.loadQcm(_model.norvozo.getCurrentFrame());
+            _model.qcm.loadQcm(_model.m3dp.getCurrentFrame());
             _model.controller.loadFrame(_model.qcm.currentContent);
         }
 
-        public void loadQcm(global::NORVOZO.Frame frame)
+        public void loadQcm(global::M3DP.Frame frame)
         {
             
             _finished = false;
@@ -199,13 +199,13 @@ public partial class MyModel
             clear();
 
             int i = 0;
-            global::NORVOZO.Frame gameObject;
-            foreach(global::NORVOZO.Frame.Question question in frame.questions)
+            global::M3DP.Frame gameObject;
+            foreach(global::M3DP.Frame.Question question in frame.questions)
             {
                 _listQuestion.Add(question);
 
                 if (question.content_frame_id != -1)
-                    gameObject = _model.norvozo.norvozo.getFrame(question.content_frame_id);
+                    gameObject = _model.m3dp.m3dp.getFrame(question.content_frame_id);
                 else
                     gameObject = null;
                 _listQuestionContent.Add(i, gameObject);
@@ -213,7 +213,7 @@ public partial class MyModel
             }
         }
 
-        public bool loadedFrom(global::NORVOZO.Frame frame)
+        public bool loadedFrom(global::M3DP.Frame frame)
         {
             return _frameId == frame.id;
         }
@@ -241,7 +241,7 @@ public partial class MyModel
             _result = 0;
         }
 
-        public void processAnswer(global::NORVOZO.Frame.Question.Answer answer)
+        public void processAnswer(global::M3DP.Frame.Question.Answer answer)
         {
             if(answer.good_choice)
                 _goodAnswerCount++;
@@ -268,7 +268,7 @@ public partial class MyModel
             get { return _listQuestion.Count; }
         }
 
-        public global::NORVOZO.Frame.Question currentQuestion
+        public global::M3DP.Frame.Question currentQuestion
         {
             get
             {
@@ -279,7 +279,7 @@ public partial class MyModel
             }
         }
 
-        public global::NORVOZO.Frame currentContent
+        public global::M3DP.Frame currentContent
         {
             get
             {
@@ -544,7 +544,7 @@ public partial class MyModel
 
         public void updateWindowContent(MyModel model)
         {
-            global::NORVOZO.Legend.Part part;
+            global::M3DP.Legend.Part part;
             foreach (Window window in _listOpenWindowObject)
             {
                 if (window.legendPart != null)
@@ -759,7 +759,7 @@ public partial class MyModel
     private MyModel.CoverFlow _coverFlow;
     private MyModel.Lightbox _lightbox;
     private MyModel.ImageData _imageData;
-    private MyModel.NORVOZO _norvozo;
+    private MyModel.M3DP _norvozo;
     private MyModel.Param _param;
     private MyModel.RuntimeStyle _styles;
     private SearchEngine _search;
@@ -781,7 +781,7 @@ public partial class MyModel
         _coverFlow = new MyModel.CoverFlow();
         _imageData = new MyModel.ImageData();
         _lightbox = new MyModel.Lightbox();
-        _norvozo = new MyModel.NORVOZO();
+        _norvozo = new MyModel.M3DP();
         _param = new MyModel.Param();
         _styles = new MyModel.RuntimeStyle();
         _scene = new MyModel.Scene(this);
@@ -790,7 +790,7 @@ public partial class MyModel
         _settings = new MySettings();
     }
 
-    public void loadPart(global::NORVOZO.Legend.Part reference, MyModel.Legend.Part dest, bool linkToGameObject)
+    public void loadPart(global::M3DP.Legend.Part reference, MyModel.Legend.Part dest, bool linkToGameObject)
     {
         if(linkToGameObject)
             dest.gameObject = GameObject.Find(reference.entitle);
@@ -811,11 +811,11 @@ public partial class MyModel
             image = null;
         string button;
 
-        if (reference.referenceType == global::NORVOZO.Legend.Part.ReferenceType.Url)
+        if (reference.referenceType == global::M3DP.Legend.Part.ReferenceType.Url)
             button = "popup-url-button";
-        else if (reference.referenceType == global::NORVOZO.Legend.Part.ReferenceType.Price)
+        else if (reference.referenceType == global::M3DP.Legend.Part.ReferenceType.Price)
             button = "popup-buy-button";
-        else if (reference.referenceType == global::NORVOZO.Legend.Part.ReferenceType.Connection)
+        else if (reference.referenceType == global::M3DP.Legend.Part.ReferenceType.Connection)
             button = "popup-connect-button";
         else
             button = null;
@@ -856,7 +856,7 @@ public partial class MyModel
         
     }
 
-    public void loadLegend(global::NORVOZO.Frame frame, MyView view)
+    public void loadLegend(global::M3DP.Frame frame, MyView view)
     {
         //First step : seek if current frame has legend content
         _legend.name = string.Empty;
@@ -864,17 +864,17 @@ public partial class MyModel
 
         float width, itemHeight;
         int gameObjectCount;
-        global::NORVOZO.Legend legendRef;
-        global::NORVOZO.Frame.Content content;
+        global::M3DP.Legend legendRef;
+        global::M3DP.Frame.Content content;
 
-        content = frame.getContent(global::NORVOZO.Frame.Content.Type.Legend);
+        content = frame.getContent(global::M3DP.Frame.Content.Type.Legend);
 
         if (content == null)
         {
             return;
         }
 
-        legendRef = _norvozo.norvozo.getLegend(content.resource);
+        legendRef = _norvozo.m3dp.getLegend(content.resource);
         if (legendRef == null)
             return;
 
@@ -885,13 +885,13 @@ public partial class MyModel
         itemHeight = _param.legend.itemMaxHeight;
         gameObjectCount = 0;
         MyModel.Legend.Part root, p;
-        foreach (global::NORVOZO.Legend.Part part in legendRef.parts)
+        foreach (global::M3DP.Legend.Part part in legendRef.parts)
         {
             root = _legend.addPart(part.entitle, part.getTitle(_param.lang));
             root.refPart = part;
             loadPart(part, root, false);
 
-            foreach (global::NORVOZO.Legend.Part subPart in part.parts)
+            foreach (global::M3DP.Legend.Part subPart in part.parts)
             {
                 p = new MyModel.Legend.Part();
                 p.refPart = subPart;
@@ -1045,7 +1045,7 @@ public partial class MyModel
         set { _imageData = value; }
     }
 
-    public MyModel.NORVOZO norvozo
+    public MyModel.M3DP m3dp
     {
         get { return _norvozo; }
         set { _norvozo = value; }        

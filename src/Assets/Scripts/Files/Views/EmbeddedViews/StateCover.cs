@@ -28,6 +28,7 @@ public class StateCover : IState
 				((CoverView)view.coverView).loadBackground (model);
 
 				((CoverView)view.coverView).RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
 				FingerGestures.OnDragBegin += ((CoverView)view.coverView).onDragBeginDetected;
 				FingerGestures.OnDragMove += ((CoverView)view.coverView).onDragMoveDetected;
@@ -119,6 +120,7 @@ public class StateCover : IState
 				//CoverView
 
 				((CoverView)view.coverView).RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
 				FingerGestures.OnDragBegin -= ((CoverView)view.coverView).onDragBeginDetected;
 				FingerGestures.OnDragMove -= ((CoverView)view.coverView).onDragMoveDetected;
@@ -191,8 +193,8 @@ public class StateCover : IState
 
 	private void onLoadPreviousState ()
 	{
-		MyModel.Alert.OnOk -= _model.qcm.onAlertOk;
-		MyModel.Alert.OnCancel -= _model.qcm.onAlertCancel;
+		MyModel.Alert.OnOk -= onLoadPreviousState;
+		MyModel.Alert.OnCancel -= onAlertClosed;
 		
 		string frameHistoryStr = _model.settings.findStr (MyModel.M3DP.historyKey);
 		
@@ -207,8 +209,8 @@ public class StateCover : IState
 
 	private void onAlertClosed ()
 	{
-		MyModel.Alert.OnOk -= _model.qcm.onAlertOk;
-		MyModel.Alert.OnCancel -= _model.qcm.onAlertCancel;
+		MyModel.Alert.OnOk -= onLoadPreviousState;
+		MyModel.Alert.OnCancel -= onAlertClosed;
 	}
 
 	public void onUpdateView (MyModel model, MyView view)

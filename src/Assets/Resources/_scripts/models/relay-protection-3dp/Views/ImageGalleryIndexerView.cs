@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using M3DP;
+using static M3DP;
 
 public class ImageGalleryIndexerView : IViewComponent {
 
@@ -36,7 +36,8 @@ public class ImageGalleryIndexerView : IViewComponent {
         ChapterText,
         AllChapterText,
         Index,
-        Search
+        Search,
+        Sequence
     }
 
     //String

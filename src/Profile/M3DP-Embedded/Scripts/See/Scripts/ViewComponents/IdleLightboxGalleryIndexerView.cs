@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using M3DP;
+using static M3DP;
 
 
 

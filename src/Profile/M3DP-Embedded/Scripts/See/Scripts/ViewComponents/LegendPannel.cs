@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using M3DP;
+using static M3DP;
 
 
 

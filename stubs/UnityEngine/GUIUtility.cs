@@ -1,0 +1,44 @@
+// Stand-in for Unity 4's GUIUtility and GUILayoutUtility: the pressed control, the focused text field, the GUI rotation, the last layout rect.
+using System;
+
+namespace UnityEngine
+{
+    public class GUIUtility
+    {
+        // The control pressed at the last MouseDown and the focused text field, known by their rects on screen.
+        static bool s_hasHot, s_hasKeyboard;
+        static Rect s_hotRect, s_keyboardRect;
+
+        // The rotation set by RotateAroundPivot (drawn controls keep their unrotated rects; hit tests ignore it).
+        internal static float rotation;
+        internal static Vector2 rotationPivot;
+
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint)
+        {
+            rotation = (rotation + angle) % 360f;
+            rotationPivot = pivotPoint;
+        }
+
+        internal static void ResetRotation() { rotation = 0; rotationPivot = Vector2.zero; }
+
+        internal static void SetHot(Rect screen) { s_hasHot = true; s_hotRect = screen; }
+        internal static bool IsHot(Rect screen) { return s_hasHot && Same(s_hotRect, screen); }
+        internal static void ClearHot() { s_hasHot = false; }
+
+        internal static void SetKeyboard(Rect screen) { s_hasKeyboard = true; s_keyboardRect = screen; }
+        internal static bool IsKeyboard(Rect screen) { return s_hasKeyboard && Same(s_keyboardRect, screen); }
+        internal static void ClearKeyboard() { s_hasKeyboard = false; }
+
+        static bool Same(Rect a, Rect b)
+        {
+            return Math.Abs(a.x - b.x) < 0.01f && Math.Abs(a.y - b.y) < 0.01f
+                && Math.Abs(a.width - b.width) < 0.01f && Math.Abs(a.height - b.height) < 0.01f;
+        }
+    }
+
+    public class GUILayoutUtility
+    {
+        // The rect of the last layout entry, in the coordinates of the current group / scroll view.
+        public static Rect GetLastRect() { return GUILayout.LastRect; }
+    }
+}
