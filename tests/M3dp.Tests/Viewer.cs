@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the viewer as the player does (stand-in set up, main scene built, frames stepped) and drives it
+// with the player's own commands.
+public static class Viewer
+{
+	public static MyController Start(string resources = null, string data = null)
+	{
+		Player.Setup(resources, data ?? NewDataFolder());
+		GameObject controller = Player.BuildScene();
+		Player.Frames(Player.SettleFrames);
+		return controller.GetComponent<MyController>();
+	}
+
+	public static string NewDataFolder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "m3dp-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	public static string Zallanex
+	{
+		get { return Path.Combine(Player.SourceRoot(), "player", "zallanex"); }
+	}
+
+	public static void Run(string command)
+	{
+		Player.Run(command, TextWriter.Null);
+	}
+
+	public static List<ScreenRecord.Control> Screen
+	{
+		get { return ScreenRecord.LastFrame; }
+	}
+
+	public static ScreenRecord.Control Find(Func<ScreenRecord.Control, bool> match)
+	{
+		return Screen.FirstOrDefault(match);
+	}
+
+	public static ScreenRecord.Control Button(string text)
+	{
+		return Find(c => c.Kind == "Button" && c.Text == text);
+	}
+
+	public static bool Shows(string text)
+	{
+		return Screen.Any(c => c.Text != null && c.Text.Contains(text));
+	}
+
+	public static void Click(ScreenRecord.Control control, string button = "left")
+	{
+		Assert.NotNull(control);
+		Rect r = control.Rect;
+		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1} {2}", r.x + r.width / 2, r.y + r.height / 2, button));
+	}
+
+	// Answers the start alert "Restore previous session ?" with No.
+	public static void DismissRestore()
+	{
+		Click(Button("No"));
+	}
+}
