@@ -79,14 +79,12 @@ public static class Player
 		Screen.height = 720;
 	}
 
-	// The checkout's root, found from the working folder or the program's folder.
+	// The checkout's root, as the build recorded it.
 	public static string SourceRoot()
 	{
-		foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory }) {
-			for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent) {
-				if (File.Exists(Path.Combine(dir.FullName, "M3dp.slnx"))) {
-					return dir.FullName;
-				}
+		foreach (System.Reflection.AssemblyMetadataAttribute meta in typeof(Player).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)) {
+			if (meta.Key == "SourceRoot") {
+				return meta.Value;
 			}
 		}
 		return Directory.GetCurrentDirectory();
