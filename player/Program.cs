@@ -16,11 +16,12 @@ public static class Player
 
 		GameObject background = Make("BackgroundDisplayer", "BackgroundDisplayer", null, roots);
 		background.AddComponent<Renderer>();
-		Make("CameraTargetBox", "CameraTargetBox", null, roots);
 
 		GameObject mainCamera = Make("MainCamera", "MainCamera", null, roots);
 		mainCamera.AddComponent<Camera>();
 		mainCamera.transform.position = new Vector3(0, 0, -10);
+		// in front of the camera and under it: the camera's zoom (CameraManager.zoomIn/zoomOut) moves its children
+		Make("CameraTargetBox", "CameraTargetBox", mainCamera, roots);
 		CameraBackgroundColorSwitcher colors = mainCamera.AddComponent<CameraBackgroundColorSwitcher>();
 		colors.startChapterId = 1;
 		colors.colors = new Color[] { new Color(0.8f, 0.3f, 0.2f, 1), new Color(0.2f, 0.5f, 0.8f, 1), new Color(0.3f, 0.7f, 0.3f, 1) };

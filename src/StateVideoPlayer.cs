@@ -159,6 +159,7 @@ public class StateVideoPlayer : IState
 		_isPlaying 	= false;
 		
 		((DynamicPannel)view.dynamicPannel).RaiseInputEvent +=new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
+		FingerGestures.OnFingerTap += ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
 		view.add(view.dynamicPannel);
 		
 		M3DP.Type type = model.m3dp.m3dp.type;
@@ -201,6 +202,7 @@ public class StateVideoPlayer : IState
 		}
 		
 		((DynamicPannel)view.dynamicPannel).RaiseInputEvent -= new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
+		FingerGestures.OnFingerTap -= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
 		view.remove(view.dynamicPannel);
 		
 		M3DP.Type type = model.m3dp.m3dp.type;

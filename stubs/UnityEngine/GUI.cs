@@ -42,6 +42,7 @@ namespace UnityEngine
             s_clips.Clear();
             GUILayout.Reset();
             GUIUtility.ResetRotation();
+            GUIUtility.ResetControls();
         }
 
         // For Host.Reset: forgets the pressed control, the focus, pending events and the record.
@@ -125,6 +126,7 @@ namespace UnityEngine
         {
             Event e = Event.current;
             Rect scr = ToScreen(local);
+            GUIUtility.NextControl();
             if (e.type == EventType.MouseDown && MouseIn(local)) { GUIUtility.SetHot(scr); e.Use(); }
             else if (e.type == EventType.MouseUp && GUIUtility.IsHot(scr))
             {
@@ -154,6 +156,7 @@ namespace UnityEngine
         {
             Event e = Event.current;
             Rect scr = ToScreen(local);
+            GUIUtility.NextControl();
             bool set = false;
             if (e.type == EventType.MouseDown && MouseIn(local)) { GUIUtility.SetHot(scr); set = true; }
             else if (e.type == EventType.MouseDrag && GUIUtility.IsHot(scr)) set = true;

@@ -21,8 +21,13 @@ namespace UnityEngine
 
         internal static void ResetRotation() { rotation = 0; rotationPivot = Vector2.zero; }
 
-        internal static void SetHot(Rect screen) { s_hasHot = true; s_hotRect = screen; }
-        internal static bool IsHot(Rect screen) { return s_hasHot && Same(s_hotRect, screen); }
+        // Unity also knows the pressed control by its id (its order in OnGUI), so a control that moves between press and release stays pressed.
+        static int s_controlId, s_hotId;
+        internal static void NextControl() { s_controlId++; }
+        internal static void ResetControls() { s_controlId = 0; }
+
+        internal static void SetHot(Rect screen) { s_hasHot = true; s_hotRect = screen; s_hotId = s_controlId; }
+        internal static bool IsHot(Rect screen) { return s_hasHot && s_hotId == s_controlId; }
         internal static void ClearHot() { s_hasHot = false; }
 
         internal static void SetKeyboard(Rect screen) { s_hasKeyboard = true; s_keyboardRect = screen; }

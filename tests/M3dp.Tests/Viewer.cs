@@ -13,11 +13,21 @@ public static class Viewer
 {
 	public static MyController Start(string resources = null, string data = null)
 	{
-		Player.Setup(resources, data ?? NewDataFolder());
+		data = data ?? NewDataFolder();
+		Player.Setup(resources, data);
+		// the settings file path and the static events live as long as the process: start as a fresh one
+		MySettings.XmlFile = data + @"/settings.xml";
+		foreach (System.Reflection.FieldInfo handlers in new System.Reflection.FieldInfo[] {
+			typeof(MyModel.Alert).GetField("OnOk", Static), typeof(MyModel.Alert).GetField("OnCancel", Static),
+			typeof(ActionResolver).GetField("OnAllResolved", Static), typeof(ActionResolver).GetField("OnResolvedUnusedAction", Static) }) {
+			handlers.SetValue(null, null);
+		}
 		GameObject controller = Player.BuildScene();
 		Player.Frames(Player.SettleFrames);
 		return controller.GetComponent<MyController>();
 	}
+
+	const System.Reflection.BindingFlags Static = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
 
 	public static string NewDataFolder()
 	{

@@ -72,6 +72,7 @@ public partial class MyModel {
 		public IEnumerator loadFrame(global::M3DP.Frame frame, string language)
 		{
 			bool backgroundFound = false;
+			this._actionManager.destroyAll();
 			if(frame.hasContentType(global::M3DP.Frame.Content.Type.Image) && !frame.hasContentType(global::M3DP.Frame.Content.Type.Video)) {
 				this._objManager.loadPrefab("ImageLightboxGallery");
 				this._objManager.loadPrefab("ImageCoverFlow");
@@ -124,7 +125,7 @@ public partial class MyModel {
 					html.minY = (int)model.display.dataMiddleRect.y;
 					html.availableHeight = (int)model.display.dynTopRect.height;
 					html.setViewRect(
-						(int)(model.display.dynTopRect.x + model.display.dynTopRect.width),
+						(int)model.display.dataMiddleRect.x,
 						(int)model.display.dataMiddleRect.y,
 						(int)model.display.dataMiddleAreaRect.width,
 						(int)(4f * (model.display.fullscreenButtonSize.x / 7f)),

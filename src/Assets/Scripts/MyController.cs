@@ -291,8 +291,13 @@ public class MyController : MonoBehaviour {
 
     private void onFullscreenMode(MyModel.Display.FullscreenRequest request) {
         request.mode = MyModel.Display.FullscreenRequest.Mode.In;
-        request.current = request.destRect;
-        request.component.onGoToFullscreen(_model, request);
+        request.current = request.inRect;
+        if (request.containsList()) {
+            request.onUpdateList(request);
+        }
+        else {
+            request.component.onGoToFullscreen(_model, request);
+        }
 
         bool wasTextFullscreen = _model.display.isComponentFullscreen(_view.marketDataView);
         _model.display.setIsComponentFullscreen(request.component, true);
@@ -300,7 +305,7 @@ public class MyController : MonoBehaviour {
 
         // hack: for the case there is no TweenDisplayComplete fired.
         if (wasTextFullscreen) {
-            _model.scene.setFrameTextIsFullscreen(true);
+            _model.scene.setFrameTextIsFullscreen(false);
         }
 
         if (request.component != null) {
@@ -312,7 +317,12 @@ public class MyController : MonoBehaviour {
     private void onUnfullscreenMode(MyModel.Display.FullscreenRequest request) {
         request.mode = MyModel.Display.FullscreenRequest.Mode.Out;
         request.current = request.outRect;
-        request.component.onGoToUnfullscreen(_model, request);
+        if (request.containsList()) {
+            request.onUpdateList(request);
+        }
+        else {
+            request.component.onGoToUnfullscreen(_model, request);
+        }
 
         bool wasTextFullscreen = _model.display.isComponentFullscreen(_view.marketDataView);
         _model.display.setIsComponentFullscreen(request.component, false);

@@ -544,7 +544,7 @@ public class DynamicPannel : IViewComponent {
 		InputEventArgs 	ev;
 
 		ev = new InputEventArgs(InputEventArgs.Type.LongPress);
-		ev.oPoint = p;
+		ev.oPoint = fingerPos;
 		
     	RaiseInputEvent(this,ev);
 	}

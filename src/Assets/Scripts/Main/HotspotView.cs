@@ -259,6 +259,7 @@ public class HotspotView : IViewComponent {
 			InputEventArgs args = new InputEventArgs(InputEventArgs.Type.ToggleFullscreen);
 			args.senderComponent = this;
 			RaiseInputEvent(this, args);
+			args = new InputEventArgs(InputEventArgs.Type.ToggleFullscreen);
 			args.senderComponent = view.legendPannel;
 			RaiseInputEvent(this, args);
 		}

@@ -200,7 +200,7 @@ public partial class MyModel
                 tPreset.name = name;
                 tPreset.objectPosition = gObj.transform.position;
                 tPreset.objectRotation = gObj.transform.rotation;
-                tPreset.objectName = legend.name;
+                tPreset.objectName = gObj.name.Replace( "(Clone)", string.Empty );
 
                 foreach ( Legend.Part modelPart in legend.listParts )
                     tPreset.addPart( modelPart.objectName, modelPart.isHidden, modelPart.isObjectHighlight, modelPart.isLabelHighlight );

@@ -63,6 +63,8 @@ public class StateLegend : IState
 	
 	public void onFrameLoaded(MyModel model, MyView view)
 	{
+		model.scene.renderFrameText(model, view);
+		
 		// CAMERA
 		if( model.scene.objects.target && !model.scene.target.isStatic )
 		{

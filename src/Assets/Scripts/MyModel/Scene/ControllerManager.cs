@@ -92,11 +92,13 @@ public partial class MyModel{
                                 switch (type) {
                                 case Controllable.ViewPointType.Fixed:
                                         if (index < fixedViewPointCount) {
+                                                _fixedIndex = index;
                                                 _scene.cameras.stickGameObject(CameraManager.Select.Main, _currentControllable.getFixedViewPoint(index), null);
                                         }
                                         break;
                                 case Controllable.ViewPointType.Following:
                                         if (index < followingViewPointCount) {
+                                                _followingIndex = index;
                                                 _scene.cameras.stickGameObject(CameraManager.Select.Main, _currentControllable.getFollowingViewPoint(index), null);
                                         }
                                         break;

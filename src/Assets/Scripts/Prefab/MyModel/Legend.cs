@@ -123,7 +123,7 @@ partial class MyModel
                         break;
                         
                     case HighlightMode.One:
-                        if (part.label == label && !part.isHidden)
+                        if ((part.label == label || part.objectName == label) && !part.isHidden)
                         {
                             hidePartObject(part);
                         }
@@ -169,7 +169,7 @@ partial class MyModel
                         break;
                         
                     case HighlightMode.One:
-                        if (part.label == label && part.isHidden)
+                        if ((part.label == label || part.objectName == label) && part.isHidden)
                         {
                             unhidePartObject(part);
                         }

@@ -525,8 +525,8 @@ public class MarketDataView  : IViewComponent {
 		}
 		else
 		{
-			GUI.BeginGroup(model.display.dataRect);
 			updateContentTextGUI(frame, cover, model);
+			GUI.BeginGroup(model.display.dataRect);
 			updateContentTitleGUI(frame, cover, model);
 			updateContentSubtitleGUI(frame, cover, model);
 			updateContentShortcutGUI(frame, cover, model, view);

@@ -187,8 +187,7 @@ public partial class MyModel
             Alert.OnOk -= _model.qcm.onAlertOk;
             Alert.OnCancel -= _model.qcm.onAlertCancel;
 
-            _model.qcm.loadQcm(_model.m3dp.getCurrentFrame());
-            _model.controller.loadFrame(_model.qcm.currentContent);
+            _model.controller.initFrame();
         }
 
         public void loadQcm(global::M3DP.Frame frame)
@@ -883,10 +882,10 @@ public partial class MyModel
 
         width = _param.legend.switchSize;
         itemHeight = _param.legend.itemMaxHeight;
-        gameObjectCount = 0;
         MyModel.Legend.Part root, p;
         foreach (global::M3DP.Legend.Part part in legendRef.parts)
         {
+            gameObjectCount = 0;
             root = _legend.addPart(part.entitle, part.getTitle(_param.lang));
             root.refPart = part;
             loadPart(part, root, false);

@@ -36,8 +36,7 @@ public class ImageGalleryIndexerView : IViewComponent {
         ChapterText,
         AllChapterText,
         Index,
-        Search,
-        Sequence
+        Search
     }
 
     //String

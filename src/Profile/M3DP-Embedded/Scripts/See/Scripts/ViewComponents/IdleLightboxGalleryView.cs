@@ -437,7 +437,7 @@ public class ImageLightboxGalleryView : IViewComponent
 
 			model.imageData.lightboxSelection = null;
 
-			if(model.controller.view.imageLightboxIndexerView.display == ImageGalleryIndexerView.Display.Sequence) {
+			if(model.controller.view.imageLightboxIndexerView.display == ImageGalleryIndexerView.Display.None) {
 				model.lightbox.isOpen = false;
 			}
 		}

@@ -268,6 +268,7 @@ public class LegendPannel : IViewComponent
 			handler(this, args);
 
 			// Notify see that it should open
+			args = new InputEventArgs(InputEventArgs.Type.ToggleFullscreen);
 			args.senderComponent = view.hotspotView;
 			handler(this, args);
 		}

@@ -36,6 +36,14 @@ public class AudioPieMenuItem : PieMenuItem {
   }
 
   override public bool onUpdate(MyModel model) {
+    PieMenuWidget modifiedWidget = widgetContainer.getModifiedWidget();
+    if (modifiedWidget != null) {
+      if (modifiedWidget.getNameValue() == "volume") {
+        AudioListener.volume = modifiedWidget.getFloatValue()/100;
+      } else {
+        AudioListener.pause = modifiedWidget.getNameValue() == "unmute";
+      }
+    }
     return true;
   }
 

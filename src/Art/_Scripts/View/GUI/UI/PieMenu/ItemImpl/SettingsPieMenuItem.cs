@@ -44,6 +44,7 @@ public class SettingsPieMenuItem : PieMenuItem {
       if ( modifiedSliderWidget.getNameValue() == "rot") {
         model.param.scene.rotateSpeed = new Vector3(value*model.param.scene.defaultRotateSpeed.x/100,value/100*model.param.scene.rotateSpeed.y,value/100*model.param.scene.rotateSpeed.z);
         model.settings.persist(MyModel.Param.Scene.rotateSetting, model.param.scene.rotateSpeed);
+        model.settings.flush();
       } else if ( modifiedSliderWidget.getNameValue() == "zoom") {
         model.param.scene.zoomSpeed = value*model.param.scene.defaultZoomSpeed/100;
         model.settings.persist(MyModel.Param.Scene.zoomSetting, model.param.scene.zoomSpeed);

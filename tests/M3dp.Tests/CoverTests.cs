@@ -1,0 +1,134 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Issue 5: the cover, its chapter carousel, and restoring the last session (MarketUtil sample).
+public class CoverTests
+{
+
+	static int Frame(MyController controller)
+	{
+		return controller.model.m3dp.getCurrentFrame().id;
+	}
+
+	static void Drag(float x1, float y1, float x2, float y2)
+	{
+		Viewer.Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", x1, y1, x2, y2));
+	}
+
+	// A first session that reads chapter 2 up to its second page, then quits.
+	static string DataWithHistory()
+	{
+		string data = Viewer.NewDataFolder();
+		Viewer.Start(null, data);
+		Viewer.DismissRestore();
+		Viewer.Click(Viewer.Find(c => c.Texture == "chapter2_thumb"));
+		Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
+		return data;
+	}
+
+	[Fact]
+	public void ThumbnailOpensItsChapterFirstPage()
+	{
+		MyController controller = Viewer.Start();
+
+		Viewer.Click(Viewer.Find(c => c.Texture == "chapter2_thumb"));
+
+		Assert.Equal(20, Frame(controller));
+		Assert.True(Viewer.Shows("Coolant"));
+		Assert.Null(Viewer.Find(c => c.Texture == "cover_background"));
+	}
+
+	[Fact]
+	public void StartButtonOpensTheFirstChapter()
+	{
+		MyController controller = Viewer.Start();
+
+		Viewer.Click(Viewer.Find(c => c.Kind == "Button" && c.Style == "empty-style"));
+
+		Assert.Equal(10, Frame(controller));
+		Assert.True(Viewer.Shows("Diesel engine"));
+	}
+
+	[Fact]
+	public void SwipeLeftOverTheCoverOpensTheFirstChapter()
+	{
+		MyController controller = Viewer.Start();
+		Rect top = controller.model.display.coverTopRect;
+
+		Drag(top.width * 0.3f, top.height / 2, top.width * 0.7f, top.height / 2);
+		Assert.Equal(1, Frame(controller));
+		Drag(top.width * 0.7f, top.height / 2, top.width * 0.3f, top.height / 2);
+
+		Assert.Equal(10, Frame(controller));
+		Assert.True(Viewer.Shows("Diesel engine"));
+	}
+
+	[Fact]
+	public void MovingThroughPagesWritesTheHistory()
+	{
+		string data = DataWithHistory();
+
+		string settings = File.ReadAllText(Path.Combine(data, "settings.xml"));
+		Assert.Contains("<str key=\"history\">", settings);
+		Assert.Contains("<value>1:20:21</value>", settings);
+	}
+
+	[Fact]
+	public void YesRestoresTheFrameSavedLast()
+	{
+		MyController controller = Viewer.Start(null, DataWithHistory());
+		Assert.True(Viewer.Shows("Restore previous session ?"));
+
+		Viewer.Click(Viewer.Button("Yes"));
+
+		Assert.Equal(21, Frame(controller));
+		Assert.True(Viewer.Shows("Oil filter"));
+	}
+
+	[Fact]
+	public void NoStaysOnTheCoverAndLaterAlertsDoNotRestore()
+	{
+		MyController controller = Viewer.Start(null, DataWithHistory());
+
+		Viewer.DismissRestore();
+		Assert.Equal(1, Frame(controller));
+		Assert.NotNull(Viewer.Find(c => c.Texture == "cover_background"));
+
+		controller.model.alert.display("Another alert", false, "Ok", null);
+		Player.Frames(1);
+		Viewer.Click(Viewer.Button("Ok"));
+
+		Assert.Equal(1, Frame(controller));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void YesWithoutASavedHistoryStaysOnTheCover(bool settingsWithoutHistory)
+	{
+		string data = Viewer.NewDataFolder();
+		if (settingsWithoutHistory) {
+			File.WriteAllText(Path.Combine(data, "settings.xml"),
+				"<?xml version=\"1.0\"?><Settings><String><str key=\"other\"><value>x</value></str></String><Float><f key=\"scene.zoom_sensibility\"><value>33</value></f></Float></Settings>");
+		}
+		MyController controller = Viewer.Start(null, data);
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try {
+			Viewer.Click(Viewer.Button("Yes"));
+		}
+		finally {
+			Console.SetOut(console);
+		}
+
+		Assert.Equal(1, Frame(controller));
+		Assert.NotNull(Viewer.Find(c => c.Texture == "cover_background"));
+		Assert.DoesNotContain("Exception", output.ToString());
+		Assert.DoesNotContain("Error", output.ToString());
+	}
+}

@@ -1,0 +1,90 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 10: the image carousel of the sample's Image frame (frame 12, Default renderer).
+public class ImageCarouselTests
+{
+	// Frame 12, reached as a user does: No to the restore alert, chapter 1, then next twice.
+	static MyModel OpenImagePage()
+	{
+		MyController controller = Viewer.Start();
+		Viewer.DismissRestore();
+		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
+		for (int i = 0; i < 2; i++) {
+			Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
+		}
+		Player.Frames(10);
+		Assert.Equal(12, controller.model.m3dp.getCurrentFrame().id);
+		return controller.model;
+	}
+
+	static ScreenRecord.Control Image(string name)
+	{
+		return Viewer.Find(c => c.Kind == "Texture" && c.Texture == name);
+	}
+
+	[Fact]
+	public void ImagePageFillsTheCarouselInIdOrderAndFitsThePortraitInTheTopRect()
+	{
+		MyModel model = OpenImagePage();
+		ImageCoverFlow flow = model.coverFlow.coverFlow;
+
+		Assert.Same(model.scene.objects.target.GetComponent<ImageCoverFlow>(), flow);
+		Assert.Equal(new[] { "alternator_portrait", "alternator_landscape" }, flow.listItem.Select(i => i.textureName));
+		Assert.Equal(new[] { "alternator_detail", null }, flow.listItem.Select(i => i.addonTextureName));
+		Assert.Equal("alternator_portrait", flow.getCurrentTexture().name);
+		Rect top = model.display.dynTopRect;
+		ScreenRecord.Control portrait = Image("alternator_portrait");
+		Assert.NotNull(portrait);
+		Assert.Equal(8f, portrait.Rect.width, 2);
+		Assert.Equal(16f, portrait.Rect.height, 2);
+		Assert.Equal(top.x + top.width / 2, portrait.Rect.x + 4f, 2);
+		Assert.Equal(top.y + top.height / 2, portrait.Rect.y + 8f, 2);
+	}
+
+	[Fact]
+	public void EveryFiveSecondsTheCarouselStepsAndWrapsAround()
+	{
+		MyModel model = OpenImagePage();
+
+		Player.Frames(150);
+		ScreenRecord.Control landscape = Image("alternator_landscape");
+		Assert.NotNull(landscape);
+		Assert.Null(Image("alternator_portrait"));
+		Assert.Equal(model.display.dynMiddleHDRect, landscape.Rect);
+		Player.Frames(150);
+		Assert.NotNull(Image("alternator_portrait"));
+		Assert.Null(Image("alternator_landscape"));
+	}
+
+	[Fact]
+	public void FullscreenThreeDAreaShowsTheAddonImage()
+	{
+		OpenImagePage();
+
+		Viewer.Click(Viewer.Find(c => c.Style == "dyn-toggle-fullscreen-off"));
+		Player.Frames(30);
+
+		Assert.NotNull(Image("alternator_detail"));
+		Assert.Null(Image("alternator_portrait"));
+	}
+
+	[Fact]
+	public void LanguageSwitchReloadsTheCarouselForTheNewLanguage()
+	{
+		MyModel model = OpenImagePage();
+		Player.Frames(150);
+		Assert.Equal("alternator_landscape", model.coverFlow.coverFlow.getCurrentTexture().name);
+
+		Viewer.Run("click 400 300 middle");
+		Viewer.Click(Viewer.Button("Language"));
+		Viewer.Click(Viewer.Button("Français"));
+
+		Assert.Equal("fr", model.param.lang);
+		ImageCoverFlow flow = model.coverFlow.coverFlow;
+		Assert.Equal(2, flow.size);
+		Assert.Equal("alternator_portrait", flow.getCurrentTexture().name);
+		Assert.Equal("alternator_detail", flow.getCurrentAddonTexture().name);
+	}
+}

@@ -1,0 +1,155 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 8: the legend of a labelled model on the MarketUtil sample's Legend frame (frame 11, Engine_Legend).
+public class LegendTests
+{
+	static MyController OpenLegendFrame(string resources = null)
+	{
+		MyController controller = Viewer.Start(resources);
+		Viewer.DismissRestore();
+		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
+		Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
+		Assert.Equal(11, controller.model.m3dp.getCurrentFrame().id);
+		return controller;
+	}
+
+	static void OpenLegend()
+	{
+		Viewer.Click(Viewer.Find(c => c.Style == "legend-toggle-open"));
+	}
+
+	// The control of the given style drawn on the same line as a legend row's label.
+	static ScreenRecord.Control RowControl(string label, string style)
+	{
+		ScreenRecord.Control row = Viewer.Find(c => c.Text == label && c.Style == "legend-item");
+		Assert.NotNull(row);
+		return Viewer.Find(c => c.Style == style && c.Rect.y == row.Rect.y);
+	}
+
+	static string Material(string name)
+	{
+		return GameObject.Find(name).renderer.material.name;
+	}
+
+	[Fact]
+	public void LegendHasOneRowPerPartLabelledInTheLanguageAndLinkedToItsObjects()
+	{
+		MyController controller = OpenLegendFrame();
+		MyModel.Legend legend = controller.model.legend;
+
+		Assert.Equal(new[] { "Cylinder head", "Crank case" }, legend.listParts.Select(p => p.label));
+		Assert.Equal(new[] { "Head_Cover", "Head_Valves" }, legend.listParts[0].parts.Select(p => p.gameObject.name));
+		Assert.Same(controller.model.scene.objects.target, legend.listParts[1].parts[1].gameObject.transform.parent.parent.gameObject);
+
+		controller.model.param.lang = "fr";
+		Player.Frames(2);
+		OpenLegend();
+		Assert.NotNull(Viewer.Find(c => c.Text == "Culasse" && c.Style == "legend-item"));
+		Assert.NotNull(Viewer.Find(c => c.Text == "Carter" && c.Style == "legend-item"));
+	}
+
+	[Fact]
+	public void LegendFrameShowsItsOwnText()
+	{
+		OpenLegendFrame();
+
+		Assert.True(Viewer.Shows("Open the legend to hide or highlight"));
+		Assert.False(Viewer.Shows("Drag to rotate"));
+	}
+
+	[Fact]
+	public void RowSwitchesHideAndHighlightThePartObjects()
+	{
+		OpenLegendFrame();
+		OpenLegend();
+
+		Viewer.Click(RowControl("Cylinder head", "legend-switch-visible-off"));
+		Assert.Equal("LegendInvisibleMaterial", Material("Head_Cover"));
+		Assert.Equal("LegendInvisibleMaterial", Material("Head_Valves"));
+		Assert.StartsWith("ModelDefault", Material("Oil_Pan"));
+		Viewer.Click(RowControl("Cylinder head", "legend-switch-visible-on"));
+		Assert.StartsWith("ModelDefault", Material("Head_Cover"));
+
+		Viewer.Click(RowControl("Crank case", "legend-switch-highlight-off"));
+		Assert.True(GameObject.Find("Crank_Shaft").GetComponent<HighlightableObject>().IsOn);
+		Assert.True(GameObject.Find("Oil_Pan").GetComponent<HighlightableObject>().IsOn);
+		Assert.Null(GameObject.Find("Head_Cover").GetComponent<HighlightableObject>());
+		Viewer.Click(RowControl("Crank case", "legend-switch-highlight-on"));
+		Assert.Null(GameObject.Find("Crank_Shaft").GetComponent<HighlightableObject>());
+	}
+
+	[Fact]
+	public void NextButtonOpensTheHotspotViewAndItsStripSwitchesPart()
+	{
+		OpenLegendFrame();
+		OpenLegend();
+
+		Viewer.Click(RowControl("Cylinder head", "legend-button-next"));
+		Assert.NotNull(Viewer.Find(c => c.Text == "Cylinder head" && c.Style == "popup-title"));
+		Assert.True(Viewer.Shows("The cylinder head holds the valves"));
+		Assert.NotNull(Viewer.Find(c => c.Texture == "legend_head" && c.Style == "popup-image"));
+		Assert.Null(Viewer.Find(c => c.Style == "legend-item"));
+		Assert.True(GameObject.Find("Head_Cover").GetComponent<HighlightableObject>().IsOn);
+
+		Viewer.Click(Viewer.Find(c => c.Style == "market-shortcut-other"));
+		Assert.NotNull(Viewer.Find(c => c.Text == "Crank case" && c.Style == "popup-title"));
+		Assert.NotNull(Viewer.Find(c => c.Texture == "legend_crank"));
+	}
+
+	[Fact]
+	public void HotspotBackReturnsToTheLegendAndCloseClosesBoth()
+	{
+		MyController controller = OpenLegendFrame();
+		OpenLegend();
+		Viewer.Click(RowControl("Crank case", "legend-button-next"));
+
+		Viewer.Click(Viewer.Find(c => c.Style == "legend-button-back"));
+		Assert.Null(Viewer.Find(c => c.Style == "popup-title"));
+		Assert.NotNull(RowControl("Crank case", "legend-button-next"));
+		Assert.Null(GameObject.Find("Oil_Pan").GetComponent<HighlightableObject>());
+
+		Viewer.Click(RowControl("Crank case", "legend-button-next"));
+		Viewer.Click(Viewer.Find(c => c.Style == "legend-toggle-close"));
+		Assert.False(controller.model.hotspot.isOpened);
+		Assert.Null(Viewer.Find(c => c.Style == "legend-item"));
+		Assert.NotNull(Viewer.Find(c => c.Style == "legend-toggle-open"));
+	}
+
+	[Fact]
+	public void LongPressOnAPartIsolatesIt()
+	{
+		MyController controller = OpenLegendFrame();
+		Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find("Cylinder_Head").transform.position);
+
+		Viewer.Run(string.Format(CultureInfo.InvariantCulture, "hold {0} {1} 2", p.x, Screen.height - p.y));
+
+		Assert.True(controller.model.legend.modeOnlyUActive);
+		Assert.StartsWith("ModelDefault", Material("Head_Cover"));
+		Assert.Equal("LegendInvisibleMaterial", Material("Crank_Shaft"));
+		Assert.Equal("LegendInvisibleMaterial", Material("Oil_Pan"));
+	}
+
+	[Fact]
+	public void RowWithoutObjectsIsListedWithoutSwitches()
+	{
+		string root = Viewer.NewDataFolder();
+		string manual = File.ReadAllText(Path.Combine(Player.SourceRoot(), "src", "Assets", "Resources", "Manual", "manual.xml"));
+		manual = manual.Insert(manual.LastIndexOf("</parts>"),
+			"<part entitle=\"Flywheel\"><parts><part entitle=\"Flywheel_Disc\" /></parts><titles><title lang=\"eng\">Flywheel</title></titles></part>");
+		Directory.CreateDirectory(Path.Combine(root, "Manual"));
+		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), manual);
+		OpenLegendFrame(root);
+		OpenLegend();
+
+		Assert.NotNull(Viewer.Find(c => c.Text == "Flywheel" && c.Style == "legend-item"));
+		Assert.Null(RowControl("Flywheel", "legend-switch-visible-off"));
+		Assert.Null(RowControl("Flywheel", "legend-switch-highlight-off"));
+		Viewer.Click(RowControl("Crank case", "legend-switch-visible-off"));
+		Assert.Equal("LegendInvisibleMaterial", Material("Oil_Pan"));
+		Assert.StartsWith("ModelDefault", Material("Head_Cover"));
+	}
+}
