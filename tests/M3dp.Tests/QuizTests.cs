@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The quiz of the MarketUtil sample (frame 16, content frames 30 and 31) and the troubleshooting exercise of
+// frame 15 (Breaker_Rotate: actions 1 and 2 clear the fault, 3 does not).
+public class QuizTests
+{
+	// From the cover, opens chapter 1 and pages with the data column's next button up to the frame.
+	static MyController Open(int frameId, string resources = null)
+	{
+		MyController controller = Viewer.Start(resources);
+		Viewer.DismissRestore();
+		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
+		while (controller.model.m3dp.getCurrentFrame().id != frameId) {
+			Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
+		}
+		Player.Frames(Player.SettleFrames);
+		return controller;
+	}
+
+	static IState State(MyController controller)
+	{
+		return ((StateManager)typeof(MyController).GetField("_stateManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller)).state;
+	}
+
+	static ScreenRecord.Control Styled(string style)
+	{
+		return Viewer.Find(c => c.Kind == "Button" && c.Style == style);
+	}
+
+	static string Progress()
+	{
+		return Viewer.Find(c => c.Style == "qcm-progress-label").Text;
+	}
+
+	static void Answer(string text)
+	{
+		Viewer.Click(Styled("pie-menu-qcm-button"));
+		Viewer.Click(Viewer.Button(text));
+		Player.Frames(Player.SettleFrames);
+	}
+
+	static void Repair(string category, string action)
+	{
+		Viewer.Click(Styled("pie-menu-repair-button"));
+		Viewer.Click(Viewer.Button(category));
+		Viewer.Click(Viewer.Button(action));
+	}
+
+	[Fact]
+	public void TheQuizFrameLoadsTheFirstQuestionsContentAndItsAnswerPie()
+	{
+		MyController controller = Open(16);
+
+		Assert.Equal(30, controller.model.qcm.currentContent.id);
+		Assert.Same(StateManager.stateRotate, State(controller));
+		Assert.Equal("1 / 2", Progress());
+
+		Viewer.Click(Styled("pie-menu-qcm-button"));
+		Assert.True(controller.model.pieMenu.answer.isOpen);
+		Assert.NotNull(Viewer.Button("Answers"));
+		Assert.NotNull(Viewer.Button("Open the breaker"));
+		Assert.NotNull(Viewer.Button("Restart the engine"));
+		Assert.Null(Viewer.Button("Isolate the circuit"));
+	}
+
+	[Fact]
+	public void AnswersAreCountedAndContinueLeavesTheQuiz()
+	{
+		MyController controller = Open(16);
+
+		Answer("Open the breaker");
+		Assert.Equal(31, controller.model.qcm.currentContent.id);
+		Assert.Same(StateManager.stateImagePannel, State(controller));
+		Assert.Equal("2 / 2", Progress());
+
+		Answer("Low pressure");
+		Assert.True(Viewer.Shows("Quiz finished. Score: 1 / 2"));
+
+		Viewer.Click(Viewer.Button("Continue"));
+		Player.Frames(Player.SettleFrames);
+		Assert.Equal(1, controller.model.m3dp.getCurrentFrame().id);
+		Assert.Same(StateManager.stateCover, State(controller));
+	}
+
+	[Fact]
+	public void RestartTakesTheQuizAgainFromTheFirstQuestion()
+	{
+		MyController controller = Open(16);
+		Answer("Open the breaker");
+		Answer("Normal pressure");
+		Assert.True(Viewer.Shows("Score: 2 / 2"));
+
+		Viewer.Click(Viewer.Button("Restart"));
+		Player.Frames(Player.SettleFrames);
+
+		Assert.Equal(16, controller.model.m3dp.getCurrentFrame().id);
+		Assert.Equal(0, controller.model.qcm.goodAnswerCount);
+		Assert.Same(StateManager.stateRotate, State(controller));
+		Assert.Equal("1 / 2", Progress());
+		Answer("Restart the engine");
+		Assert.Equal(31, controller.model.qcm.currentContent.id);
+	}
+
+	[Fact]
+	public void TheRepairPieListsTheActionsByCategoryAndTheRightOnesClearTheFault()
+	{
+		MyController controller = Open(15);
+
+		Viewer.Click(Styled("pie-menu-repair-button"));
+		Assert.True(controller.model.pieMenu.action.isOpen);
+		Assert.NotNull(Viewer.Button("Checks"));
+		Viewer.Click(Viewer.Button("Breaker"));
+		Viewer.Click(Viewer.Button("Open the breaker"));
+		Assert.False(Viewer.Shows("Well done"));
+		Viewer.Click(Viewer.Button("Replace the fuse"));
+
+		Assert.False(controller.model.pieMenu.oneIsOpen);
+		Assert.True(Viewer.Shows("Well done: the fault is cleared."));
+		Viewer.Click(Viewer.Button("OK"));
+		Assert.False(controller.model.alert.isOpen);
+	}
+
+	[Fact]
+	public void AUselessActionOffersRetryWhichReopensThePieAndObserve()
+	{
+		MyController controller = Open(15);
+
+		Repair("Checks", "Test the lamp");
+		Assert.True(Viewer.Shows("This action does not clear the fault."));
+		Viewer.Click(Viewer.Button("Retry"));
+		Assert.True(controller.model.pieMenu.action.isOpen);
+
+		Viewer.Click(Viewer.Button("Checks"));
+		Viewer.Click(Viewer.Button("Test the lamp"));
+		Viewer.Click(Viewer.Button("Observe"));
+		Assert.False(controller.model.alert.isOpen);
+		Assert.False(controller.model.pieMenu.oneIsOpen);
+	}
+
+	[Fact]
+	public void TheRepairButtonLeavesWithTheFrameThatHasActions()
+	{
+		MyController controller = Open(15);
+
+		Viewer.Click(Styled("search-back-button"));
+		Player.Frames(Player.SettleFrames);
+
+		Assert.Equal(14, controller.model.m3dp.getCurrentFrame().id);
+		Assert.Equal(0, controller.model.scene.action.count);
+		Assert.Null(Styled("pie-menu-repair-button"));
+	}
+
+	[Fact]
+	public void AQuestionNamingNoFrameLoadsNothingWithoutError()
+	{
+		string root = Viewer.NewDataFolder();
+		string text = File.ReadAllText(Path.Combine(Player.SourceRoot(), "src", "Assets", "Resources", "Manual", "manual.xml"));
+		Directory.CreateDirectory(Path.Combine(root, "Manual"));
+		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), text.Replace("<question frame_id=\"30\">", "<question frame_id=\"99\">"));
+		StringWriter console = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(console);
+		try {
+			MyController controller = Open(16, root);
+
+			Assert.Equal(16, controller.model.m3dp.getCurrentFrame().id);
+			Assert.Null(controller.model.qcm.currentContent);
+			Assert.Null(controller.model.scene.objects.target);
+			Assert.Null(Styled("pie-menu-qcm-button"));
+			Assert.Null(Viewer.Find(c => c.Style == "qcm-progress-label"));
+		}
+		finally {
+			Console.SetOut(stdout);
+		}
+		Assert.DoesNotContain("Exception", console.ToString());
+	}
+}

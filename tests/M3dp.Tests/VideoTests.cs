@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The video page of the MarketUtil sample (frame 13): previews, playing a movie, its controls, the pie menu.
+public class VideoTests
+{
+	// From the cover, opens chapter 1 and pages with the data column's next button up to the video frame.
+	static MyController OpenVideoFrame(string resources = null)
+	{
+		MyController controller = Viewer.Start(resources);
+		Viewer.DismissRestore();
+		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
+		while (controller.model.m3dp.getCurrentFrame().id != 13) {
+			Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
+		}
+		Player.Frames(Player.SettleFrames);
+		return controller;
+	}
+
+	// A resources root holding the sample manual with one edit.
+	static string EditedManual(string from, string to)
+	{
+		string root = Viewer.NewDataFolder();
+		string text = File.ReadAllText(Path.Combine(Player.SourceRoot(), "src", "Assets", "Resources", "Manual", "manual.xml"));
+		Assert.Contains(from, text);
+		Directory.CreateDirectory(Path.Combine(root, "Manual"));
+		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), text.Replace(from, to));
+		return root;
+	}
+
+	static IState State(MyController controller)
+	{
+		return ((StateManager)typeof(MyController).GetField("_stateManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller)).state;
+	}
+
+	static ScreenRecord.Control Preview(string texture)
+	{
+		return Viewer.Find(c => c.Kind == "Button" && c.Texture == texture);
+	}
+
+	static ScreenRecord.Control Control(string style)
+	{
+		return Viewer.Find(c => c.Kind == "Button" && c.Style == style);
+	}
+
+	static void AssertNear(Rect expected, Rect actual)
+	{
+		Assert.InRange(actual.x, expected.x - 0.01f, expected.x + 0.01f);
+		Assert.InRange(actual.y, expected.y - 0.01f, expected.y + 0.01f);
+		Assert.InRange(actual.width, expected.width - 0.01f, expected.width + 0.01f);
+		Assert.InRange(actual.height, expected.height - 0.01f, expected.height + 0.01f);
+	}
+
+	static MovieTexture Movie(MyController controller)
+	{
+		return (MovieTexture)controller.GetComponent<GUITexture>().texture;
+	}
+
+	[Fact]
+	public void TheVideoFrameShowsOnePreviewPerVideoInItsLaidOutRect()
+	{
+		MyController controller = OpenVideoFrame();
+
+		Assert.Same(StateManager.stateVideoPlayer, State(controller));
+		AssertNear(controller.model.display.listVideoRect[0], Preview("startup_preview").Rect);
+		AssertNear(controller.model.display.listVideoRect[1], Preview("shutdown_preview").Rect);
+		Assert.True(Preview("shutdown_preview").Rect.y > Preview("startup_preview").Rect.yMax);
+	}
+
+	[Fact]
+	public void ASingleVideoGetsOneLargePreview()
+	{
+		string second = "        <content id=\"1\" type=\"Video\" lang=\"eng\" resource=\"shutdown_movie\" designation=\"Vid2\" publicName=\"Shutdown sequence\" />\n";
+		string secondPreview = "        <content id=\"1\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n";
+		string resources = EditedManual(second + "        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"startup_preview\" />\n" + secondPreview,
+			"        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"startup_preview\" />\n");
+		MyController controller = OpenVideoFrame(resources);
+
+		AssertNear(controller.model.display.dynButtonMiddleHDRect, Preview("startup_preview").Rect);
+		Assert.Null(Preview("shutdown_preview"));
+	}
+
+	[Fact]
+	public void APreviewPlaysItsMovieAndPlayPauseStopActOnIt()
+	{
+		MyController controller = OpenVideoFrame();
+
+		Viewer.Click(Preview("shutdown_preview"));
+		Assert.Equal("shutdown_movie", Movie(controller).name);
+		Assert.True(Movie(controller).isPlaying);
+		Assert.True(controller.GetComponent<AudioSource>().isPlaying);
+		Assert.Null(Preview("startup_preview"));
+
+		Viewer.Click(Control("pause-icon"));
+		Assert.False(Movie(controller).isPlaying);
+		Assert.False(controller.GetComponent<AudioSource>().isPlaying);
+
+		Viewer.Click(Control("play-icon"));
+		Assert.True(Movie(controller).isPlaying);
+
+		Viewer.Click(Control("stop-icon"));
+		Assert.False(Movie(controller).isPlaying);
+		Assert.NotNull(Control("play-icon"));
+		Assert.Null(Control("stop-icon"));
+	}
+
+	[Fact]
+	public void TheMovieStopsAtItsEndAndTheMenuButtonReturnsToThePreviews()
+	{
+		MyController controller = OpenVideoFrame();
+
+		Viewer.Click(Preview("startup_preview"));
+		MovieTexture movie = Movie(controller);
+		Player.Frames((int)(movie.duration * 30) + 5);
+		Assert.False(movie.isPlaying);
+		Assert.NotNull(Control("play-icon"));
+		Assert.Null(Control("stop-icon"));
+
+		Viewer.Click(Control("menu-icon"));
+		Assert.Null(controller.GetComponent<GUITexture>().texture);
+		Assert.NotNull(Preview("startup_preview"));
+		Assert.NotNull(Preview("shutdown_preview"));
+	}
+
+	[Fact]
+	public void OpeningThePieMenuPausesTheVideo()
+	{
+		MyController controller = OpenVideoFrame();
+		Viewer.Click(Preview("startup_preview"));
+
+		Viewer.Run("click 700 650 middle");
+		Assert.True(controller.model.pieMenu.main.isOpen);
+		Assert.False(Movie(controller).isPlaying);
+		Assert.False(controller.GetComponent<AudioSource>().isPlaying);
+		Assert.Null(Control("pause-icon"));
+
+		Viewer.Run("click 700 650 middle");
+		Assert.False(controller.model.pieMenu.main.isOpen);
+		Assert.False(Movie(controller).isPlaying);
+		Assert.NotNull(Control("play-icon"));
+	}
+
+	[Fact]
+	public void VideosWithoutAsManyPreviewsShowNoPreviewAndNoError()
+	{
+		string resources = EditedManual("        <content id=\"1\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n", "");
+		StringWriter console = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(console);
+		try {
+			MyController controller = OpenVideoFrame(resources);
+
+			Assert.Same(StateManager.stateVideoPlayer, State(controller));
+			Assert.Null(Preview("startup_preview"));
+			Assert.Empty(Viewer.Screen.Where(c => c.Kind == "Button" && c.Texture != null));
+		}
+		finally {
+			Console.SetOut(stdout);
+		}
+		Assert.DoesNotContain("Exception", console.ToString());
+	}
+}
