@@ -158,6 +158,8 @@ public class PieMenuTests
 		Transform target = model.scene.objects.target.transform;
 		Viewer.Click(Viewer.Find(c => c.Style == "legend-switch-visible-off"));
 		Assert.True(model.legend.listParts[0].isHidden);
+		Viewer.Click(Viewer.Find(c => c.Style == "legend-switch-highlight-off"));
+		Assert.True(model.legend.listParts[0].isObjectHighlight);
 		Viewer.Run("drag 500 400 600 400");
 		Quaternion saved = target.rotation;
 
@@ -172,6 +174,8 @@ public class PieMenuTests
 		MiddleClick();
 		Viewer.Click(Viewer.Find(c => c.Style == "legend-switch-visible-on"));
 		Assert.False(model.legend.listParts[0].isHidden);
+		Viewer.Click(Viewer.Find(c => c.Style == "legend-switch-highlight-on"));
+		Assert.False(model.legend.listParts[0].isObjectHighlight);
 		Viewer.Run("drag 500 400 500 300");
 		Assert.True(!Same(saved, target.rotation));
 
@@ -180,6 +184,7 @@ public class PieMenuTests
 		Choose("Preset #0");
 		Assert.True(Same(saved, target.rotation));
 		Assert.True(model.legend.listParts[0].isHidden);
+		Assert.True(model.legend.listParts[0].isObjectHighlight);
 
 		Choose("Delete");
 		Assert.Null(Viewer.Button("Preset #0"));

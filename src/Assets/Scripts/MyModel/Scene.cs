@@ -184,6 +184,10 @@ public partial class MyModel
                         model.legend.hidePartObject( Legend.HighlightMode.One, part.objectName );
                     else
                         model.legend.unhidePartObject( Legend.HighlightMode.One, part.objectName );
+                    if ( part.isObjectHighlight )
+                        model.legend.highlightPartObject( Legend.HighlightMode.One, part.objectName );
+                    else
+                        model.legend.unhighlightPartObject( Legend.HighlightMode.One, part.objectName );
                 }
             }
 

@@ -25,7 +25,7 @@ partial class MyModel
                         break;
                         
                     case HighlightMode.One:
-                        if (part.label == label && part.isObjectHighlight)
+                        if ((part.label == label || part.objectName == label) && part.isObjectHighlight)
                         {
                             unhighlightPartObject(part);
                         }

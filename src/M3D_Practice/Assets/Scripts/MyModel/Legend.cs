@@ -155,7 +155,7 @@ public partial class MyModel {
                                         if (part.isObjectHighlight) unhighlightPartObject(part);
                                         break;
                                 case HighlightMode.One:
-                                        if (part.label == label && !part.isObjectHighlight) {
+                                        if ((part.label == label || part.objectName == label) && !part.isObjectHighlight) {
                                                 highlightPartObject(part);
                                         }
                                         break;
