@@ -175,9 +175,7 @@ public static class Player
 			Frames(1);
 			break;
 		case "screen":
-			foreach (ScreenRecord.Control control in ScreenRecord.LastFrame) {
-				output.WriteLine(control.ToString());
-			}
+			output.Write(ScreenRecord.Dump());
 			break;
 		case "quit":
 			return false;

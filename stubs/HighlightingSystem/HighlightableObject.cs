@@ -3,13 +3,12 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps whether its object is lit and in which colour (nothing is rendered).
-/// IsOn, LitColor and ReinitCount are stand-in-only read-outs.
+/// IsOn and LitColor are stand-in-only read-outs.
 /// </summary>
 public class HighlightableObject : MonoBehaviour
 {
     public bool IsOn { get; private set; }
     public Color LitColor { get; private set; }
-    public int ReinitCount { get; private set; }
 
     /// <summary>Lights the object constantly in the given colour.</summary>
     public void ConstantOn(Color color)
@@ -25,9 +24,8 @@ public class HighlightableObject : MonoBehaviour
         Destroy(this);
     }
 
-    /// <summary>Picks the renderer's materials up again after they were swapped (counted only).</summary>
+    /// <summary>Picks the renderer's materials up again after they were swapped (nothing to do here).</summary>
     public void ReinitMaterials()
     {
-        ReinitCount++;
     }
 }

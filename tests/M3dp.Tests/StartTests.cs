@@ -21,8 +21,11 @@ public class StartTests
 	[Fact]
 	public void InitFailsWhenNoManualIsThere()
 	{
-		Player.Setup(Viewer.NewDataFolder(), Viewer.NewDataFolder());
-		Assert.False(new MyModel.M3DP().init("Manual/none"));
+		Player.Setup(null, Viewer.NewDataFolder());
+		UnityEngine.Resources.Roots.Clear();
+		UnityEngine.Resources.Roots.Add(Viewer.NewDataFolder());
+
+		Assert.False(new MyModel.M3DP().init("Manual/manual"));
 	}
 
 	[Fact]
