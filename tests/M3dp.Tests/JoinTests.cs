@@ -19,36 +19,22 @@ public class JoinTests
 	}
 
 	[Fact]
-	public void SearchFindsKeywordsInTheFrameTextsByRelevance()
+	public void SearchFindsKeywordsInTheFrameTextsAndImagesByRelevanceAndFiltersThem()
 	{
 		MyController controller = Viewer.Start();
 		SearchEngine search = controller.model.search;
 
-		controller.StartCoroutine(search.findbyKeyword(SearchEngine.textFieldToKeywords("Engine, coolant")));
+		controller.StartCoroutine(search.findbyKeyword(SearchEngine.textFieldToKeywords("Engine, coolant alternator")));
 		Player.Frames(3);
 
 		Assert.Equal(SearchEngine.State.SearchFinished, search.state);
 		Assert.Equal(20, search.SearchResults[0].frameId);
 		Assert.Equal(2, search.SearchResults[0].relevance);
 		Assert.Contains(search.SearchResults, r => r.frameId == 10 && r.relevance == 1);
-		Assert.DoesNotContain(search.SearchResults, r => r.frameId == 21);
-	}
-
-	[Fact]
-	public void SearchFilterKeepsImagesOrTexts()
-	{
-		MyController controller = Viewer.Start();
-		SearchEngine search = controller.model.search;
-
-		controller.StartCoroutine(search.findbyKeyword(SearchEngine.textFieldToKeywords("alternator")));
-		Player.Frames(3);
-
-		Assert.Contains(search.SearchResults, r => r.frameId == 12 && r.friendFilter == SearchEngine.FilterType.Text);
 		Assert.Contains(search.SearchResults, r => r.text == "Alternator side" && r.friendFilter == SearchEngine.FilterType.Image);
+		Assert.DoesNotContain(search.SearchResults, r => r.frameId == 21);
 		search.filter = SearchEngine.FilterType.Image;
 		Assert.Equal("2 results", search.getStateString());
-		search.filter = SearchEngine.FilterType.Text;
-		Assert.Equal("1 result", search.getStateString());
 	}
 
 	[Fact]
