@@ -291,13 +291,7 @@ public class MyController : MonoBehaviour {
 
     private void onFullscreenMode(MyModel.Display.FullscreenRequest request) {
         request.mode = MyModel.Display.FullscreenRequest.Mode.In;
-        request.current = request.inRect;
-        if (request.containsList()) {
-            request.onUpdateList(request);
-        }
-        else {
-            request.component.onGoToFullscreen(_model, request);
-        }
+        onTweenDisplayUpdate(request.inRect, request);
 
         bool wasTextFullscreen = _model.display.isComponentFullscreen(_view.marketDataView);
         _model.display.setIsComponentFullscreen(request.component, true);
@@ -316,13 +310,7 @@ public class MyController : MonoBehaviour {
 
     private void onUnfullscreenMode(MyModel.Display.FullscreenRequest request) {
         request.mode = MyModel.Display.FullscreenRequest.Mode.Out;
-        request.current = request.outRect;
-        if (request.containsList()) {
-            request.onUpdateList(request);
-        }
-        else {
-            request.component.onGoToUnfullscreen(_model, request);
-        }
+        onTweenDisplayUpdate(request.outRect, request);
 
         bool wasTextFullscreen = _model.display.isComponentFullscreen(_view.marketDataView);
         _model.display.setIsComponentFullscreen(request.component, false);
