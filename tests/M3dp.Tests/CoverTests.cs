@@ -1,23 +1,11 @@
 using System;
-using System.Globalization;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Issue 5: the cover, its chapter carousel, and restoring the last session (MarketUtil sample).
 public class CoverTests
 {
-
-	static int Frame(MyController controller)
-	{
-		return controller.model.m3dp.getCurrentFrame().id;
-	}
-
-	static void Drag(float x1, float y1, float x2, float y2)
-	{
-		Viewer.Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", x1, y1, x2, y2));
-	}
 
 	// A first session that reads chapter 2 up to its second page, then quits.
 	static string DataWithHistory()
@@ -37,7 +25,7 @@ public class CoverTests
 
 		Viewer.Click(Viewer.Find(c => c.Texture == "chapter2_thumb"));
 
-		Assert.Equal(20, Frame(controller));
+		Assert.Equal(20, Viewer.FrameId(controller));
 		Assert.True(Viewer.Shows("Coolant"));
 		Assert.Null(Viewer.Find(c => c.Texture == "cover_background"));
 	}
@@ -49,7 +37,7 @@ public class CoverTests
 
 		Viewer.Click(Viewer.Find(c => c.Kind == "Button" && c.Style == "empty-style"));
 
-		Assert.Equal(10, Frame(controller));
+		Assert.Equal(10, Viewer.FrameId(controller));
 		Assert.True(Viewer.Shows("Diesel engine"));
 	}
 
@@ -59,11 +47,11 @@ public class CoverTests
 		MyController controller = Viewer.Start();
 		Rect top = controller.model.display.coverTopRect;
 
-		Drag(top.width * 0.3f, top.height / 2, top.width * 0.7f, top.height / 2);
-		Assert.Equal(1, Frame(controller));
-		Drag(top.width * 0.7f, top.height / 2, top.width * 0.3f, top.height / 2);
+		Viewer.Drag(top.width * 0.3f, top.height / 2, top.width * 0.7f, top.height / 2);
+		Assert.Equal(1, Viewer.FrameId(controller));
+		Viewer.Drag(top.width * 0.7f, top.height / 2, top.width * 0.3f, top.height / 2);
 
-		Assert.Equal(10, Frame(controller));
+		Assert.Equal(10, Viewer.FrameId(controller));
 		Assert.True(Viewer.Shows("Diesel engine"));
 	}
 
@@ -85,7 +73,7 @@ public class CoverTests
 
 		Viewer.Click(Viewer.Button("Yes"));
 
-		Assert.Equal(21, Frame(controller));
+		Assert.Equal(21, Viewer.FrameId(controller));
 		Assert.True(Viewer.Shows("Oil filter"));
 	}
 
@@ -95,14 +83,14 @@ public class CoverTests
 		MyController controller = Viewer.Start(null, DataWithHistory());
 
 		Viewer.DismissRestore();
-		Assert.Equal(1, Frame(controller));
+		Assert.Equal(1, Viewer.FrameId(controller));
 		Assert.NotNull(Viewer.Find(c => c.Texture == "cover_background"));
 
 		controller.model.alert.display("Another alert", false, "Ok", null);
 		Player.Frames(1);
 		Viewer.Click(Viewer.Button("Ok"));
 
-		Assert.Equal(1, Frame(controller));
+		Assert.Equal(1, Viewer.FrameId(controller));
 	}
 
 	[Theory]
@@ -126,7 +114,7 @@ public class CoverTests
 			Console.SetOut(console);
 		}
 
-		Assert.Equal(1, Frame(controller));
+		Assert.Equal(1, Viewer.FrameId(controller));
 		Assert.NotNull(Viewer.Find(c => c.Texture == "cover_background"));
 		Assert.DoesNotContain("Exception", output.ToString());
 		Assert.DoesNotContain("Error", output.ToString());

@@ -7,20 +7,6 @@ using Xunit;
 // Issue 9: moving through the harbour environment (frame 14, Prefab/Harbour_Env) with the boat and fly controllers.
 public class EnvironmentTests
 {
-	// The sample's Environnement frame, reached as a user does: No to the restore alert, chapter 1, then next four times.
-	static MyModel OpenHarbour()
-	{
-		MyController controller = Viewer.Start();
-		Viewer.DismissRestore();
-		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
-		for (int i = 0; i < 4; i++) {
-			Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
-		}
-		Player.Frames(10);
-		Assert.Equal(14, controller.model.m3dp.getCurrentFrame().id);
-		return controller.model;
-	}
-
 	static void Run(string format, params object[] args)
 	{
 		Viewer.Run(string.Format(CultureInfo.InvariantCulture, format, args));
@@ -53,7 +39,7 @@ public class EnvironmentTests
 	[Fact]
 	public void HarbourGivesItsSkyboxToTheCameraAndItsBoatToTheControllerManager()
 	{
-		MyModel model = OpenHarbour();
+		MyModel model = Viewer.OpenPage(14).model;
 
 		Assert.Same(StateManager.stateEnv, ((StateManager)typeof(MyController).GetField("_stateManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(model.controller)).state);
 		Skybox sky = model.scene.mainCamera.GetComponent<Skybox>();
@@ -71,7 +57,7 @@ public class EnvironmentTests
 	[Fact]
 	public void HoldingOnTheWaterSteersTheBoatTowardThePoint()
 	{
-		MyModel model = OpenHarbour();
+		MyModel model = Viewer.OpenPage(14).model;
 		Transform boat = model.scene.cameras.stickedGameObject.transform;
 		Vector3 point = WaterUnder(model, 350, 400);
 		float before = Vector3.Distance(boat.position, point);
@@ -85,7 +71,7 @@ public class EnvironmentTests
 	[Fact]
 	public void DraggingOnTheWaterSteersTheBoat()
 	{
-		MyModel model = OpenHarbour();
+		MyModel model = Viewer.OpenPage(14).model;
 		Vector3 start = Camera(model);
 
 		Viewer.Run("drag 300 500 340 500");
@@ -96,7 +82,7 @@ public class EnvironmentTests
 	[Fact]
 	public void RightDragLooksAroundWithoutMoving()
 	{
-		MyModel model = OpenHarbour();
+		MyModel model = Viewer.OpenPage(14).model;
 		Vector3 start = Camera(model);
 
 		Viewer.Run("drag 300 300 400 300 right");
@@ -136,7 +122,7 @@ public class EnvironmentTests
 	[Fact]
 	public void NextFixedAndNextFollowingMoveTheCameraThroughTheViewpoints()
 	{
-		MyModel model = OpenHarbour();
+		MyModel model = Viewer.OpenPage(14).model;
 
 		Viewer.Click(Viewer.Button("Next fixed"));
 		Near(GameObject.Find("Boat_BridgeView").transform.position, Camera(model));
@@ -150,7 +136,7 @@ public class EnvironmentTests
 	[Fact]
 	public void AutoForwardMovesTheBoatUntilStopped()
 	{
-		MyModel model = OpenHarbour();
+		MyModel model = Viewer.OpenPage(14).model;
 		Vector3 start = Camera(model);
 
 		Viewer.Click(Viewer.Button("AutoForward"));
@@ -168,7 +154,7 @@ public class EnvironmentTests
 	[Fact]
 	public void TappingTheLighthouseStartsItsActivator()
 	{
-		MyModel model = OpenHarbour();
+		MyModel model = Viewer.OpenPage(14).model;
 		GameObject lighthouse = GameObject.Find("Lighthouse");
 		Assert.Equal("lamp_off", lighthouse.renderer.material.mainTexture.name);
 		Vector2 p = OnScreen(model, lighthouse.transform.position);

@@ -5,20 +5,6 @@ using Xunit;
 // Issue 10: the image carousel of the sample's Image frame (frame 12, Default renderer).
 public class ImageCarouselTests
 {
-	// Frame 12, reached as a user does: No to the restore alert, chapter 1, then next twice.
-	static MyModel OpenImagePage()
-	{
-		MyController controller = Viewer.Start();
-		Viewer.DismissRestore();
-		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
-		for (int i = 0; i < 2; i++) {
-			Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
-		}
-		Player.Frames(10);
-		Assert.Equal(12, controller.model.m3dp.getCurrentFrame().id);
-		return controller.model;
-	}
-
 	static ScreenRecord.Control Image(string name)
 	{
 		return Viewer.Find(c => c.Kind == "Texture" && c.Texture == name);
@@ -27,7 +13,7 @@ public class ImageCarouselTests
 	[Fact]
 	public void ImagePageFillsTheCarouselInIdOrderAndFitsThePortraitInTheTopRect()
 	{
-		MyModel model = OpenImagePage();
+		MyModel model = Viewer.OpenPage(12).model;
 		ImageCoverFlow flow = model.coverFlow.coverFlow;
 
 		Assert.Same(model.scene.objects.target.GetComponent<ImageCoverFlow>(), flow);
@@ -46,7 +32,7 @@ public class ImageCarouselTests
 	[Fact]
 	public void EveryFiveSecondsTheCarouselStepsAndWrapsAround()
 	{
-		MyModel model = OpenImagePage();
+		MyModel model = Viewer.OpenPage(12).model;
 
 		Player.Frames(150);
 		ScreenRecord.Control landscape = Image("alternator_landscape");
@@ -61,7 +47,7 @@ public class ImageCarouselTests
 	[Fact]
 	public void FullscreenThreeDAreaShowsTheAddonImage()
 	{
-		OpenImagePage();
+		Viewer.OpenPage(12);
 
 		Viewer.Click(Viewer.Find(c => c.Style == "dyn-toggle-fullscreen-off"));
 		Player.Frames(30);
@@ -73,7 +59,7 @@ public class ImageCarouselTests
 	[Fact]
 	public void LanguageSwitchReloadsTheCarouselForTheNewLanguage()
 	{
-		MyModel model = OpenImagePage();
+		MyModel model = Viewer.OpenPage(12).model;
 		Player.Frames(150);
 		Assert.Equal("alternator_landscape", model.coverFlow.coverFlow.getCurrentTexture().name);
 

@@ -1,21 +1,15 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class JoinTests
 {
-	static StateManager States(MyController controller)
-	{
-		return (StateManager)typeof(MyController).GetField("_stateManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller);
-	}
-
 	[Fact]
 	public void MyControllerEntersTheCoverStateThroughTheStateManager()
 	{
 		MyController controller = Viewer.Start();
 
-		Assert.Same(StateManager.stateCover, States(controller).state);
-		Assert.Same(StateManager.stateCover, States(controller).pendingState);
+		Assert.Same(StateManager.stateCover, Viewer.States(controller).state);
+		Assert.Same(StateManager.stateCover, Viewer.States(controller).pendingState);
 	}
 
 	[Fact]

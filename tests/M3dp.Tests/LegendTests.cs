@@ -7,16 +7,6 @@ using Xunit;
 // Issue 8: the legend of a labelled model on the MarketUtil sample's Legend frame (frame 11, Engine_Legend).
 public class LegendTests
 {
-	static MyController OpenLegendFrame(string resources = null)
-	{
-		MyController controller = Viewer.Start(resources);
-		Viewer.DismissRestore();
-		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
-		Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
-		Assert.Equal(11, controller.model.m3dp.getCurrentFrame().id);
-		return controller;
-	}
-
 	static void OpenLegend()
 	{
 		Viewer.Click(Viewer.Find(c => c.Style == "legend-toggle-open"));
@@ -38,7 +28,7 @@ public class LegendTests
 	[Fact]
 	public void LegendHasOneRowPerPartLabelledInTheLanguageAndLinkedToItsObjects()
 	{
-		MyController controller = OpenLegendFrame();
+		MyController controller = Viewer.OpenPage(11);
 		MyModel.Legend legend = controller.model.legend;
 
 		Assert.Equal(new[] { "Cylinder head", "Crank case" }, legend.listParts.Select(p => p.label));
@@ -55,7 +45,7 @@ public class LegendTests
 	[Fact]
 	public void LegendFrameShowsItsOwnText()
 	{
-		OpenLegendFrame();
+		Viewer.OpenPage(11);
 
 		Assert.True(Viewer.Shows("Open the legend to hide or highlight"));
 		Assert.False(Viewer.Shows("Drag to rotate"));
@@ -64,7 +54,7 @@ public class LegendTests
 	[Fact]
 	public void RowSwitchesHideAndHighlightThePartObjects()
 	{
-		OpenLegendFrame();
+		Viewer.OpenPage(11);
 		OpenLegend();
 
 		Viewer.Click(RowControl("Cylinder head", "legend-switch-visible-off"));
@@ -85,7 +75,7 @@ public class LegendTests
 	[Fact]
 	public void NextButtonOpensTheHotspotViewAndItsStripSwitchesPart()
 	{
-		OpenLegendFrame();
+		Viewer.OpenPage(11);
 		OpenLegend();
 
 		Viewer.Click(RowControl("Cylinder head", "legend-button-next"));
@@ -103,7 +93,7 @@ public class LegendTests
 	[Fact]
 	public void HotspotBackReturnsToTheLegendAndCloseClosesBoth()
 	{
-		MyController controller = OpenLegendFrame();
+		MyController controller = Viewer.OpenPage(11);
 		OpenLegend();
 		Viewer.Click(RowControl("Crank case", "legend-button-next"));
 
@@ -122,7 +112,7 @@ public class LegendTests
 	[Fact]
 	public void LongPressOnAPartIsolatesIt()
 	{
-		MyController controller = OpenLegendFrame();
+		MyController controller = Viewer.OpenPage(11);
 		Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find("Cylinder_Head").transform.position);
 
 		Viewer.Run(string.Format(CultureInfo.InvariantCulture, "hold {0} {1} 2", p.x, Screen.height - p.y));
@@ -142,7 +132,7 @@ public class LegendTests
 			"<part entitle=\"Flywheel\"><parts><part entitle=\"Flywheel_Disc\" /></parts><titles><title lang=\"eng\">Flywheel</title></titles></part>");
 		Directory.CreateDirectory(Path.Combine(root, "Manual"));
 		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), manual);
-		OpenLegendFrame(root);
+		Viewer.OpenPage(11, root);
 		OpenLegend();
 
 		Assert.NotNull(Viewer.Find(c => c.Text == "Flywheel" && c.Style == "legend-item"));

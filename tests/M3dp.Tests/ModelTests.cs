@@ -6,21 +6,6 @@ using Xunit;
 // variants and the trigger.
 public class ModelTests
 {
-	static MyController OpenRotateFrame()
-	{
-		MyController controller = Viewer.Start();
-		Viewer.DismissRestore();
-		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
-		Player.Frames(Player.SettleFrames);
-		Assert.Equal(10, controller.model.m3dp.getCurrentFrame().id);
-		return controller;
-	}
-
-	static void Drag(float x1, float y1, float x2, float y2, string button = "left")
-	{
-		Viewer.Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3} {4}", x1, y1, x2, y2, button));
-	}
-
 	static ScreenRecord.Control At(Rect rect)
 	{
 		return Viewer.Find(c => c.Kind == "Button" && Mathf.Abs(c.Rect.x - rect.x) < 0.5f && Mathf.Abs(c.Rect.y - rect.y) < 0.5f);
@@ -34,7 +19,7 @@ public class ModelTests
 	[Fact]
 	public void RotateFrameLoadsItsModelAsTheObservedTargetInItsStartViewOverTheBackground()
 	{
-		MyModel.Scene scene = OpenRotateFrame().model.scene;
+		MyModel.Scene scene = Viewer.OpenPage(10).model.scene;
 
 		GameObject target = scene.objects.target;
 		Assert.Equal("Engine_Rotate(Clone)", target.name);
@@ -46,16 +31,16 @@ public class ModelTests
 	[Fact]
 	public void DragRotatesTheTargetRightDragPansItAndTheWheelZooms()
 	{
-		MyController controller = OpenRotateFrame();
+		MyController controller = Viewer.OpenPage(10);
 		MyModel.Scene scene = controller.model.scene;
 		Transform target = scene.objects.target.transform, box = scene.objects.targetBox.transform;
 
 		Quaternion before = target.rotation;
-		Drag(300, 300, 400, 300);
+		Viewer.Drag(300, 300, 400, 300);
 		Assert.False(Same(before, target.rotation));
 		Assert.Equal(Vector3.zero, box.position);
 
-		Drag(300, 300, 400, 300, "right");
+		Viewer.Drag(300, 300, 400, 300, "right");
 		Assert.True(box.position.x > 0.1f);
 
 		float z = box.position.z;
@@ -69,7 +54,7 @@ public class ModelTests
 	[Fact]
 	public void DragDoesNotTurnTowardsASideWhereTheCameraCannotMove()
 	{
-		MyController controller = OpenRotateFrame();
+		MyController controller = Viewer.OpenPage(10);
 		Transform camera = controller.model.scene.mainCamera.transform, target = controller.model.scene.objects.target.transform;
 		GameObject wall = new GameObject("Wall");
 		wall.tag = "CameraConstraint";
@@ -77,16 +62,16 @@ public class ModelTests
 		wall.transform.position = camera.position + Vector3.left;
 
 		Quaternion before = target.rotation;
-		Drag(300, 300, 400, 300);
+		Viewer.Drag(300, 300, 400, 300);
 		Assert.True(Same(before, target.rotation));
-		Drag(400, 300, 300, 300);
+		Viewer.Drag(400, 300, 300, 300);
 		Assert.False(Same(before, target.rotation));
 	}
 
 	[Fact]
 	public void ViewpointButtonsApplyTheFixedViewAndResetToTheStartView()
 	{
-		MyController controller = OpenRotateFrame();
+		MyController controller = Viewer.OpenPage(10);
 		MyModel.Scene scene = controller.model.scene;
 		Transform box = scene.objects.targetBox.transform;
 
@@ -103,7 +88,7 @@ public class ModelTests
 	[Fact]
 	public void AnimationPlayerPlaysPausesAndStopsTheModelsAnimation()
 	{
-		MyController controller = OpenRotateFrame();
+		MyController controller = Viewer.OpenPage(10);
 		Animation animation = controller.model.scene.objects.target.animation;
 		AnimationState state = null;
 		foreach (AnimationState s in animation) { state = s; }
@@ -127,7 +112,7 @@ public class ModelTests
 	[Fact]
 	public void SceneSwitchListsTheVariantsAndKeepsOnlyTheChosenOneActive()
 	{
-		MyController controller = OpenRotateFrame();
+		MyController controller = Viewer.OpenPage(10);
 		GameObject diesel = controller.model.scene.target.listSwitch.Find(g => g.name == "Engine_Diesel");
 		GameObject electric = controller.model.scene.target.listSwitch.Find(g => g.name == "Engine_Electric");
 		Assert.True(diesel.active);
@@ -143,7 +128,7 @@ public class ModelTests
 	[Fact]
 	public void TriggerStartsTheScreenWhichChangesItsTextureEverySecond()
 	{
-		MyController controller = OpenRotateFrame();
+		MyController controller = Viewer.OpenPage(10);
 		Renderer screen = GameObject.Find("Diesel_Screen").renderer;
 		Assert.Equal("screen_off", screen.material.mainTexture.name);
 		ScreenRecord.Control trigger = Viewer.Button(Internationalisation.get("trigger.start_uc"));

@@ -8,22 +8,9 @@ using Xunit;
 // sound items.
 public class PieMenuTests
 {
-	static MyController OpenRotateFrame(string data = null)
-	{
-		MyController controller = Viewer.Start(null, data);
-		Viewer.DismissRestore();
-		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
-		Player.Frames(Player.SettleFrames);
-		Assert.Equal(10, controller.model.m3dp.getCurrentFrame().id);
-		return controller;
-	}
-
 	static MyController OpenLegendFrame()
 	{
-		MyController controller = OpenRotateFrame();
-		Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
-		Player.Frames(Player.SettleFrames);
-		Assert.Equal(11, controller.model.m3dp.getCurrentFrame().id);
+		MyController controller = Viewer.OpenPage(11);
 		Viewer.Click(Viewer.Find(c => c.Style == "legend-toggle-open"));
 		return controller;
 	}
@@ -59,7 +46,7 @@ public class PieMenuTests
 	[Fact]
 	public void MiddleClickOpensTheMainPieMenuAnItemExpandsAndMiddleClickOrTheCentreCloseIt()
 	{
-		PieMenu main = OpenRotateFrame().model.pieMenu.main;
+		PieMenu main = Viewer.OpenPage(10).model.pieMenu.main;
 
 		MiddleClick();
 		Assert.True(main.isOpen);
@@ -127,7 +114,7 @@ public class PieMenuTests
 		string data = Viewer.NewDataFolder(), shared = MySettings.XmlFile;
 		MySettings.XmlFile = Path.Combine(data, "settings.xml");
 		try {
-			MyModel model = OpenRotateFrame(data).model;
+			MyModel model = Viewer.OpenPage(10, null, data).model;
 			MiddleClick();
 			Choose("Settings");
 
@@ -194,7 +181,7 @@ public class PieMenuTests
 	[Fact]
 	public void MuteSwitchPausesTheSoundAndTheVolumeSliderSetsIt()
 	{
-		OpenRotateFrame();
+		Viewer.OpenPage(10);
 		AudioListener.pause = false;
 		MiddleClick();
 		Choose("Audio");

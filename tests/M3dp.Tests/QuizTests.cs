@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,29 +7,6 @@ using Xunit;
 // frame 15 (Breaker_Rotate: actions 1 and 2 clear the fault, 3 does not).
 public class QuizTests
 {
-	// From the cover, opens chapter 1 and pages with the data column's next button up to the frame.
-	static MyController Open(int frameId, string resources = null)
-	{
-		MyController controller = Viewer.Start(resources);
-		Viewer.DismissRestore();
-		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
-		while (controller.model.m3dp.getCurrentFrame().id != frameId) {
-			Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
-		}
-		Player.Frames(Player.SettleFrames);
-		return controller;
-	}
-
-	static IState State(MyController controller)
-	{
-		return ((StateManager)typeof(MyController).GetField("_stateManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller)).state;
-	}
-
-	static ScreenRecord.Control Styled(string style)
-	{
-		return Viewer.Find(c => c.Kind == "Button" && c.Style == style);
-	}
-
 	static string Progress()
 	{
 		return Viewer.Find(c => c.Style == "qcm-progress-label").Text;
@@ -38,14 +14,14 @@ public class QuizTests
 
 	static void Answer(string text)
 	{
-		Viewer.Click(Styled("pie-menu-qcm-button"));
+		Viewer.Click(Viewer.Styled("pie-menu-qcm-button"));
 		Viewer.Click(Viewer.Button(text));
 		Player.Frames(Player.SettleFrames);
 	}
 
 	static void Repair(string category, string action)
 	{
-		Viewer.Click(Styled("pie-menu-repair-button"));
+		Viewer.Click(Viewer.Styled("pie-menu-repair-button"));
 		Viewer.Click(Viewer.Button(category));
 		Viewer.Click(Viewer.Button(action));
 	}
@@ -53,13 +29,13 @@ public class QuizTests
 	[Fact]
 	public void TheQuizFrameLoadsTheFirstQuestionsContentAndItsAnswerPie()
 	{
-		MyController controller = Open(16);
+		MyController controller = Viewer.OpenPage(16);
 
 		Assert.Equal(30, controller.model.qcm.currentContent.id);
-		Assert.Same(StateManager.stateRotate, State(controller));
+		Assert.Same(StateManager.stateRotate, Viewer.States(controller).state);
 		Assert.Equal("1 / 2", Progress());
 
-		Viewer.Click(Styled("pie-menu-qcm-button"));
+		Viewer.Click(Viewer.Styled("pie-menu-qcm-button"));
 		Assert.True(controller.model.pieMenu.answer.isOpen);
 		Assert.NotNull(Viewer.Button("Answers"));
 		Assert.NotNull(Viewer.Button("Open the breaker"));
@@ -70,11 +46,11 @@ public class QuizTests
 	[Fact]
 	public void AnswersAreCountedAndContinueLeavesTheQuiz()
 	{
-		MyController controller = Open(16);
+		MyController controller = Viewer.OpenPage(16);
 
 		Answer("Open the breaker");
 		Assert.Equal(31, controller.model.qcm.currentContent.id);
-		Assert.Same(StateManager.stateImagePannel, State(controller));
+		Assert.Same(StateManager.stateImagePannel, Viewer.States(controller).state);
 		Assert.Equal("2 / 2", Progress());
 
 		Answer("Low pressure");
@@ -83,13 +59,13 @@ public class QuizTests
 		Viewer.Click(Viewer.Button("Continue"));
 		Player.Frames(Player.SettleFrames);
 		Assert.Equal(1, controller.model.m3dp.getCurrentFrame().id);
-		Assert.Same(StateManager.stateCover, State(controller));
+		Assert.Same(StateManager.stateCover, Viewer.States(controller).state);
 	}
 
 	[Fact]
 	public void RestartTakesTheQuizAgainFromTheFirstQuestion()
 	{
-		MyController controller = Open(16);
+		MyController controller = Viewer.OpenPage(16);
 		Answer("Open the breaker");
 		Answer("Normal pressure");
 		Assert.True(Viewer.Shows("Score: 2 / 2"));
@@ -99,7 +75,7 @@ public class QuizTests
 
 		Assert.Equal(16, controller.model.m3dp.getCurrentFrame().id);
 		Assert.Equal(0, controller.model.qcm.goodAnswerCount);
-		Assert.Same(StateManager.stateRotate, State(controller));
+		Assert.Same(StateManager.stateRotate, Viewer.States(controller).state);
 		Assert.Equal("1 / 2", Progress());
 		Answer("Restart the engine");
 		Assert.Equal(31, controller.model.qcm.currentContent.id);
@@ -108,9 +84,9 @@ public class QuizTests
 	[Fact]
 	public void TheRepairPieListsTheActionsByCategoryAndTheRightOnesClearTheFault()
 	{
-		MyController controller = Open(15);
+		MyController controller = Viewer.OpenPage(15);
 
-		Viewer.Click(Styled("pie-menu-repair-button"));
+		Viewer.Click(Viewer.Styled("pie-menu-repair-button"));
 		Assert.True(controller.model.pieMenu.action.isOpen);
 		Assert.NotNull(Viewer.Button("Checks"));
 		Viewer.Click(Viewer.Button("Breaker"));
@@ -127,7 +103,7 @@ public class QuizTests
 	[Fact]
 	public void AUselessActionOffersRetryWhichReopensThePieAndObserve()
 	{
-		MyController controller = Open(15);
+		MyController controller = Viewer.OpenPage(15);
 
 		Repair("Checks", "Test the lamp");
 		Assert.True(Viewer.Shows("This action does not clear the fault."));
@@ -144,14 +120,14 @@ public class QuizTests
 	[Fact]
 	public void TheRepairButtonLeavesWithTheFrameThatHasActions()
 	{
-		MyController controller = Open(15);
+		MyController controller = Viewer.OpenPage(15);
 
-		Viewer.Click(Styled("search-back-button"));
+		Viewer.Click(Viewer.Styled("search-back-button"));
 		Player.Frames(Player.SettleFrames);
 
 		Assert.Equal(14, controller.model.m3dp.getCurrentFrame().id);
 		Assert.Equal(0, controller.model.scene.action.count);
-		Assert.Null(Styled("pie-menu-repair-button"));
+		Assert.Null(Viewer.Styled("pie-menu-repair-button"));
 	}
 
 	[Fact]
@@ -165,12 +141,12 @@ public class QuizTests
 		TextWriter stdout = Console.Out;
 		Console.SetOut(console);
 		try {
-			MyController controller = Open(16, root);
+			MyController controller = Viewer.OpenPage(16, root);
 
 			Assert.Equal(16, controller.model.m3dp.getCurrentFrame().id);
 			Assert.Null(controller.model.qcm.currentContent);
 			Assert.Null(controller.model.scene.objects.target);
-			Assert.Null(Styled("pie-menu-qcm-button"));
+			Assert.Null(Viewer.Styled("pie-menu-qcm-button"));
 			Assert.Null(Viewer.Find(c => c.Style == "qcm-progress-label"));
 		}
 		finally {

@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using HTMLEngine;
 using UnityEngine;
 using Xunit;
@@ -24,16 +23,6 @@ public class ReadingTests
 		return controller;
 	}
 
-	static int Frame(MyController controller)
-	{
-		return controller.model.m3dp.getCurrentFrame().id;
-	}
-
-	static ScreenRecord.Control Nav(string style)
-	{
-		return Viewer.Find(c => c.Kind == "Button" && c.Style == style);
-	}
-
 	// The lines of the page text, drawn by HtmlBehaviour with no style.
 	static ScreenRecord.Control[] TextLabels()
 	{
@@ -43,11 +32,6 @@ public class ReadingTests
 	static string[] TextLines()
 	{
 		return TextLabels().Select(c => c.Text).ToArray();
-	}
-
-	static void Drag(float x1, float y1, float x2, float y2)
-	{
-		Viewer.Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", x1, y1, x2, y2));
 	}
 
 	[Fact]
@@ -63,9 +47,9 @@ public class ReadingTests
 		ScreenRecord.Control label = Viewer.Find(c => c.Style == "section-colored-label");
 		Assert.Equal("2.1", label.Text);
 		Assert.NotNull(Viewer.Find(c => c.Kind == "Texture" && c.Rect == label.Rect));
-		Assert.NotNull(Nav("search-back-button"));
-		Assert.NotNull(Nav("search-next-button"));
-		Assert.NotNull(Nav("market-shortcut-cover"));
+		Assert.NotNull(Viewer.Styled("search-back-button"));
+		Assert.NotNull(Viewer.Styled("search-next-button"));
+		Assert.NotNull(Viewer.Styled("market-shortcut-cover"));
 	}
 
 	[Fact]
@@ -82,16 +66,16 @@ public class ReadingTests
 	{
 		MyController controller = StartOnChapter2();
 
-		Viewer.Click(Nav("search-next-button"));
-		Assert.Equal(21, Frame(controller));
+		Viewer.Click(Viewer.Styled("search-next-button"));
+		Assert.Equal(21, Viewer.FrameId(controller));
 		Assert.Equal("2.2", Viewer.Find(c => c.Style == "section-colored-label").Text);
 		Assert.Contains("Replace the oil filter every 250", TextLines());
 
-		Viewer.Click(Nav("search-back-button"));
-		Assert.Equal(20, Frame(controller));
+		Viewer.Click(Viewer.Styled("search-back-button"));
+		Assert.Equal(20, Viewer.FrameId(controller));
 
-		Viewer.Click(Nav("market-shortcut-cover"));
-		Assert.Equal(1, Frame(controller));
+		Viewer.Click(Viewer.Styled("market-shortcut-cover"));
+		Assert.Equal(1, Viewer.FrameId(controller));
 		Assert.NotNull(Viewer.Find(c => c.Texture == "cover_background"));
 	}
 
@@ -102,14 +86,14 @@ public class ReadingTests
 		Rect column = controller.model.display.dataMiddleRect;
 		float y = column.center.y, third = controller.model.display.dataRect.width / 3;
 
-		Drag(column.center.x - third / 2, y, column.center.x + third / 2, y);
-		Assert.Equal(20, Frame(controller));
+		Viewer.Drag(column.center.x - third / 2, y, column.center.x + third / 2, y);
+		Assert.Equal(20, Viewer.FrameId(controller));
 
-		Drag(column.center.x - third, y, column.center.x + third, y);
-		Assert.Equal(21, Frame(controller));
+		Viewer.Drag(column.center.x - third, y, column.center.x + third, y);
+		Assert.Equal(21, Viewer.FrameId(controller));
 
-		Drag(column.center.x + third, y, column.center.x - third, y);
-		Assert.Equal(20, Frame(controller));
+		Viewer.Drag(column.center.x + third, y, column.center.x - third, y);
+		Assert.Equal(20, Viewer.FrameId(controller));
 	}
 
 	[Fact]
@@ -128,11 +112,11 @@ public class ReadingTests
 			+ "</frames></m3dp>");
 		MyController controller = Start(root);
 		Viewer.Click(Viewer.Find(c => c.Kind == "Button" && c.Style == "empty-style"));
-		Assert.Equal(5, Frame(controller));
+		Assert.Equal(5, Viewer.FrameId(controller));
 
-		Viewer.Click(Nav("search-next-button"));
+		Viewer.Click(Viewer.Styled("search-next-button"));
 
-		Assert.Equal(7, Frame(controller));
+		Assert.Equal(7, Viewer.FrameId(controller));
 		Assert.NotNull(Viewer.Find(c => c.Text == "Third" && c.Style == "market-content-title"));
 	}
 
@@ -144,9 +128,9 @@ public class ReadingTests
 		Assert.Equal("Check the coolant level every week,", TextLines()[0]);
 		float indicator = Viewer.Find(c => c.Style == "market-nav-progress-right").Rect.y;
 
-		Drag(column.center.x, column.center.y, column.center.x, column.center.y + 16);
+		Viewer.Drag(column.center.x, column.center.y, column.center.x, column.center.y + 16);
 
-		Assert.Equal(20, Frame(controller));
+		Assert.Equal(20, Viewer.FrameId(controller));
 		Assert.NotEqual("Check the coolant level every week,", TextLines().FirstOrDefault());
 		Assert.True(Viewer.Find(c => c.Style == "market-nav-progress-right").Rect.y > indicator);
 	}
@@ -173,15 +157,15 @@ public class ReadingTests
 	public void LastPageOfAChapterHasNoNext()
 	{
 		MyController controller = StartOnChapter2();
-		ScreenRecord.Control next = Nav("search-next-button");
+		ScreenRecord.Control next = Viewer.Styled("search-next-button");
 		Viewer.Click(next);
 		Viewer.Click(next);
-		Assert.Equal(22, Frame(controller));
+		Assert.Equal(22, Viewer.FrameId(controller));
 
-		Assert.Null(Nav("search-next-button"));
+		Assert.Null(Viewer.Styled("search-next-button"));
 		Viewer.Click(next);
 
-		Assert.Equal(22, Frame(controller));
+		Assert.Equal(22, Viewer.FrameId(controller));
 		Assert.Contains("Inspect the injector nozzles once a", TextLines());
 	}
 }

@@ -1,26 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The video page of the MarketUtil sample (frame 13): previews, playing a movie, its controls, the pie menu.
 public class VideoTests
 {
-	// From the cover, opens chapter 1 and pages with the data column's next button up to the video frame.
-	static MyController OpenVideoFrame(string resources = null)
-	{
-		MyController controller = Viewer.Start(resources);
-		Viewer.DismissRestore();
-		Viewer.Click(Viewer.Find(c => c.Texture == "chapter1_thumb"));
-		while (controller.model.m3dp.getCurrentFrame().id != 13) {
-			Viewer.Click(Viewer.Find(c => c.Style == "search-next-button"));
-		}
-		Player.Frames(Player.SettleFrames);
-		return controller;
-	}
-
 	// A resources root holding the sample manual with one edit.
 	static string EditedManual(string from, string to)
 	{
@@ -32,19 +18,9 @@ public class VideoTests
 		return root;
 	}
 
-	static IState State(MyController controller)
-	{
-		return ((StateManager)typeof(MyController).GetField("_stateManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller)).state;
-	}
-
 	static ScreenRecord.Control Preview(string texture)
 	{
 		return Viewer.Find(c => c.Kind == "Button" && c.Texture == texture);
-	}
-
-	static ScreenRecord.Control Control(string style)
-	{
-		return Viewer.Find(c => c.Kind == "Button" && c.Style == style);
 	}
 
 	static void AssertNear(Rect expected, Rect actual)
@@ -63,9 +39,9 @@ public class VideoTests
 	[Fact]
 	public void TheVideoFrameShowsOnePreviewPerVideoInItsLaidOutRect()
 	{
-		MyController controller = OpenVideoFrame();
+		MyController controller = Viewer.OpenPage(13);
 
-		Assert.Same(StateManager.stateVideoPlayer, State(controller));
+		Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
 		AssertNear(controller.model.display.listVideoRect[0], Preview("startup_preview").Rect);
 		AssertNear(controller.model.display.listVideoRect[1], Preview("shutdown_preview").Rect);
 		Assert.True(Preview("shutdown_preview").Rect.y > Preview("startup_preview").Rect.yMax);
@@ -78,7 +54,7 @@ public class VideoTests
 		string secondPreview = "        <content id=\"1\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n";
 		string resources = EditedManual(second + "        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"startup_preview\" />\n" + secondPreview,
 			"        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"startup_preview\" />\n");
-		MyController controller = OpenVideoFrame(resources);
+		MyController controller = Viewer.OpenPage(13, resources);
 
 		AssertNear(controller.model.display.dynButtonMiddleHDRect, Preview("startup_preview").Rect);
 		Assert.Null(Preview("shutdown_preview"));
@@ -87,7 +63,7 @@ public class VideoTests
 	[Fact]
 	public void APreviewPlaysItsMovieAndPlayPauseStopActOnIt()
 	{
-		MyController controller = OpenVideoFrame();
+		MyController controller = Viewer.OpenPage(13);
 
 		Viewer.Click(Preview("shutdown_preview"));
 		Assert.Equal("shutdown_movie", Movie(controller).name);
@@ -95,32 +71,32 @@ public class VideoTests
 		Assert.True(controller.GetComponent<AudioSource>().isPlaying);
 		Assert.Null(Preview("startup_preview"));
 
-		Viewer.Click(Control("pause-icon"));
+		Viewer.Click(Viewer.Styled("pause-icon"));
 		Assert.False(Movie(controller).isPlaying);
 		Assert.False(controller.GetComponent<AudioSource>().isPlaying);
 
-		Viewer.Click(Control("play-icon"));
+		Viewer.Click(Viewer.Styled("play-icon"));
 		Assert.True(Movie(controller).isPlaying);
 
-		Viewer.Click(Control("stop-icon"));
+		Viewer.Click(Viewer.Styled("stop-icon"));
 		Assert.False(Movie(controller).isPlaying);
-		Assert.NotNull(Control("play-icon"));
-		Assert.Null(Control("stop-icon"));
+		Assert.NotNull(Viewer.Styled("play-icon"));
+		Assert.Null(Viewer.Styled("stop-icon"));
 	}
 
 	[Fact]
 	public void TheMovieStopsAtItsEndAndTheMenuButtonReturnsToThePreviews()
 	{
-		MyController controller = OpenVideoFrame();
+		MyController controller = Viewer.OpenPage(13);
 
 		Viewer.Click(Preview("startup_preview"));
 		MovieTexture movie = Movie(controller);
 		Player.Frames((int)(movie.duration * 30) + 5);
 		Assert.False(movie.isPlaying);
-		Assert.NotNull(Control("play-icon"));
-		Assert.Null(Control("stop-icon"));
+		Assert.NotNull(Viewer.Styled("play-icon"));
+		Assert.Null(Viewer.Styled("stop-icon"));
 
-		Viewer.Click(Control("menu-icon"));
+		Viewer.Click(Viewer.Styled("menu-icon"));
 		Assert.Null(controller.GetComponent<GUITexture>().texture);
 		Assert.NotNull(Preview("startup_preview"));
 		Assert.NotNull(Preview("shutdown_preview"));
@@ -129,19 +105,19 @@ public class VideoTests
 	[Fact]
 	public void OpeningThePieMenuPausesTheVideo()
 	{
-		MyController controller = OpenVideoFrame();
+		MyController controller = Viewer.OpenPage(13);
 		Viewer.Click(Preview("startup_preview"));
 
 		Viewer.Run("click 700 650 middle");
 		Assert.True(controller.model.pieMenu.main.isOpen);
 		Assert.False(Movie(controller).isPlaying);
 		Assert.False(controller.GetComponent<AudioSource>().isPlaying);
-		Assert.Null(Control("pause-icon"));
+		Assert.Null(Viewer.Styled("pause-icon"));
 
 		Viewer.Run("click 700 650 middle");
 		Assert.False(controller.model.pieMenu.main.isOpen);
 		Assert.False(Movie(controller).isPlaying);
-		Assert.NotNull(Control("play-icon"));
+		Assert.NotNull(Viewer.Styled("play-icon"));
 	}
 
 	[Fact]
@@ -152,9 +128,9 @@ public class VideoTests
 		TextWriter stdout = Console.Out;
 		Console.SetOut(console);
 		try {
-			MyController controller = OpenVideoFrame(resources);
+			MyController controller = Viewer.OpenPage(13, resources);
 
-			Assert.Same(StateManager.stateVideoPlayer, State(controller));
+			Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
 			Assert.Null(Preview("startup_preview"));
 			Assert.Empty(Viewer.Screen.Where(c => c.Kind == "Button" && c.Texture != null));
 		}

@@ -73,6 +73,40 @@ public static class Viewer
 		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1} {2}", r.x + r.width / 2, r.y + r.height / 2, button));
 	}
 
+	public static void Drag(float x1, float y1, float x2, float y2, string button = "left")
+	{
+		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3} {4}", x1, y1, x2, y2, button));
+	}
+
+	public static ScreenRecord.Control Styled(string style)
+	{
+		return Find(c => c.Kind == "Button" && c.Style == style);
+	}
+
+	public static int FrameId(MyController controller)
+	{
+		return controller.model.m3dp.getCurrentFrame().id;
+	}
+
+	public static StateManager States(MyController controller)
+	{
+		return (StateManager)typeof(MyController).GetField("_stateManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(controller);
+	}
+
+	// A page of the MarketUtil sample's chapter 1, reached as a user does: No to the restore alert, the
+	// chapter 1 thumbnail, then next up to the frame; then 10 frames, so that the page is loaded.
+	public static MyController OpenPage(int frameId, string resources = null, string data = null)
+	{
+		MyController controller = Start(resources, data);
+		DismissRestore();
+		Click(Find(c => c.Texture == "chapter1_thumb"));
+		while (FrameId(controller) != frameId) {
+			Click(Styled("search-next-button"));
+		}
+		Player.Frames(10);
+		return controller;
+	}
+
 	// Answers the start alert "Restore previous session ?" with No.
 	public static void DismissRestore()
 	{

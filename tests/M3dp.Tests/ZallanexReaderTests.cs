@@ -13,20 +13,10 @@ public class ZallanexReaderTests
 		return controller;
 	}
 
-	static int FrameId(MyController controller)
-	{
-		return controller.model.m3dp.getCurrentFrame().id;
-	}
-
-	static ScreenRecord.Control Styled(string style)
-	{
-		return Viewer.Find(c => c.Kind == "Button" && c.Style == style);
-	}
-
 	// General Contents, then the chapter's button; waits for the page to be loaded.
 	static void OpenChapter(string chapter)
 	{
-		Viewer.Click(Styled("menu-general-content"));
+		Viewer.Click(Viewer.Styled("menu-general-content"));
 		Viewer.Click(Viewer.Button(chapter));
 		Player.Frames(10);
 	}
@@ -43,24 +33,24 @@ public class ZallanexReaderTests
 	public void CoverShowsTheReaderMenuAndBackOnceThereIsHistory()
 	{
 		MyController controller = StartReader();
-		Assert.NotNull(Styled("menu-search"));
-		Assert.Null(Styled("cover-back-button"));
+		Assert.NotNull(Viewer.Styled("menu-search"));
+		Assert.Null(Viewer.Styled("cover-back-button"));
 
 		OpenChapter("Chapter 1");
-		Viewer.Click(Styled("market-shortcut-cover"));
+		Viewer.Click(Viewer.Styled("market-shortcut-cover"));
 		Player.Frames(10);
-		Assert.Equal(1, FrameId(controller));
+		Assert.Equal(1, Viewer.FrameId(controller));
 
-		Viewer.Click(Styled("cover-back-button"));
+		Viewer.Click(Viewer.Styled("cover-back-button"));
 		Player.Frames(10);
-		Assert.Equal(10, FrameId(controller));
+		Assert.Equal(10, Viewer.FrameId(controller));
 	}
 
 	[Fact]
 	public void GeneralContentsOpensTheFirstPageOfAChapter()
 	{
 		MyController controller = StartReader();
-		Viewer.Click(Styled("menu-general-content"));
+		Viewer.Click(Viewer.Styled("menu-general-content"));
 
 		Assert.True(Viewer.Shows("General Contents"));
 		Assert.NotNull(RowButton("Fundamental Theory"));
@@ -69,14 +59,14 @@ public class ZallanexReaderTests
 		Viewer.Click(Viewer.Button("Chapter 2"));
 		Player.Frames(10);
 
-		Assert.Equal(20, FrameId(controller));
+		Assert.Equal(20, Viewer.FrameId(controller));
 	}
 
 	[Fact]
 	public void IndexLetterJumpsAndAnEntryOpensTheFrameOfItsSection()
 	{
 		MyController controller = StartReader();
-		Viewer.Click(Styled("menu-index"));
+		Viewer.Click(Viewer.Styled("menu-index"));
 		Viewer.Click(Viewer.Button("S"));
 
 		ScreenRecord.Control entry = RowButton("Selectivity of protection equipment");
@@ -84,14 +74,14 @@ public class ZallanexReaderTests
 		Viewer.Click(entry);
 		Player.Frames(10);
 
-		Assert.Equal(12, FrameId(controller));
+		Assert.Equal(12, Viewer.FrameId(controller));
 	}
 
 	[Fact]
 	public void IndexEntryMatchingNoFrameStaysPut()
 	{
 		MyController controller = StartReader();
-		Viewer.Click(Styled("menu-index"));
+		Viewer.Click(Viewer.Styled("menu-index"));
 		Viewer.Click(Viewer.Button("J"));
 		ScreenRecord.Control row = Viewer.Find(c => c.Text == "Junction law");
 		Assert.NotNull(row);
@@ -100,7 +90,7 @@ public class ZallanexReaderTests
 		Viewer.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", 950, row.Rect.y + 8));
 		Player.Frames(10);
 
-		Assert.Equal(1, FrameId(controller));
+		Assert.Equal(1, Viewer.FrameId(controller));
 		Assert.True(Viewer.Shows("Junction law"));
 	}
 
@@ -108,7 +98,7 @@ public class ZallanexReaderTests
 	public void PicturesLibraryListsByLetterAndOpensTheImageInTheLightbox()
 	{
 		MyController controller = StartReader();
-		Viewer.Click(Styled("menu-picture-library"));
+		Viewer.Click(Viewer.Styled("menu-picture-library"));
 		string[] headers = Viewer.Screen.Where(c => c.Style == "index-header-label" && c.Text != null && c.Text.Length == 1).Select(c => c.Text).ToArray();
 		Assert.Equal(new string[] { "P", "R", "S", "V", "Z" }, headers);
 
@@ -130,7 +120,7 @@ public class ZallanexReaderTests
 		Viewer.Click(RowButton("Zones of protection"));
 		Player.Frames(10);
 
-		Assert.Equal(11, FrameId(controller));
+		Assert.Equal(11, Viewer.FrameId(controller));
 	}
 
 	[Fact]
@@ -147,7 +137,7 @@ public class ZallanexReaderTests
 		// the lightbox's display on a page is the gallery's (issue 16): here, the picked image is its selection
 		Assert.Equal("vector_sum", controller.model.imageData.lightboxSelection.assetName);
 		Assert.False(Viewer.Shows("Chapter 2 Pictures Library"));
-		Assert.Equal(20, FrameId(controller));
+		Assert.Equal(20, Viewer.FrameId(controller));
 	}
 
 	[Fact]
@@ -155,18 +145,18 @@ public class ZallanexReaderTests
 	{
 		MyController controller = StartReader();
 		OpenChapter("Chapter 1");
-		Viewer.Click(Styled("menu-index"));
+		Viewer.Click(Viewer.Styled("menu-index"));
 		Viewer.Click(RowButton("Algebra, vector"));
 		Player.Frames(10);
-		Assert.Equal(20, FrameId(controller));
+		Assert.Equal(20, Viewer.FrameId(controller));
 
-		Viewer.Click(Styled("cover-back-button"));
+		Viewer.Click(Viewer.Styled("cover-back-button"));
 		Player.Frames(10);
-		Assert.Equal(10, FrameId(controller));
+		Assert.Equal(10, Viewer.FrameId(controller));
 
-		Viewer.Click(Styled("cover-back-button"));
+		Viewer.Click(Viewer.Styled("cover-back-button"));
 		Player.Frames(10);
-		Assert.Equal(1, FrameId(controller));
+		Assert.Equal(1, Viewer.FrameId(controller));
 	}
 
 	[Fact]
@@ -176,7 +166,7 @@ public class ZallanexReaderTests
 		OpenChapter("Chapter 1");
 		CameraBackgroundColorSwitcher switcher = controller.model.scene.mainCamera.GetComponent<CameraBackgroundColorSwitcher>();
 		Assert.Equal(switcher.colors[0], controller.model.scene.mainCamera.camera.backgroundColor);
-		Viewer.Click(Styled("menu-general-content"));
+		Viewer.Click(Viewer.Styled("menu-general-content"));
 
 		Rect r = Viewer.Button("Chapter 2").Rect;
 		Input.SetMousePosition(r.x + r.width / 2, Screen.height - (r.y + r.height / 2));
@@ -186,10 +176,10 @@ public class ZallanexReaderTests
 		Input.SetMouseButton(0, false);
 		Player.Frames(2);
 		Assert.Contains(controller.view.loadingView2, controller.view.components);
-		Assert.NotNull(Styled(LoadingView2.SkinIconRight));
+		Assert.NotNull(Viewer.Styled(LoadingView2.SkinIconRight));
 
 		Player.Frames(10);
-		Assert.Equal(20, FrameId(controller));
+		Assert.Equal(20, Viewer.FrameId(controller));
 		Assert.DoesNotContain(controller.view.loadingView2, controller.view.components);
 		Assert.Equal(switcher.colors[1], controller.model.scene.mainCamera.camera.backgroundColor);
 		Texture2D label = (Texture2D)typeof(MarketDataView).GetField("_chapterStyleNormalTexture", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller.view.marketDataView);
