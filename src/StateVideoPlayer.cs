@@ -113,6 +113,7 @@ public class StateVideoPlayer : IState
 	private void initMovie(MyModel model, MyView view)
 	{
 		M3DP.Frame f = model.m3dp.getCurrentFrame();
+		_listVideoData.Clear();
 		
 		if (f != null)
 		{

@@ -30,6 +30,19 @@ public class ImageCarouselTests
 	}
 
 	[Fact]
+	public void AfterAnotherImagePageTheCarouselHoldsOnlyThisPagesImages()
+	{
+		string resources = Viewer.EditedManual("type=\"Legend\" lang=\"eng\" resource=\"Engine_Legend\"", "type=\"Image\" lang=\"eng\" resource=\"gauge_reading\"",
+			"type=\"Legend\" lang=\"fr\" resource=\"Engine_Legend\"", "type=\"Image\" lang=\"fr\" resource=\"gauge_reading\"");
+		MyController controller = Viewer.OpenPage(12, resources);
+
+		Assert.Same(StateManager.stateImagePannel, Viewer.States(controller).state);
+		Assert.Equal(new[] { "alternator_portrait", "alternator_landscape" }, controller.model.coverFlow.coverFlow.listItem.Select(i => i.textureName));
+		Player.Frames(300);
+		Assert.Null(Image("gauge_reading"));
+	}
+
+	[Fact]
 	public void EveryFiveSecondsTheCarouselStepsAndWrapsAround()
 	{
 		MyModel model = Viewer.OpenPage(12).model;

@@ -7,17 +7,6 @@ using Xunit;
 // The video page of the MarketUtil sample (frame 13): previews, playing a movie, its controls, the pie menu.
 public class VideoTests
 {
-	// A resources root holding the sample manual with one edit.
-	static string EditedManual(string from, string to)
-	{
-		string root = Viewer.NewDataFolder();
-		string text = File.ReadAllText(Path.Combine(Player.SourceRoot(), "src", "Assets", "Resources", "Manual", "manual.xml"));
-		Assert.Contains(from, text);
-		Directory.CreateDirectory(Path.Combine(root, "Manual"));
-		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), text.Replace(from, to));
-		return root;
-	}
-
 	static ScreenRecord.Control Preview(string texture)
 	{
 		return Viewer.Find(c => c.Kind == "Button" && c.Texture == texture);
@@ -52,7 +41,7 @@ public class VideoTests
 	{
 		string second = "        <content id=\"1\" type=\"Video\" lang=\"eng\" resource=\"shutdown_movie\" designation=\"Vid2\" publicName=\"Shutdown sequence\" />\n";
 		string secondPreview = "        <content id=\"1\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n";
-		string resources = EditedManual(second + "        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"startup_preview\" />\n" + secondPreview,
+		string resources = Viewer.EditedManual(second + "        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"startup_preview\" />\n" + secondPreview,
 			"        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"startup_preview\" />\n");
 		MyController controller = Viewer.OpenPage(13, resources);
 
@@ -120,10 +109,36 @@ public class VideoTests
 		Assert.NotNull(Viewer.Styled("play-icon"));
 	}
 
+	const string Frame14 = "        <content id=\"0\" type=\"Environnement\" lang=\"eng\" resource=\"Harbour_Env\" />\n";
+
+	[Fact]
+	public void TheNextVideoPageShowsOnlyItsOwnPreview()
+	{
+		string resources = Viewer.EditedManual(Frame14, "        <content id=\"0\" type=\"Video\" lang=\"eng\" resource=\"shutdown_movie\" />\n"
+			+ "        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n");
+		MyController controller = Viewer.OpenPage(14, resources);
+
+		Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
+		AssertNear(controller.model.display.dynButtonMiddleHDRect, Preview("shutdown_preview").Rect);
+		Assert.Null(Preview("startup_preview"));
+	}
+
+	[Fact]
+	public void AVideoPageAfterAnotherWithUnpairedPreviewsShowsNone()
+	{
+		string resources = Viewer.EditedManual(Frame14, "        <content id=\"0\" type=\"Video\" lang=\"eng\" resource=\"startup_movie\" />\n"
+			+ "        <content id=\"1\" type=\"Video\" lang=\"eng\" resource=\"shutdown_movie\" />\n"
+			+ "        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n");
+		MyController controller = Viewer.OpenPage(14, resources);
+
+		Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
+		Assert.Empty(Viewer.Screen.Where(c => c.Kind == "Button" && c.Texture != null));
+	}
+
 	[Fact]
 	public void VideosWithoutAsManyPreviewsShowNoPreviewAndNoError()
 	{
-		string resources = EditedManual("        <content id=\"1\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n", "");
+		string resources = Viewer.EditedManual("        <content id=\"1\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n", "");
 		StringWriter console = new StringWriter();
 		TextWriter stdout = Console.Out;
 		Console.SetOut(console);

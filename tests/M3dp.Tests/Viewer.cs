@@ -36,6 +36,20 @@ public static class Viewer
 		return dir;
 	}
 
+	// A resources root holding the MarketUtil sample manual with edits: each text found, then its replacement.
+	public static string EditedManual(params string[] edits)
+	{
+		string root = NewDataFolder();
+		string text = File.ReadAllText(Path.Combine(Player.SourceRoot(), "src", "Assets", "Resources", "Manual", "manual.xml"));
+		for (int i = 0; i < edits.Length; i += 2) {
+			Assert.Contains(edits[i], text);
+			text = text.Replace(edits[i], edits[i + 1]);
+		}
+		Directory.CreateDirectory(Path.Combine(root, "Manual"));
+		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), text);
+		return root;
+	}
+
 	public static string Zallanex
 	{
 		get { return Path.Combine(Player.SourceRoot(), "player", "zallanex"); }

@@ -1,6 +1,6 @@
 /**
  *  The state machine of the player: MyController picks the state of each frame with setState,
- *  and update switches to it at the next frame.
+ *  and update switches to it at the next frame (or tells the state that its frame changed).
  */
 public class StateManager
 {
@@ -17,6 +17,7 @@ public class StateManager
 	private MyView _view;
 	private IState _state;
 	private IState _pendingState;
+	private bool _frameChanged;
 
 	public StateManager (MyModel model, MyView view)
 	{
@@ -38,13 +39,20 @@ public class StateManager
 	public void setState (IState state)
 	{
 		_pendingState = state;
+		_frameChanged = true;
 	}
 
 	public void update ()
 	{
 		if (_pendingState == _state) {
+			// a new frame in the same state
+			if (_frameChanged && _state != null) {
+				_state.onFrameChange (_model, _view);
+			}
+			_frameChanged = false;
 			return;
 		}
+		_frameChanged = false;
 
 		if (_state != null) {
 			_state.exit (_model, _view);
