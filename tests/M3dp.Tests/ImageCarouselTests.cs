@@ -58,6 +58,24 @@ public class ImageCarouselTests
 	}
 
 	[Fact]
+	public void ClickingADotShowsItsPictureStopsTheSteppingAndTheHoveredDotShowsItsPreview()
+	{
+		MyModel model = Viewer.OpenPage(12).model;
+		Assert.NotNull(Viewer.Find(c => c.Style == "market-shortcut-current"));
+
+		Viewer.Click(Viewer.Find(c => c.Style == "market-shortcut-other"));
+		Assert.NotNull(Image("alternator_landscape"));
+		Assert.Null(Image("alternator_portrait"));
+		Rect preview = Viewer.Find(c => c.Kind == "Texture" && c.Texture == "").Rect;
+		Assert.Equal(model.display.coverFlowVerticalPreviewRect.x, preview.x, 2);
+		Assert.Equal(model.display.coverFlowVerticalPreviewRect.y, preview.y, 2);
+
+		Player.Frames(300);
+		Assert.NotNull(Image("alternator_landscape"));
+		Assert.Null(Image("alternator_portrait"));
+	}
+
+	[Fact]
 	public void FullscreenThreeDAreaShowsTheAddonImage()
 	{
 		Viewer.OpenPage(12);

@@ -150,6 +150,7 @@ public class ImageCoverFlow : MonoBehaviour {
 
 	void loadItemMinTexture(Item item) {
 		if (_controller == null) return;
+		minimizeTexture(_controller.model, item);
 	}
 
 	void loadItemTexture(Item item) {

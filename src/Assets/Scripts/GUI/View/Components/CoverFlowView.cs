@@ -183,6 +183,9 @@ public class CoverFlowView : IViewComponent
             GUI.DrawTexture(pos, i_tex);
         }
         /*------------------------------*/
+        updateControllerGUI(model, view);
+        updateTitlePreviewGUI(model);
+        onTitlePreviewGUI(model, view);
     }
 
     public void onUpdate(MyModel model)
