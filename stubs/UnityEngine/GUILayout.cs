@@ -150,7 +150,7 @@ namespace UnityEngine
             s_stack.Remove(g);
             float cw = (g.vertical ? g.extent : g.cursor) + g.pad.horizontal;
             float ch = (g.vertical ? g.cursor : g.extent) + g.pad.vertical;
-            var r = new Rect(g.x, g.y, g.knownW ? g.w : cw, g.knownH ? g.h : ch);
+            var r = new Rect(g.x, g.y, g.knownW ? Math.Max(g.w, cw) : cw, g.knownH ? g.h : ch);   // at least its content, as in Unity
             if (g.rec != null) GUI.SetRect(g.rec, r);
             if (g.kind == "Horizontal" || g.kind == "Vertical") Place(r);
         }

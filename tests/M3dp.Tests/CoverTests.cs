@@ -56,6 +56,31 @@ public class CoverTests
 	}
 
 	[Fact]
+	public void DraggingTheChapterStripReachesTheChaptersPastItsWidth()
+	{
+		string root = Viewer.NewDataFolder(), covers = "", frames = "";
+		for (int i = 1; i <= 10; i++) {
+			covers += string.Format("<frame id=\"{0}\" pageId=\"{1}\" chapterId=\"{1}\" type=\"CoverItem\"><dataImages><image lang=\"eng\" resource=\"{2}\" position=\"0\"/></dataImages>"
+				+ "<connections><connection frame_id=\"{3}\"/></connections></frame>", i + 1, i, i == 10 ? "chapter2_thumb" : "chapter1_thumb", 100 + i);
+			frames += string.Format("<frame id=\"{0}\" pageId=\"{1}\" chapterId=\"{1}\" type=\"Normal\"><titles><title lang=\"eng\">Chapter {1}</title></titles></frame>", 100 + i, i);
+		}
+		Directory.CreateDirectory(Path.Combine(root, "Manual"));
+		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), "<m3dp type=\"MarketUtil\"><lang>eng</lang><defaultLanguage>eng</defaultLanguage><cover><frame id=\"1\" type=\"MainCover\"/>"
+			+ covers + "</cover><frames>" + frames + "</frames></m3dp>");
+		MyController controller = Viewer.Start(root);
+		Viewer.DismissRestore();
+		Rect strip = controller.model.display.coverRect;
+		Assert.Null(Viewer.Find(c => c.Texture == "chapter2_thumb"));
+
+		Viewer.Drag(strip.xMax - 50, strip.center.y, strip.x + 100, strip.y - 30);
+		ScreenRecord.Control last = Viewer.Find(c => c.Texture == "chapter2_thumb");
+		Assert.True(last.Rect.xMax <= strip.xMax);
+		Viewer.Click(last);
+
+		Assert.Equal(110, Viewer.FrameId(controller));
+	}
+
+	[Fact]
 	public void MovingThroughPagesWritesTheHistory()
 	{
 		string data = DataWithHistory();
