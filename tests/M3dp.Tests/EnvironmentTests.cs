@@ -155,10 +155,12 @@ public class EnvironmentTests
 	public void TappingTheLighthouseStartsItsActivator()
 	{
 		MyModel model = Viewer.OpenPage(14).model;
+		Viewer.Click(Viewer.Button("Next fixed"));
 		GameObject lighthouse = GameObject.Find("Lighthouse");
-		Assert.Equal("lamp_off", lighthouse.renderer.material.mainTexture.name);
 		Vector2 p = OnScreen(model, lighthouse.transform.position);
 
+		Run("click {0} {1}", p.x, Screen.height - p.y);
+		Assert.Equal("lamp_off", lighthouse.renderer.material.mainTexture.name);
 		Run("click {0} {1}", p.x, p.y);
 
 		Assert.Equal("lamp_on", lighthouse.renderer.material.mainTexture.name);

@@ -191,7 +191,7 @@ public class StateEnvironnement : IState
 	public void onInputMouseLeftClick(InputEventArgs args, MyModel model, MyView view)
 	{	
 
-		lauchActivator(args.oPoint,model) ;
+		lauchActivator(new Vector3(args.oPoint.x,Screen.height-args.oPoint.y,0),model) ;
 
 
 
