@@ -118,9 +118,18 @@ public class LegendTests
 		Viewer.Run(string.Format(CultureInfo.InvariantCulture, "hold {0} {1} 2", p.x, Screen.height - p.y));
 
 		Assert.True(controller.model.legend.modeOnlyUActive);
+		Assert.NotNull(Viewer.Find(c => c.Text == "Cylinder head" && c.Style == "popup-title"));
 		Assert.StartsWith("ModelDefault", Material("Head_Cover"));
 		Assert.Equal("LegendInvisibleMaterial", Material("Crank_Shaft"));
 		Assert.Equal("LegendInvisibleMaterial", Material("Oil_Pan"));
+		OpenLegend();
+		Assert.Null(RowControl("Crank case", "legend-switch-visible-off"));
+
+		Viewer.Click(Viewer.Button("X"));
+		Assert.Null(Viewer.Find(c => c.Style == "popup-title"));
+		Assert.False(controller.model.legend.modeOnlyUActive);
+		Assert.StartsWith("ModelDefault", Material("Oil_Pan"));
+		Assert.NotNull(RowControl("Crank case", "legend-switch-visible-off"));
 	}
 
 	[Fact]

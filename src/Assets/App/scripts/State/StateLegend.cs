@@ -332,6 +332,9 @@ public class StateLegend : IState
 				return;
 			}
 			model.legend.startModeOnlyU(p);
+			model.popup.computeWindowSize(p.popupWindowId, model);
+			model.popup.computeWindowPosition(p.popupWindowId, args.oPoint, model);
+			model.popup.openSingleWindow(p.popupWindowId);
 		}
 	}
 

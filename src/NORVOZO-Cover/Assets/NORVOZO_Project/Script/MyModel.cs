@@ -822,6 +822,7 @@ public partial class MyModel
         if (description != null && description.Length > 0)
             dest.hasHotspot = true;
 
+        dest.popupWindowId = _popup.createWindow(title, description, image, type, button, hlink);
         if (dest.gameObject)
         {
             if (_popup.find(dest.popupWindowId) != null)
