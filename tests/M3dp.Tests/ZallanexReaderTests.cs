@@ -134,10 +134,14 @@ public class ZallanexReaderTests
 		Assert.False(Viewer.Shows("Relay contacts"));
 		Viewer.Click(Viewer.Button("Fig2.1(b)"));
 
-		// the lightbox's display on a page is the gallery's (issue 16): here, the picked image is its selection
-		Assert.Equal("vector_sum", controller.model.imageData.lightboxSelection.assetName);
+		Assert.NotNull(Viewer.Find(c => c.Kind == "Texture" && c.Texture == "vector_sum" && c.Rect.width == Screen.width));
 		Assert.False(Viewer.Shows("Chapter 2 Pictures Library"));
 		Assert.Equal(20, Viewer.FrameId(controller));
+
+		Viewer.Click(Viewer.Find(c => c.Kind == "Texture" && c.Texture == "vector_sum"));
+		Assert.True(Viewer.Shows("Chapter 2 Pictures Library"));
+		Viewer.Click(Viewer.Button("Fig2.1(a)"));
+		Assert.NotNull(Viewer.Find(c => c.Kind == "Texture" && c.Texture == "phasor_diagram" && c.Rect.width == Screen.width));
 	}
 
 	[Fact]

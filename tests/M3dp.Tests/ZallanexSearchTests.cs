@@ -96,6 +96,12 @@ public class ZallanexSearchTests
 		ClickWord("page 6");
 		Assert.Equal(12, controller.model.m3dp.getCurrentFrame().id);
 		Assert.True(Viewer.Shows("5 Selectivity"));
+
+		Viewer.Click(Viewer.Styled("search-back-button"));
+		Player.Frames(10);
+		Assert.Equal(11, controller.model.m3dp.getCurrentFrame().id);
+		ClickWord("Fig1.2");
+		Assert.True(Viewer.Find(c => c.Texture == "relay_contacts").Rect.width > 0);
 	}
 
 	[Fact]

@@ -6,6 +6,7 @@ public class StateImageLightboxGallery : IState
 {
 	bool _singleImage;
 	ImageCoverFlow _coverFlow;
+	MyModel.ImageData.Image _lightboxSelection;
 	
 	public StateImageLightboxGallery (MyModel model, MyView view)
 	{
@@ -244,6 +245,10 @@ public class StateImageLightboxGallery : IState
 	{
 		if (!model.scene.loadingDone)
 			return;
+		// a figure picked from a reader list: show it in the lightbox, as a click on the page does
+		if (model.imageData.lightboxSelection != _lightboxSelection && (_lightboxSelection = model.imageData.lightboxSelection) != null
+			&& ((ImageGalleryIndexerView)view.imageLightboxIndexerView).display != ImageGalleryIndexerView.Display.None && RaiseInputEvent != null)
+			RaiseInputEvent (this, new InputEventArgs(InputEventArgs.Type.ToggleFullscreen) { senderComponent = view.imageLightboxGalleryView });
 	}
 
 	public void parseText (MyModel model, MyView view, int idx, CCText text)
