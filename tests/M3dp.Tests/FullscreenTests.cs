@@ -35,6 +35,64 @@ public class FullscreenTests
 		Assert.Equal(textRect, text.rect);
 	}
 
+	static Rect Text()
+	{
+		ScreenRecord.Control line = Viewer.Find(c => c.Kind == "Label" && c.Text == "Diesel engine");
+		return line == null ? new Rect() : line.Rect;
+	}
+
+	static Rect Toggle(string style)
+	{
+		return Viewer.Find(c => c.Style == style).Rect;
+	}
+
+	[Fact]
+	public void ThePageTextIsLaidOutInTheColumnOfEachToggleAndBackWithItsIndicator()
+	{
+		MyController controller = Viewer.OpenPage(10);
+		Rect text = Text();
+		Assert.Equal(new Rect(936, 87, 303, 16), text);
+
+		Viewer.Click(Viewer.Styled("market-toggle-fullscreen-off"));
+		Assert.Equal(new Rect(40, 87, 1200, 16), Text());
+		Viewer.Click(Viewer.Styled("market-toggle-fullscreen-on"));
+		Assert.Equal(text, Text());
+
+		Viewer.Click(Viewer.Styled("dyn-toggle-fullscreen-off"));
+		Assert.Equal(new Rect(), Text());
+		Viewer.Click(Viewer.Styled("dyn-toggle-fullscreen-on"));
+		Assert.Equal(text, Text());
+		Assert.True(Viewer.Find(c => c.Style == "market-nav-progress-right").Rect.xMax <= Screen.width);
+
+		Viewer.Click(Viewer.Styled("search-next-button"));
+		Player.Frames(10);
+		Assert.Equal(text.x, Viewer.Find(c => c.Kind == "Label" && c.Text != null && c.Text.StartsWith("Open the legend")).Rect.x);
+	}
+
+	[Fact]
+	public void DraggingTheSeparatorMovesTheBorderAndItsTogglesAlsoAfterAToggle()
+	{
+		MyController controller = Viewer.OpenPage(10);
+		MyModel.Display display = controller.model.display;
+		Rect separator = Viewer.Find(c => c.Style == "vertical-separator").Rect;
+		float x = separator.center.x, y = separator.y + 20;
+
+		Viewer.Drag(x, y, 700, y);
+		Assert.Equal(700f, display.dataMiddleRect.x, 1);
+		Assert.Equal(700f, controller.model.scene.camera2.camera.rect.x * Screen.width, 1);
+		Assert.Equal(700f, Toggle("dyn-toggle-fullscreen-off").x, 1);
+		Assert.Equal(700f, Toggle("market-toggle-fullscreen-off").xMax, 1);
+		Assert.Equal(740f, Text().x);
+
+		Viewer.Click(Viewer.Styled("dyn-toggle-fullscreen-off"));
+		Viewer.Click(Viewer.Styled("dyn-toggle-fullscreen-on"));
+		Assert.Equal(740f, Text().x);
+		Viewer.Drag(700, y, 800, y);
+		Assert.Equal(800f, display.dataMiddleRect.x, 1);
+		Assert.Equal(800f, Toggle("dyn-toggle-fullscreen-off").x, 1);
+		Assert.Equal(840f, Text().x);
+	}
+
 	[Fact]
 	public void TheFrameTextFollowsTheTextAreaInAndOut()
 	{

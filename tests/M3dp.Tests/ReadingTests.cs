@@ -136,6 +136,24 @@ public class ReadingTests
 	}
 
 	[Fact]
+	public void ALongTextStaysInsideItsColumnAndScrolls()
+	{
+		string lines = string.Concat(Enumerable.Range(1, 40).Select(i => "<p>Line" + i + "</p>"));
+		MyController controller = Viewer.Start(Viewer.EditedManual("<p>Check the <b>coolant</b> level every week, engine cold.</p>", lines));
+		Viewer.DismissRestore();
+		Viewer.Click(Viewer.Find(c => c.Texture == "chapter2_thumb"));
+		Rect column = controller.model.display.dataMiddleRect;
+		Assert.Equal("Line1", TextLines()[0]);
+		Assert.DoesNotContain("Line40", TextLines());
+		Assert.All(TextLabels(), l => Assert.True(l.Rect.yMax <= column.yMax));
+
+		Viewer.Drag(column.center.x, column.center.y, column.center.x, column.center.y + 100);
+
+		Assert.Contains("Line40", TextLines());
+		Assert.All(TextLabels(), l => Assert.True(l.Rect.y >= column.y && l.Rect.yMax <= column.yMax));
+	}
+
+	[Fact]
 	public void ScrollWheelOverTheTextScalesTheFontWithinItsSizes()
 	{
 		MyController controller = StartOnChapter2();

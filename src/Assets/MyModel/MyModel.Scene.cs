@@ -123,7 +123,7 @@ public partial class MyModel {
 					html.html = textData.text;
 					
 					html.minY = (int)model.display.dataMiddleRect.y;
-					html.availableHeight = (int)model.display.dynTopRect.height;
+					html.availableHeight = (int)model.display.dataMiddleRect.height;
 					html.setViewRect(
 						(int)model.display.dataMiddleRect.x,
 						(int)model.display.dataMiddleRect.y,

@@ -683,9 +683,9 @@ public class DynamicPannel : IViewComponent {
                 model.display.dynRect = request.current;
             } else if (request.id == DynTopRectIdentifier) { // top rect middle + descr right
                     model.display.dataMiddleRect 
-                    = new Rect (request.current.x + request.current.width,
-                                request.current.y,
-                                model.display.screen.x - request.current.width,
+                    = new Rect (model.display.dynRect.xMax,
+                                model.display.dataMiddleRect.y,
+                                model.display.dataMiddleRect.width,
                                 model.display.dataMiddleRect.height);
                 model.display.dynTopRect = request.current;
                 
@@ -694,8 +694,7 @@ public class DynamicPannel : IViewComponent {
                         ._textRenderer.GetComponent<HtmlBehaviour>();
 
                 if (hb) {
-                    hb.setViewRect ((int)(model.display.dynTopRect.x
-                                          + model.display.dynTopRect.width),
+                    hb.setViewRect ((int)model.display.dataMiddleRect.x,
                                     hb.y,
                                     hb.width);
                     
@@ -774,9 +773,9 @@ public class DynamicPannel : IViewComponent {
                 model.display.dynRect = request.current;
             } else if (request.id == DynTopRectIdentifier) {
                     model.display.dataMiddleRect 
-                    = new Rect (request.current.x + request.current.width,
-                                request.current.y,
-                                model.display.screen.x - request.current.width,
+                    = new Rect (model.display.dynRect.xMax,
+                                model.display.dataMiddleRect.y,
+                                model.display.dataMiddleRect.width,
                                 model.display.dataMiddleRect.height);
                 model.display.dynTopRect = request.current;
 
@@ -785,8 +784,7 @@ public class DynamicPannel : IViewComponent {
                         ._textRenderer.GetComponent<HtmlBehaviour>();
 
                 if (hb) {
-                    hb.setViewRect ((int)(model.display.dynTopRect.x
-                                          + model.display.dynTopRect.width),
+                    hb.setViewRect ((int)model.display.dataMiddleRect.x,
                                     hb.y,
                                     hb.width);
                     

@@ -799,15 +799,15 @@ public class MarketDataView  : IViewComponent {
 				model.display.dynRect = request.current;
 				HtmlBehaviour text = model.scene.textDisplayer.GetComponent<TextDisplayer> ()._textRenderer.GetComponent<HtmlBehaviour> ();
 				if (text) {
-					text.setViewRect ((int)(request.current.x + request.current.width), text.y, (int)model.display.dataRect.width);
+					text.setViewRect ((int)(request.current.x + request.current.width), text.y, (int)(model.display.screen.x - request.current.x - request.current.width));
 				}
 			}
 			else {
 				model.display.dynTopRect = request.current;
 				model.display.dataMiddleRect = new Rect(
-					request.current.x + request.current.width, 
-					request.current.y, 
-					model.display.screen.x - request.current.width, 
+					model.display.dynRect.xMax, 
+					model.display.dataMiddleRect.y, 
+					model.display.screen.x - model.display.dynRect.xMax, 
 					model.display.dataMiddleRect.height );
 			}
 		}
@@ -881,9 +881,9 @@ public class MarketDataView  : IViewComponent {
 			else {
 				model.display.dynTopRect = request.current;
 				model.display.dataMiddleRect = new Rect(
-					request.current.x + request.current.width, 
-					request.current.y, 
-					model.display.screen.x - request.current.width, 
+					model.display.dynRect.xMax, 
+					model.display.dataMiddleRect.y, 
+					model.display.screen.x - model.display.dynRect.xMax, 
 					model.display.dataMiddleRect.height );
 			}
 		}

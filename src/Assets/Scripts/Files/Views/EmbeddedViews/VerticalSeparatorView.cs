@@ -125,7 +125,7 @@ public class VerticalSeparatorView : IViewComponent
 	// a button lying on the border moves with it
 	private Rect shift(Rect rect, float border, float x)
 	{
-		if (rect.x <= border && border <= rect.x + rect.width)
+		if (rect.x - 1 <= border && border <= rect.x + rect.width + 1)
 		{
 			return new Rect(rect.x + x - border, rect.y, rect.width, rect.height);
 		}
