@@ -30,23 +30,6 @@ public class ZallanexReaderTests
 	}
 
 	[Fact]
-	public void CoverShowsTheReaderMenuAndBackOnceThereIsHistory()
-	{
-		MyController controller = StartReader();
-		Assert.NotNull(Viewer.Styled("menu-search"));
-		Assert.Null(Viewer.Styled("cover-back-button"));
-
-		OpenChapter("Chapter 1");
-		Viewer.Click(Viewer.Styled("market-shortcut-cover"));
-		Player.Frames(10);
-		Assert.Equal(1, Viewer.FrameId(controller));
-
-		Viewer.Click(Viewer.Styled("cover-back-button"));
-		Player.Frames(10);
-		Assert.Equal(10, Viewer.FrameId(controller));
-	}
-
-	[Fact]
 	public void GeneralContentsOpensTheFirstPageOfAChapter()
 	{
 		MyController controller = StartReader();

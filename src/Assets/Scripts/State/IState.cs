@@ -13,7 +13,6 @@ public interface IState
 	void onInputDragStart(InputEventArgs args, MyModel model, MyView view);
 	void onInputDragMove(InputEventArgs args, MyModel model, MyView view);
 	void onInputDragEnd(InputEventArgs args, MyModel model, MyView view);
-	void onInputDragRightMove(InputEventArgs args, MyModel model, MyView view);
 	void onInputDrag2Move(InputEventArgs args, MyModel model, MyView view);
 	void onInputMouseLeftClick(InputEventArgs args, MyModel model, MyView view);
 	void onInputMouseLeft2Click(InputEventArgs args, MyModel model, MyView view);
@@ -21,7 +20,5 @@ public interface IState
 	void onInputMouseLeftStationnary(InputEventArgs args, MyModel model, MyView view);
 	void onInputZoomIn(InputEventArgs args, MyModel model, MyView view);
 	void onInputZoomOut(InputEventArgs args, MyModel model, MyView view);
-	void onInputRotation(InputEventArgs args, MyModel model, MyView view);
 	void onInputLongPress(InputEventArgs args, MyModel model, MyView view);
-	void onInputLongPress3(InputEventArgs args, MyModel model, MyView view);
 }

@@ -25,11 +25,6 @@ public class SearchToolView : IViewComponent
 		return false;
 	}
 	
-	public Rect getDrawRect()
-	{
-		return _lastDrawRect;
-	}
-
 	// ids of the frames the results lead to, in result order, as the filter keeps them
 	private List<int> getResultFrames(MyModel model)
 	{
@@ -95,11 +90,6 @@ public class SearchToolView : IViewComponent
 		}
 	}
 
-	public void onUpdate(MyModel model)
-	{
-		
-	}
-
 	public void onGoToFullscreen(MyModel model, MyModel.Display.FullscreenRequest request) {}
 	public void onGoToUnfullscreen(MyModel model, MyModel.Display.FullscreenRequest request) {}
 	public void onFullscreenRequestComplete(MyModel model, MyModel.Display.FullscreenRequest request) {}
@@ -116,7 +106,6 @@ public class SearchToolView : IViewComponent
 	
 	public void update(MyModel model)
 	{
-		onUpdate (model);
 		foreach (IViewComponent component in _components)
 		{
 			component.update(model);
@@ -131,10 +120,5 @@ public class SearchToolView : IViewComponent
 	public void remove(IViewComponent component)
 	{
 		_components.Remove(component);
-	}
-
-	public void removeAll()
-	{
-		_components.Clear ();
 	}
 }

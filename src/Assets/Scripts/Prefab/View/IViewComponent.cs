@@ -3,10 +3,6 @@ using UnityEngine;
 public interface IViewComponent
 {
 	bool stopParentInput(InputEventArgs.Type inputType, Vector2 screenInputPosition);
-	Rect getDrawRect();
-
-	void onUpdateView(MyModel model, MyView view);
-	void onUpdate(MyModel model);
 
 	void onGoToFullscreen(MyModel model, MyModel.Display.FullscreenRequest request);
 	void onGoToUnfullscreen(MyModel model, MyModel.Display.FullscreenRequest request);
@@ -17,5 +13,4 @@ public interface IViewComponent
 
 	void add(IViewComponent component);
 	void remove(IViewComponent component);
-	void removeAll();
 }

@@ -24,11 +24,6 @@ public class VendorLinkView : IViewComponent
 		return _lastDrawRect.Contains(screenInputPosition);
 	}
 
-	public Rect getDrawRect()
-	{
-		return _lastDrawRect;
-	}
-
 	public void onUpdateView(MyModel model, MyView view)
 	{
 		if (model.pieMenu.oneIsOpen)
@@ -43,11 +38,6 @@ public class VendorLinkView : IViewComponent
 		{
 			Application.OpenURL(VendorUrl);
 		}
-	}
-
-	public void onUpdate(MyModel model)
-	{
-
 	}
 
 	public void onGoToFullscreen(MyModel model, MyModel.Display.FullscreenRequest request) {}
@@ -66,7 +56,6 @@ public class VendorLinkView : IViewComponent
 
 	public void update(MyModel model)
 	{
-		onUpdate(model);
 
 		foreach (IViewComponent component in _components)
 		{
@@ -82,10 +71,5 @@ public class VendorLinkView : IViewComponent
 	public void remove(IViewComponent component)
 	{
 		_components.Remove(component);
-	}
-
-	public void removeAll()
-	{
-		_components.Clear();
 	}
 }

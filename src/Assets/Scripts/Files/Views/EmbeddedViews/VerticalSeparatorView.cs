@@ -159,11 +159,6 @@ public class VerticalSeparatorView : IViewComponent
 		return _dragStart || _lastDrawRect.Contains(new Vector2(screenInputPosition.x, Screen.height - screenInputPosition.y));
 	}
 
-	public Rect getDrawRect()
-	{
-		return _lastDrawRect;
-	}
-
 	public void onUpdateView(MyModel model, MyView view)
 	{
 		if (model.pieMenu.oneIsOpen
@@ -176,11 +171,6 @@ public class VerticalSeparatorView : IViewComponent
 
 		_lastDrawRect = model.display.verticalSeparatorRect;
 		GUI.Label(_lastDrawRect, string.Empty, GUI.skin.GetStyle(SkinSeparator));
-	}
-
-	public void onUpdate(MyModel model)
-	{
-
 	}
 
 	public void onGoToFullscreen(MyModel model, MyModel.Display.FullscreenRequest request) {}
@@ -199,7 +189,6 @@ public class VerticalSeparatorView : IViewComponent
 
 	public void update(MyModel model)
 	{
-		onUpdate(model);
 
 		foreach (IViewComponent component in _components)
 		{
@@ -215,10 +204,5 @@ public class VerticalSeparatorView : IViewComponent
 	public void remove(IViewComponent component)
 	{
 		_components.Remove(component);
-	}
-
-	public void removeAll()
-	{
-		_components.Clear();
 	}
 }
