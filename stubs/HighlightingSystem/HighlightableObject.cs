@@ -2,19 +2,17 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps whether its object is lit and in which colour (nothing is rendered).
-/// IsOn and LitColor are stand-in-only read-outs.
+/// Keeps whether its object is lit (nothing is rendered).
+/// IsOn is a stand-in-only read-out.
 /// </summary>
 public class HighlightableObject : MonoBehaviour
 {
     public bool IsOn { get; private set; }
-    public Color LitColor { get; private set; }
 
     /// <summary>Lights the object constantly in the given colour.</summary>
     public void ConstantOn(Color color)
     {
         IsOn = true;
-        LitColor = color;
     }
 
     /// <summary>Turns every highlighting off and destroys this component.</summary>

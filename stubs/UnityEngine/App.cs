@@ -1,6 +1,5 @@
 // Stand-in for Unity 4's Application, Time, Screen, Debug and WWW.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -8,17 +7,15 @@ namespace UnityEngine
     public static class Application
     {
         static string _persistent = Path.Combine(Path.GetTempPath(), "M3dp-persistent");
-        static string _streaming;
 
         /// Settable by the host (stand-in only setter).
         public static string persistentDataPath { get { return _persistent; } set { _persistent = value; } }
-        /// Settable by the host (stand-in only setter); default: the first existing StreamingAssets folder beside a
-        /// Resources root (Assets/StreamingAssets for Assets/Resources), else the one beside the last root.
+        /// The first existing StreamingAssets folder beside a Resources root (Assets/StreamingAssets for
+        /// Assets/Resources), else the one beside the last root.
         public static string streamingAssetsPath
         {
             get
             {
-                if (_streaming != null) return _streaming;
                 string last = null;
                 foreach (string r in Resources.Roots)
                 {
@@ -29,16 +26,12 @@ namespace UnityEngine
                 }
                 return last ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
             }
-            set { _streaming = value; }
         }
-        /// Settable by the host (stand-in only setter); default WindowsPlayer.
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
+        /// Always WindowsPlayer.
+        public static RuntimePlatform platform { get; } = RuntimePlatform.WindowsPlayer;
 
-        /// Stand-in only: every address given to OpenURL, in order.
-        public static readonly List<string> OpenedURLs = new List<string>();
         public static void OpenURL(string url)
         {
-            OpenedURLs.Add(url);
             Console.WriteLine("OpenURL: " + url);
         }
     }

@@ -136,8 +136,6 @@ namespace UnityEngine
         public void Play() { _playing = true; }
         public void Pause() { _playing = false; }
         public void Stop() { _playing = false; _time = 0; }
-        /// Stand-in only: seconds played.
-        internal float time { get { return _time; } }
 
         internal void Step(float dt)
         {
@@ -153,11 +151,10 @@ namespace UnityEngine
         public Material(Material source)
         {
             if (source == null) throw new ArgumentNullException("source");
-            name = source.name; _mainTexture = source._mainTexture; color = source.color;
+            name = source.name; _mainTexture = source._mainTexture;
         }
         internal Material(string name) { this.name = name; }
         public Texture mainTexture { get { return _mainTexture; } set { _mainTexture = value; } }
-        internal Color color = Color.white;
     }
 
     public class TextAsset : Object
@@ -178,7 +175,6 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         internal float _length;
-        public AnimationClip() { }
         internal AnimationClip(string name, float length) { this.name = name; _length = length; }
         public float length { get { return _length; } }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity 4's built-in components: Camera, Renderer, Collider, Animation, AudioSource, Light, Skybox, GUITexture, and Physics.Raycast.
+// Stand-in for Unity 4's built-in components: Camera, Renderer, Collider (and Collision), Animation (and AnimationState), AudioSource, AudioListener, Light, Skybox, GUITexture, and Physics.Raycast.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -119,7 +119,6 @@ namespace UnityEngine
             get { Instance(); return (Material[])_materials.Clone(); }
             set { _materials = value != null ? (Material[])value.Clone() : new Material[0]; _instanced = true; }
         }
-        internal Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } }
 
         void Instance()
         {
@@ -172,10 +171,10 @@ namespace UnityEngine
                 foreach (Component c in g._components)
                 {
                     if (!(c is Collider col) || c._destroyed) continue;
-                    if (HitBox(col, origin, dir, out float t, out Vector3 n) && t <= distance && t < best)
+                    if (HitBox(col, origin, dir, out float t) && t <= distance && t < best)
                     {
                         best = t; hit = true;
-                        hitInfo = new RaycastHit { _collider = col, distance = t, point = origin + dir * t, normal = n };
+                        hitInfo = new RaycastHit { _collider = col, distance = t, point = origin + dir * t };
                     }
                 }
             }
@@ -183,15 +182,15 @@ namespace UnityEngine
         }
 
         // Slab test in the collider's local space; t stays the world distance since the map is affine.
-        static bool HitBox(Collider col, Vector3 origin, Vector3 dir, out float tHit, out Vector3 normal)
+        static bool HitBox(Collider col, Vector3 origin, Vector3 dir, out float tHit)
         {
-            tHit = 0; normal = Vector3.zero;
+            tHit = 0;
             Transform tr = col.transform;
             Vector3 o = tr.InverseTransformPoint(origin);
             Vector3 d = tr.InverseTransformPoint(origin + dir) - o;
             Vector3 h = col.size * 0.5f;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            int axis = -1; float sign = 0;
+            int axis = -1;
             float[] oo = { o.x, o.y, o.z }, dd = { d.x, d.y, d.z }, hh = { Math.Abs(h.x), Math.Abs(h.y), Math.Abs(h.z) };
             for (int i = 0; i < 3; i++)
             {
@@ -201,28 +200,24 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (-hh[i] - oo[i]) / dd[i], t2 = (hh[i] - oo[i]) / dd[i];
-                float s = -1;
-                if (t1 > t2) { float x = t1; t1 = t2; t2 = x; s = 1; }
-                if (t1 > tmin) { tmin = t1; axis = i; sign = s; }
+                if (t1 > t2) { float x = t1; t1 = t2; t2 = x; }
+                if (t1 > tmin) { tmin = t1; axis = i; }
                 if (t2 < tmax) tmax = t2;
                 if (tmin > tmax) return false;
             }
             if (tmin < 0 || axis < 0) return false; // a ray starting inside a box does not hit it
             tHit = tmin;
-            Vector3 ln = axis == 0 ? new Vector3(sign, 0, 0) : axis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign);
-            normal = tr.TransformDirection(ln);
             return true;
         }
     }
 
-    public sealed class AnimationState : TrackedReference
+    public sealed class AnimationState
     {
         internal AnimationClip _clip;
         internal bool _enabled;
         public float time;
         public float speed = 1f;
         internal AnimationState(AnimationClip clip) { _clip = clip; }
-        public string name { get { return _clip != null ? _clip.name : ""; } }
         public float length { get { return _clip != null ? _clip.length : 0f; } }
     }
 
@@ -324,9 +319,7 @@ namespace UnityEngine
         }
     }
 
-    public class GUIElement : Behaviour { }
-
-    public sealed class GUITexture : GUIElement
+    public sealed class GUITexture : Behaviour
     {
         Texture _texture;
         Rect _pixelInset;

@@ -17,10 +17,7 @@ namespace UnityEngine
         public static Event current { get { return s_current; } }
 
         public EventType type { get; set; } = EventType.Repaint;
-        public int button { get; set; }
         public Vector2 delta { get; set; }      // wheel: y > 0 scrolls content down
-        public char character { get; set; }
-        public string keyCode { get; set; }     // stand-in: the key name as the host gives it ("Return", "Backspace")
 
         // Mouse in GUI coordinates (top-left origin) of the current group / scroll view.
         public Vector2 mousePosition { get { return screenMouse - GUI.Offset; } }
@@ -37,16 +34,16 @@ namespace UnityEngine
             Vector3 mp = Input.mousePosition;
             var mouse = new Vector2(mp.x, Screen.height - mp.y);
             for (int b = 0; b < 3; b++)
-                if (Input.GetMouseButtonDown(b)) Enqueue(new Event { type = EventType.MouseDown, button = b, screenMouse = mouse });
+                if (Input.GetMouseButtonDown(b)) Enqueue(new Event { type = EventType.MouseDown, screenMouse = mouse });
             if (s_pending.Count == 0 && mouse != s_lastMouse)
                 for (int b = 0; b < 3; b++)
                     if (Input.GetMouseButton(b) && !Input.GetMouseButtonDown(b))
                     {
-                        Enqueue(new Event { type = EventType.MouseDrag, button = b, screenMouse = mouse, delta = mouse - s_lastMouse });
+                        Enqueue(new Event { type = EventType.MouseDrag, screenMouse = mouse, delta = mouse - s_lastMouse });
                         break;
                     }
             for (int b = 0; b < 3; b++)
-                if (Input.GetMouseButtonUp(b)) Enqueue(new Event { type = EventType.MouseUp, button = b, screenMouse = mouse });
+                if (Input.GetMouseButtonUp(b)) Enqueue(new Event { type = EventType.MouseUp, screenMouse = mouse });
             if (Input.scrollDelta != 0)
                 Enqueue(new Event { type = EventType.ScrollWheel, screenMouse = mouse, delta = new Vector2(0, Input.scrollDelta) });
             string typed = Input.inputString ?? string.Empty;
@@ -55,9 +52,7 @@ namespace UnityEngine
                 Enqueue(new Event
                 {
                     type = EventType.KeyDown, screenMouse = mouse, typed = typed,
-                    keys = keys != null ? new List<string>(keys) : new List<string>(),
-                    character = typed.Length > 0 ? typed[0] : '\0',
-                    keyCode = keys != null && keys.Count > 0 ? keys[0] : null
+                    keys = keys != null ? new List<string>(keys) : new List<string>()
                 });
             s_lastMouse = mouse;
             s_current = s_pending.Count > 0 ? s_pending.Dequeue() : new Event { type = EventType.Repaint, screenMouse = mouse };

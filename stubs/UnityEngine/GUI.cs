@@ -41,7 +41,6 @@ namespace UnityEngine
             s_skin = null;
             s_clips.Clear();
             GUILayout.Reset();
-            GUIUtility.ResetRotation();
             GUIUtility.ResetControls();
         }
 
@@ -64,7 +63,6 @@ namespace UnityEngine
             ScreenRecord.Finish();
             s_clips.Clear();
             GUILayout.Reset();
-            GUIUtility.ResetRotation();
         }
 
         // ---- clipping: the origin and visible rect (both on screen) of the current group / scroll view ----

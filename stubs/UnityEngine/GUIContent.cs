@@ -6,7 +6,6 @@ namespace UnityEngine
         public string text;
         public Texture image;
 
-        public GUIContent() { text = string.Empty; }
         public GUIContent(string text) { this.text = text; }
         public GUIContent(Texture image) { this.image = image; text = string.Empty; }
     }

@@ -1,32 +1,23 @@
-// Stand-in for Unity 4's GUIUtility and GUILayoutUtility: the pressed control, the focused text field, the GUI rotation, the last layout rect.
+// Stand-in for Unity 4's GUIUtility and GUILayoutUtility: the pressed control, the focused text field, the last layout rect.
 using System;
 
 namespace UnityEngine
 {
     public class GUIUtility
     {
-        // The control pressed at the last MouseDown and the focused text field, known by their rects on screen.
+        // The control pressed at the last MouseDown, and the focused text field known by its rect on screen.
         static bool s_hasHot, s_hasKeyboard;
-        static Rect s_hotRect, s_keyboardRect;
+        static Rect s_keyboardRect;
 
-        // The rotation set by RotateAroundPivot (drawn controls keep their unrotated rects; hit tests ignore it).
-        internal static float rotation;
-        internal static Vector2 rotationPivot;
+        // The GUI rotation is not kept: drawn controls keep their unrotated rects and hit tests ignore it.
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
 
-        public static void RotateAroundPivot(float angle, Vector2 pivotPoint)
-        {
-            rotation = (rotation + angle) % 360f;
-            rotationPivot = pivotPoint;
-        }
-
-        internal static void ResetRotation() { rotation = 0; rotationPivot = Vector2.zero; }
-
-        // Unity also knows the pressed control by its id (its order in OnGUI), so a control that moves between press and release stays pressed.
+        // The pressed control is known by its id (its order in OnGUI), like Unity, so a control that moves between press and release stays pressed.
         static int s_controlId, s_hotId;
         internal static void NextControl() { s_controlId++; }
         internal static void ResetControls() { s_controlId = 0; }
 
-        internal static void SetHot(Rect screen) { s_hasHot = true; s_hotRect = screen; s_hotId = s_controlId; }
+        internal static void SetHot(Rect screen) { s_hasHot = true; s_hotId = s_controlId; }
         internal static bool IsHot(Rect screen) { return s_hasHot && s_hotId == s_controlId; }
         internal static void ClearHot() { s_hasHot = false; }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
         static readonly List<Object> pendingDestroy = new List<Object>();
         internal static readonly List<WeakReference<MovieTexture>> movies = new List<WeakReference<MovieTexture>>();
         static bool inStep, inEndOfFrame;
-        static int order;
 
         /// While true, new GameObjects are prefab templates: not part of the live scene.
         internal static bool BuildingTemplate;
@@ -67,20 +66,16 @@ namespace UnityEngine
             finally { inStep = false; inEndOfFrame = false; }
         }
 
-        /// Steps n frames.
-        public static void Step(int frames) { for (int i = 0; i < frames; i++) Step(); }
-
-        /// Clears the scene, time, coroutines, input, the Resources cache and the OpenURL list.
+        /// Clears the scene, time, coroutines, input and the Resources cache.
         public static void Reset()
         {
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); pendingDestroy.Clear(); movies.Clear();
-            Frame = 0; order = 0;
+            Frame = 0;
             Time._time = 0; Time._delta = FrameTime;
             Input.Reset();
             Resources.ClearCache();
-            Application.OpenedURLs.Clear();
             AudioListener.pause = false; AudioListener.volume = 1f;
-            GUI.HostReset(); global::FingerGestures.HostReset(); HTMLEngine.HtEngine.HostReset(); global::Highlighting.HostReset();
+            GUI.HostReset(); global::FingerGestures.HostReset(); HTMLEngine.HtEngine.HostReset();
             BuildingTemplate = false; inStep = false; inEndOfFrame = false;
         }
 
@@ -99,7 +94,7 @@ namespace UnityEngine
             return !b._destroyed && b._awoken && b._enabled && b._go != null && !b._go._destroyed && b._go.activeInHierarchy;
         }
 
-        internal static void RegisterBehaviour(MonoBehaviour b) { b._order = ++order; behaviours.Add(b); }
+        internal static void RegisterBehaviour(MonoBehaviour b) { behaviours.Add(b); }
 
         internal static void ComponentAdded(Component c)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity 4's object model: Object, GameObject, Component, Behaviour, MonoBehaviour, ScriptableObject and the yield instructions.
+// Stand-in for Unity 4's object model: Object, GameObject, Component, Behaviour, MonoBehaviour and the yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,7 +51,6 @@ namespace UnityEngine
         string _tag = "Untagged";
         int _layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -133,19 +132,10 @@ namespace UnityEngine
             foreach (Component c in _components) if (!c._destroyed && c is T t) l.Add(t);
             return l.ToArray();
         }
-        public T[] GetComponentsInChildren<T>() where T : Component
-        {
-            var l = new List<T>();
-            foreach (Transform t in _transform.SelfAndDescendants())
-                if (t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
-            return l.ToArray();
-        }
 
         public Camera camera { get { return GetComponent<Camera>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         // --- scene lookup (live, active objects only, like Unity)
 
@@ -173,12 +163,6 @@ namespace UnityEngine
             foreach (GameObject g in Host.LiveObjects()) if (g.activeInHierarchy && g._tag == tag) return g;
             return null;
         }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject g in Host.LiveObjects()) if (g.activeInHierarchy && g._tag == tag) l.Add(g);
-            return l.ToArray();
-        }
     }
 
     public class Component : Object
@@ -195,16 +179,9 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : Component { return _go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _go.GetComponent(type); }
-        public Component GetComponent(string type) { return _go.GetComponent(type); }
-        public T[] GetComponents<T>() where T : Component { return _go.GetComponents<T>(); }
-        public T[] GetComponentsInChildren<T>() where T : Component { return _go.GetComponentsInChildren<T>(); }
 
         public Camera camera { get { return _go.camera; } }
-        public Renderer renderer { get { return _go.renderer; } }
         public Animation animation { get { return _go.animation; } }
-        public Collider collider { get { return _go.collider; } }
-        public AudioSource audio { get { return _go.audio; } }
 
         /// Copies a built-in component's state onto its clone (Instantiate); remap maps objects of the copied hierarchy to their copies.
         internal virtual void CopyFrom(Component src, Func<Object, Object> remap) { }
@@ -229,7 +206,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool _awoken, _started, _disabledByDeactivation;
-        internal int _order;
 
         public MonoBehaviour() { }
 
@@ -252,31 +228,19 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public ScriptableObject() { }
-    }
-
-    public class TrackedReference
-    {
-        protected TrackedReference() { }
-    }
-
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
         public WaitForEndOfFrame() { }
     }
 
     /// What StartCoroutine returns; yielding it waits for that coroutine to end.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -288,10 +252,7 @@ namespace UnityEngine
         internal Coroutine() { }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-    }
+    public class AsyncOperation { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

@@ -1,6 +1,5 @@
 // Stand-in for Unity 4's Resources: loads assets by path (no extension) from folders the host lists in Resources.Roots.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -14,7 +13,7 @@ namespace UnityEngine
         /// Stand-in only: the root folders searched in order, first match wins (the host adds src/Assets/Resources).
         public static readonly List<string> Roots = new List<string>();
 
-        static readonly string[] extensions = { ".prefab", ".xml", ".txt", ".png", ".guiskin", ".mat", ".movie", ".anim" };
+        static readonly string[] extensions = { ".prefab", ".xml", ".txt", ".png", ".guiskin", ".mat", ".movie" };
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
         public static Object Load(string path)
@@ -84,38 +83,16 @@ namespace UnityEngine
                 case ".guiskin":
                     return new GUISkin { name = name };
                 case ".mat":
-                    return LoadMaterial(file, name);
+                    return new Material(name);
                 case ".movie":
                     {
                         float[] n = Numbers(File.ReadAllText(file));
-                        var m = new MovieTexture(name, n.Length > 0 ? n[0] : 0f);
-                        if (n.Length >= 3) { m._width = (int)n[1]; m._height = (int)n[2]; }
-                        return m;
-                    }
-                case ".anim":
-                    {
-                        float[] n = Numbers(File.ReadAllText(file));
-                        return new AnimationClip(name, n.Length > 0 ? n[0] : 0f);
+                        return new MovieTexture(name, n.Length > 0 ? n[0] : 0f);
                     }
                 case ".prefab":
                     return Prefab.Build(file, name);
             }
             return null;
-        }
-
-        /// A .mat placeholder: optional lines "mainTexture=Resources/path" and "color=r g b a".
-        static Material LoadMaterial(string file, string name)
-        {
-            var m = new Material(name);
-            foreach (string line in File.ReadAllLines(file))
-            {
-                int eq = line.IndexOf('=');
-                if (eq < 0) continue;
-                string k = line.Substring(0, eq).Trim(), v = line.Substring(eq + 1).Trim();
-                if (k == "mainTexture") m.mainTexture = Load(v) as Texture;
-                else if (k == "color") m.color = (Color)Prefab.Convert(v, typeof(Color), null);
-            }
-            return m;
         }
 
         internal static float[] Numbers(string s)
@@ -127,7 +104,7 @@ namespace UnityEngine
         }
     }
 
-    /// Builds a prefab template from its text placeholder (see DESIGN.md): one object a line, two spaces of indent per
+    /// Builds a prefab template from its text placeholder: one object a line, two spaces of indent per
     /// child level, `Name #Tag !inactive Component Component(field=value, field=value)`.
     static class Prefab
     {
@@ -234,41 +211,30 @@ namespace UnityEngine
         static bool NeedsSceneObjects(Type t)
         {
             if (t.IsArray) return NeedsSceneObjects(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return NeedsSceneObjects(t.GetGenericArguments()[0]);
             return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
         }
 
-        /// A value from its text: numbers, bool, string, enum, vectors and colours as numbers separated by spaces,
-        /// objects of the prefab by name, assets by Resources path, arrays and lists with items separated by ';'.
+        /// A value from its text: numbers, bool, string, enum, vectors and rotations (Euler angles) as numbers separated
+        /// by spaces, objects of the prefab by name, assets by Resources path, arrays with items separated by ';'.
         internal static object Convert(string s, Type t, List<GameObject> scene)
         {
             s = s.Trim();
-            if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+            if (t.IsArray)
             {
-                Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                Type et = t.GetElementType();
                 var items = new List<object>();
                 if (s.Length > 0) foreach (string part in s.Split(';')) items.Add(Convert(part, et, scene));
-                if (t.IsArray)
-                {
-                    Array a = Array.CreateInstance(et, items.Count);
-                    for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
-                    return a;
-                }
-                var l = (IList)Activator.CreateInstance(t);
-                foreach (object o in items) l.Add(o);
-                return l;
+                Array a = Array.CreateInstance(et, items.Count);
+                for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+                return a;
             }
             if (t == typeof(string)) return Unquote(s);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             if (t.IsEnum) return Enum.Parse(t, s, true);
-            if (t.IsPrimitive || t == typeof(decimal)) return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+            if (t.IsPrimitive) return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
             float[] n = Resources.Numbers(s);
-            if (t == typeof(Vector2)) return new Vector2(At(n, 0), At(n, 1));
             if (t == typeof(Vector3)) return new Vector3(At(n, 0), At(n, 1), At(n, 2));
-            if (t == typeof(Vector4)) return new Vector4(At(n, 0), At(n, 1), At(n, 2), At(n, 3));
-            if (t == typeof(Color)) return new Color(At(n, 0), At(n, 1), At(n, 2), n.Length > 3 ? n[3] : 1f);
-            if (t == typeof(Rect)) return new Rect(At(n, 0), At(n, 1), At(n, 2), At(n, 3));
-            if (t == typeof(Quaternion)) return n.Length >= 4 ? new Quaternion(n[0], n[1], n[2], n[3]) : Quaternion.Euler(At(n, 0), At(n, 1), At(n, 2));
+            if (t == typeof(Quaternion)) return Quaternion.Euler(At(n, 0), At(n, 1), At(n, 2));
             if (s.Length == 0 || s == "null") return null;
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {

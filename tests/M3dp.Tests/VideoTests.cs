@@ -132,7 +132,7 @@ public class VideoTests
 		MyController controller = Viewer.OpenPage(14, resources);
 
 		Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
-		Assert.Empty(Viewer.Screen.Where(c => c.Kind == "Button" && c.Texture != null));
+		Assert.DoesNotContain(Viewer.Screen, c => c.Kind == "Button" && c.Texture != null);
 	}
 
 	[Fact]
