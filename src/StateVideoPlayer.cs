@@ -191,6 +191,12 @@ public class StateVideoPlayer : IState
 	
 	public void onFrameChange(MyModel model, MyView view)
 	{
+		if (_videoSelection != null)
+		{
+			stopVideo();
+			unloadVideo(_videoSelection, model);
+			_videoSelection = null;
+		}
 		initMovie(model, view);
 	}
 

@@ -116,11 +116,18 @@ public class VideoTests
 	{
 		string resources = Viewer.EditedManual(Frame14, "        <content id=\"0\" type=\"Video\" lang=\"eng\" resource=\"shutdown_movie\" />\n"
 			+ "        <content id=\"0\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n");
-		MyController controller = Viewer.OpenPage(14, resources);
+		MyController controller = Viewer.OpenPage(13, resources);
+		Viewer.Click(Preview("startup_preview"));
+		MovieTexture played = Movie(controller);
+		Viewer.Click(Viewer.Styled("search-next-button"));
+		Player.Frames(10);
 
+		Assert.Equal(14, Viewer.FrameId(controller));
 		Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
 		AssertNear(controller.model.display.dynButtonMiddleHDRect, Preview("shutdown_preview").Rect);
 		Assert.Null(Preview("startup_preview"));
+		Assert.False(played.isPlaying);
+		Assert.Null(Viewer.Styled("pause-icon"));
 	}
 
 	[Fact]
