@@ -56,7 +56,6 @@ public class VendorLinkView : IViewComponent
 
 	public void update(MyModel model)
 	{
-
 		foreach (IViewComponent component in _components)
 		{
 			component.update(model);

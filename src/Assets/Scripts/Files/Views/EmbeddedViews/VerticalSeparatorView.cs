@@ -189,7 +189,6 @@ public class VerticalSeparatorView : IViewComponent
 
 	public void update(MyModel model)
 	{
-
 		foreach (IViewComponent component in _components)
 		{
 			component.update(model);

@@ -245,9 +245,13 @@ public class StateImageLightboxGallery : IState
 	{
 		if (!model.scene.loadingDone)
 			return;
-		// a figure picked from a reader list: show it in the lightbox, as a click on the page does
-		if (model.imageData.lightboxSelection != _lightboxSelection && (_lightboxSelection = model.imageData.lightboxSelection) != null
-			&& ((ImageGalleryIndexerView)view.imageLightboxIndexerView).display != ImageGalleryIndexerView.Display.None && RaiseInputEvent != null)
+		if (model.imageData.lightboxSelection == _lightboxSelection)
+			return;
+		_lightboxSelection = model.imageData.lightboxSelection;
+
+		// a figure newly picked from a reader list: show it in the lightbox, as a click on the page does
+		if (_lightboxSelection != null && RaiseInputEvent != null
+			&& ((ImageGalleryIndexerView)view.imageLightboxIndexerView).display != ImageGalleryIndexerView.Display.None)
 			RaiseInputEvent (this, new InputEventArgs(InputEventArgs.Type.ToggleFullscreen) { senderComponent = view.imageLightboxGalleryView });
 	}
 
