@@ -52,20 +52,29 @@ public class ModelTests
 	}
 
 	[Fact]
-	public void DragDoesNotTurnTowardsASideWhereTheCameraCannotMove()
+	public void DragAndWheelDoNotGoTowardsASideWhereTheCameraCannotMove()
 	{
 		MyController controller = Viewer.OpenPage(10);
 		Transform camera = controller.model.scene.mainCamera.transform, target = controller.model.scene.objects.target.transform;
-		GameObject wall = new GameObject("Wall");
-		wall.tag = "CameraConstraint";
-		wall.AddComponent<Collider>();
-		wall.transform.position = camera.position + Vector3.left;
+		foreach (Vector3 side in new[] { Vector3.left, Vector3.back }) {
+			GameObject wall = new GameObject("Wall");
+			wall.tag = "CameraConstraint";
+			wall.AddComponent<Collider>();
+			wall.transform.position = camera.position + side;
+		}
 
 		Quaternion before = target.rotation;
 		Viewer.Drag(300, 300, 400, 300);
 		Assert.True(Same(before, target.rotation));
 		Viewer.Drag(400, 300, 300, 300);
 		Assert.False(Same(before, target.rotation));
+
+		Transform box = controller.model.scene.objects.targetBox.transform;
+		float z = box.position.z;
+		Viewer.Run("scroll 300 300 -60");
+		Assert.Equal(z, box.position.z, 3);
+		Viewer.Run("scroll 300 300 60");
+		Assert.True(box.position.z < z);
 	}
 
 	[Fact]

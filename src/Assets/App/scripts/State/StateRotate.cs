@@ -265,7 +265,7 @@ public class StateRotate : IState
 
 	public void onInputZoomOut(InputEventArgs args, MyModel model, MyView view)
 	{
-		if(!model.scene.target.isStatic)
+		if(model.scene.cameras.canZoomOut() && !model.scene.target.isStatic)
 		{
 			float dz = args.fDelta / 20 * (model.param.scene.zoomSpeed / model.param.scene.defaultZoomSpeed);
 			model.scene.cameras.zoomOut(MyModel.Scene.CameraManager.Select.Main, Mathf.Abs(dz));
