@@ -154,4 +154,24 @@ public class QuizTests
 		}
 		Assert.DoesNotContain("Exception", console.ToString());
 	}
+
+	[Fact]
+	public void ANextQuestionNamingNoFrameShowsItsProgressWithoutError()
+	{
+		string resources = Viewer.EditedManual("<question frame_id=\"31\">", "<question frame_id=\"99\">");
+		StringWriter console = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(console);
+		try {
+			MyController controller = Viewer.OpenPage(16, resources);
+			Answer("Open the breaker");
+
+			Assert.Null(controller.model.qcm.currentContent);
+			Assert.Equal("2 / 2", Progress());
+		}
+		finally {
+			Console.SetOut(stdout);
+		}
+		Assert.DoesNotContain("Exception", console.ToString());
+	}
 }

@@ -76,7 +76,7 @@ public class MyController : MonoBehaviour {
             _model.param.display.coverItemCount = _model.m3dp.m3dp.coverFrames.Count;
 
             _model.display.init(_model.param.display, _model.m3dp.m3dp.type);
-            _model.display.cameraRect = _model.display.cameraRect;
+            _model.param.scene.mainCameraRect = _model.display.cameraRect;
 
             _model.param.scene.camera2Rect = _model.display.camera2Rect;
             _model.scene.init(_model.param.scene, _model);
@@ -603,9 +603,9 @@ public class MyController : MonoBehaviour {
 
         if (!_model.qcm.finished()) {
             _model.scene.renderFrameText(_model, _view);
-            applyCurrentState(_model.qcm.currentContent);
 
             if (_model.qcm.currentContent != null) {
+                applyCurrentState(_model.qcm.currentContent);
                 loadFrame(_model.qcm.currentContent);
             }
         }
