@@ -1,8 +1,10 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the image carousel of the sample's Image frame (frame 12, Default renderer).
+// Issue 10: the image carousel of the sample's Image frame (frame 12, Default renderer); the same frame as a
+// DragableAndLightbox gallery on a language switch.
 public class ImageCarouselTests
 {
 	static ScreenRecord.Control Image(string name)
@@ -103,5 +105,63 @@ public class ImageCarouselTests
 		Assert.Equal(2, flow.size);
 		Assert.Equal("alternator_portrait", flow.getCurrentTexture().name);
 		Assert.Equal("alternator_detail", flow.getCurrentAddonTexture().name);
+	}
+
+	[Fact]
+	public void LanguageSwitchLeavesTheLightboxGalleryOnlyTheNewLanguagesImages()
+	{
+		string resources = Viewer.EditedManual("imageRendererType=\"Default\"", "imageRendererType=\"DragableAndLightbox\"",
+			"lang=\"fr\" resource=\"alternator_landscape\"", "lang=\"fr\" resource=\"gauge_reading\"");
+		MyModel model = Viewer.OpenPage(12, resources).model;
+		Assert.Contains(model.imageData.listImgs, i => i.assetName == "alternator_landscape");
+
+		Viewer.Run("click 400 300 middle");
+		Viewer.Click(Viewer.Button("Language"));
+		Viewer.Click(Viewer.Button("Français"));
+
+		Assert.Equal("fr", model.param.lang);
+		Assert.Contains(model.imageData.listImgs, i => i.assetName == "gauge_reading");
+		Assert.DoesNotContain(model.imageData.listImgs, i => i.assetName == "alternator_landscape");
+	}
+
+	[Fact]
+	public void LeavingTheImagePageBeforeItIsLoadedRaisesNoError()
+	{
+		MyController controller = Viewer.OpenPage(11);
+		StringWriter console = new StringWriter();
+		TextWriter stdout = System.Console.Out;
+		System.Console.SetOut(console);
+		try {
+			// next twice, the second press before the image page has loaded
+			Rect next = Viewer.Styled("search-next-button").Rect;
+			Input.SetMousePosition(next.x + next.width / 2, Screen.height - (next.y + next.height / 2));
+			for (int i = 0; i < 2; i++) {
+				Player.Frames(1);
+				Input.SetMouseButton(0, true);
+				Player.Frames(1);
+				Input.SetMouseButton(0, false);
+			}
+			Player.Frames(10);
+
+			Assert.Equal(13, Viewer.FrameId(controller));
+			Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
+		}
+		finally {
+			System.Console.SetOut(stdout);
+		}
+		Assert.DoesNotContain("Exception", console.ToString());
+	}
+
+	// Every image page loads the ImageCoverFlow prefab as its target: only a direct call meets a loaded scene without one.
+	[Fact]
+	public void WithoutATargetTheImageStateUpdatesAndTakesTheLoadedFrameWithoutError()
+	{
+		MyController controller = Viewer.Start();
+		Assert.Null(controller.model.scene.objects.target);
+		IState state = new StateImagePannel(controller.model, controller.view);
+
+		state.onUpdate(controller.model, controller.view);
+		state.onFrameLoaded(controller.model, controller.view);
+		Assert.Null(controller.model.coverFlow.coverFlow);
 	}
 }

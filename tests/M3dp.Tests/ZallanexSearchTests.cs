@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -102,6 +103,36 @@ public class ZallanexSearchTests
 		Assert.Equal(11, controller.model.m3dp.getCurrentFrame().id);
 		ClickWord("Fig1.2");
 		Assert.True(Viewer.Find(c => c.Texture == "relay_contacts").Rect.width > 0);
+	}
+
+	[Fact]
+	public void APageLinkBeforeTheChapterStaysOnThePageWithoutError()
+	{
+		string root = Viewer.NewDataFolder();
+		string text = File.ReadAllText(Path.Combine(Viewer.Zallanex, "Manual", "manual.xml"));
+		Directory.CreateDirectory(Path.Combine(root, "Manual"));
+		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), text.Replace("#page#6", "#page#2").Replace("#img#Fig1.2", "#page#2"));
+		StringWriter console = new StringWriter();
+		TextWriter stdout = System.Console.Out;
+		System.Console.SetOut(console);
+		try {
+			MyController controller = Viewer.Start(root);
+			Viewer.DismissRestore();
+			Viewer.Click(Viewer.Find(c => c.Texture == "zchapter1_thumb"));
+			Player.Frames(10);
+
+			ClickWord("page 6");
+			Assert.Equal(10, controller.model.m3dp.getCurrentFrame().id);
+			Viewer.Click(Viewer.Styled("search-next-button"));
+			Player.Frames(10);
+			Assert.Same(StateManager.stateImagePannel, Viewer.States(controller).state);
+			ClickWord("Fig1.2");
+			Assert.Equal(11, controller.model.m3dp.getCurrentFrame().id);
+		}
+		finally {
+			System.Console.SetOut(stdout);
+		}
+		Assert.DoesNotContain("Exception", console.ToString());
 	}
 
 	[Fact]

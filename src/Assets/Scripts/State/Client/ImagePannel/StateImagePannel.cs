@@ -35,6 +35,9 @@ public class StateImagePannel : IState
 
         if (currFrame.contentCount (M3DP.Frame.Content.Type.Image, model.param.lang) <= 1) {
             _singleImage = true;
+            if (!model.scene.objects.target) {
+                return;
+            }
             _coverFlow = model.scene.objects.target.GetComponent<ImageCoverFlow> ();
 
             M3DP.Frame.Content contentAddon;
@@ -74,7 +77,7 @@ public class StateImagePannel : IState
     private void reloadScene(MyModel model) {
         Texture tmpImageSys;
         
-        M3DP.Frame currFrame = model.m3dp.getCurrentFrame();
+        M3DP.Frame currFrame = model.qcm.currentContent != null ? model.qcm.currentContent : model.m3dp.getCurrentFrame();
         if (currFrame == null) {
             return;
         }
@@ -101,7 +104,7 @@ public class StateImagePannel : IState
             model.coverFlow.coverFlow = _coverFlow;
         }
         
-        if (_singleImage == false) {
+        if (_singleImage == false && _coverFlow) {
             _coverFlow.updateCoverflow ();
         }
     }
@@ -175,14 +178,18 @@ public class StateImagePannel : IState
     }
     
     public void onFrameChange(MyModel model, MyView view) {
-        _coverFlow.removeAll();
+        if ((object)_coverFlow != null) {
+            _coverFlow.removeAll();
+        }
     }
 
     public void exit(MyModel model, MyView view) {
         model.coverFlow.coverFlow = null;
         
         model.scene.destroyFrameText (model);
-        _coverFlow.removeAll();
+        if ((object)_coverFlow != null) {
+            _coverFlow.removeAll();
+        }
         
         view.remove(view.coverFlowView);
 
@@ -249,7 +256,9 @@ public class StateImagePannel : IState
     }
 
     public void onLanguageChange(MyModel model, MyView view) {
-        _coverFlow.removeAll();
+        if ((object)_coverFlow != null) {
+            _coverFlow.removeAll();
+        }
         reloadScene (model);
     }
 
@@ -258,7 +267,7 @@ public class StateImagePannel : IState
             return;
         }
         
-        if (_singleImage == false) {
+        if (_singleImage == false && _coverFlow) {
             _coverFlow.updateCoverflow ();
         }
     }
@@ -302,7 +311,7 @@ public class StateImagePannel : IState
             List<M3DP.Frame> sibblings = model.m3dp.m3dp.getSectionItems(parent);
             idx = 1 + offset - parent.pageId;
 
-            if (idx < sibblings.Count) {
+            if (idx > 0 && idx < sibblings.Count) {
                 ((MarketDataView)view.marketDataView).updateNavIndex(idx-1, false);
                 if (RaiseLogicEvent != null) {
                     RaiseLogicEvent(this, new LogicEventArgs(LogicEventArgs.Type.goNextFrame){frameId = sibblings[idx].id});

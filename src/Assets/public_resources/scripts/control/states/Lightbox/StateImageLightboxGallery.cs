@@ -30,6 +30,7 @@ public class StateImageLightboxGallery : IState
 	
 	void reloadScene (MyModel model)
 	{
+		model.imageData.empty ();
 		initScene (model);
 	}
 	
@@ -301,7 +302,7 @@ public class StateImageLightboxGallery : IState
 				List< M3DP.Frame > sections = model.m3dp.m3dp.getSectionItems (cover);
 
 				int idx = frameuri + 1 - cover.pageId;
-				if (idx < sections.Count) {
+				if (idx > 0 && idx < sections.Count) {
 					((MarketDataView)view.marketDataView).updateNavIndex (idx -1, false);
 					if (RaiseLogicEvent != null)
 						RaiseLogicEvent (this, new LogicEventArgs (LogicEventArgs.Type.goNextFrame) { frameId = sections[idx].id});
@@ -502,7 +503,7 @@ public class StateImageLightboxGallery : IState
 			//higher change
 			if (r.y - change/2 <= model.display.dataTopRect.height)
 				return;
-			if (r.y + r.height - change >= model.display.dataBottomRect.y)
+			if (r.y + r.height + change/2 >= model.display.dataBottomRect.y)
 				return;
 
 			r.x -= change/2;
