@@ -197,6 +197,7 @@ public class StateVideoPlayer : IState
 			unloadVideo(_videoSelection, model);
 			_videoSelection = null;
 		}
+		destroyMovies(model);
 		initMovie(model, view);
 	}
 
@@ -205,8 +206,10 @@ public class StateVideoPlayer : IState
 		if (_videoSelection != null)
 		{
 			_videoSelection.movie.Stop();
+			unloadVideo(_videoSelection, model);
 			_videoSelection = null;			
 		}
+		destroyMovies(model);
 		
 		((DynamicPannel)view.dynamicPannel).RaiseInputEvent -= new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
 		FingerGestures.OnFingerTap -= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
@@ -269,7 +272,7 @@ public class StateVideoPlayer : IState
 		
 		_videoSelection.movie.Stop();
 		
-		if (_videoSelection.audioClip)
+		if (_videoSelection.audioClip && _audioSource)
 		{
 			_audioSource.Stop();
 		}
