@@ -147,6 +147,24 @@ public class ZallanexReaderTests
 	}
 
 	[Fact]
+	public void BackAfterMoreThanTenPagesReturnsToThePageBefore()
+	{
+		MyController controller = StartReader();
+		OpenChapter("Chapter 1");
+		for (int i = 0; i < 6; i++) {
+			Viewer.Click(Viewer.Styled("search-next-button"));
+			Player.Frames(10);
+			Viewer.Click(Viewer.Styled("search-back-button"));
+			Player.Frames(10);
+		}
+		Assert.Equal(10, Viewer.FrameId(controller));
+
+		Viewer.Click(Viewer.Styled("cover-back-button"));
+		Player.Frames(10);
+		Assert.Equal(11, Viewer.FrameId(controller));
+	}
+
+	[Fact]
 	public void AnotherChaptersPageLoadsBehindLoadingView2AndTakesTheChapterColour()
 	{
 		MyController controller = StartReader();

@@ -232,7 +232,10 @@ public partial class MyModel {
 
 			this._lastFrameId = this._currentFrameId;
 
-			if(this._useHistory && this._frameHistory.Count < 10) {
+			if(this._useHistory) {
+				if(this._frameHistory.Count >= 10) {
+					this._frameHistory.RemoveAt(0);
+				}
 				this._frameHistory.Add(this._currentFrameId);
 			}
 
