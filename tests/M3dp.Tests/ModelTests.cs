@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -141,5 +142,20 @@ public class ModelTests
 		Assert.Equal("screen_1", screen.material.mainTexture.name);
 		Player.Frames(10);
 		Assert.Equal("screen_2", screen.material.mainTexture.name);
+	}
+
+	[Fact]
+	public void AModelWithoutAPivotTurnsUpByItselfWhenItsStartViewAsksForIt()
+	{
+		string root = Viewer.EditedManual("resource=\"Engine_Rotate\"", "resource=\"Plain_Rotate\"");
+		Directory.CreateDirectory(Path.Combine(root, "Prefab"));
+		File.WriteAllText(Path.Combine(root, "Prefab", "Plain_Rotate.prefab"), "Plain_Rotate #Target Target\n"
+			+ "  StartView MyPointOfView(_type=Start, _index=0, _activateXRotation=false, _activateYRotation=true)\n"
+			+ "  Body Renderer(material=Material/ModelDefault)\n");
+		Transform box = Viewer.OpenPage(10, root).model.scene.objects.targetBox.transform;
+
+		Quaternion before = box.rotation;
+		Player.Frames(10);
+		Assert.False(Same(before, box.rotation));
 	}
 }

@@ -755,7 +755,7 @@ public partial class MyModel
                 else if ( boxAxis != Vector3.zero )
                 {
                     _objManager.target.transform.RotateAround( _objManager.target.transform.TransformDirection( targetAxis ), velocity );
-                    _objManager.targetBox.transform.RotateAround( _objManager.scenePivot.transform.position, boxAxis, boxVelocity );
+                    _objManager.targetBox.transform.RotateAround( ( ( bool ) _objManager.scenePivot ? _objManager.scenePivot : _objManager.target ).transform.position, boxAxis, boxVelocity );
                 }
             }
             public void translateLocal( Vector3 axis )
