@@ -115,6 +115,8 @@ public class PieMenuTests
 		MySettings.XmlFile = Path.Combine(data, "settings.xml");
 		try {
 			MyModel model = Viewer.OpenPage(10, null, data).model;
+			// the first start creates the file and finds what it stores there
+			Assert.Equal(model.param.scene.zoomSpeed, model.settings.findFloat(MyModel.Param.Scene.zoomSetting), 3);
 			MiddleClick();
 			Choose("Settings");
 

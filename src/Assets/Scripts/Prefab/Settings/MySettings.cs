@@ -201,6 +201,8 @@ public class MySettings
 		_instance = new MySettings();
 		save();
 		
+		_isLoaded = true;
+		
 		_listStringSetting =	_instance._listStringSetting;
 		_listVectorSetting =	_instance._listVectorSetting;
 		_listFloatSetting =		_instance._listFloatSetting;
