@@ -269,7 +269,7 @@ public class M3DP
 				this.frameId = frame.id;
 				this.chapterId = frame.chapterId;
 				this.sectionId = string.Empty;
-				this.framePageId = this.framePageId;
+				this.framePageId = frame.pageId;
 				this.publicName = string.Empty;
 				this.references = new List<TextReference>();
 			}
@@ -374,7 +374,7 @@ public class M3DP
 
 			public Question(Question reference)
 			{
-				this.answerAutoIncrementId = 1;
+				this.answerAutoIncrementId = reference.answerAutoIncrementId;
 				this.content_frame_id = reference.content_frame_id;
 				this.question = new List<Text>(reference.question);
 				this.answers = new List<Answer>(reference.answers);
@@ -1653,11 +1653,12 @@ public class M3DP
 			public Part(Part part)
 			{
 				this.entitle = part.entitle;
+				this.name = part.name;
 				this.highlightable = part.highlightable;
 				this.highlightColor = part.highlightColor;
 				this.hideable = part.hideable;
 				this.position = part.position;
-				this.referenceType = ReferenceType.None;
+				this.referenceType = part.referenceType;
 				this.title = new List<Title>(part.title);
 				this.parts = new List<Part>(part.parts);
 				this.popupTitle = new List<Text>(part.popupTitle);
@@ -2230,8 +2231,7 @@ public class M3DP
 			return null;
 		}
 			
-		Frame parent = createNewFrame(Frame.Type.Normal, nextFrameId);
-		nextFrameId++;
+		Frame parent = getNewFrame(Frame.Type.Normal);
 	
 		// setting the connection parent->child
 		parent.addConnection(connected.id);

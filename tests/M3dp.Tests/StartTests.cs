@@ -52,4 +52,27 @@ public class StartTests
 			Assert.NotNull(Viewer.Find(c => c.Kind == "Button" && c.Style == menu));
 		}
 	}
+
+	[Fact]
+	public void CopiesAndReferencesOfTheManualsItemsKeepTheirDataAndANewParentFrameIsAddedOnce()
+	{
+		M3DP manual = M3DP.loadFromText(File.ReadAllText(Path.Combine(Player.SourceRoot(), "src", "Assets", "Resources", "Manual", "manual.xml")));
+		Assert.Equal(2, new M3DP.Frame.TextReference(manual.getFrame(11)).framePageId);
+
+		M3DP.Frame.Question question = manual.getFrame(16).questions[0];
+		M3DP.Frame.Question.Answer added = new M3DP.Frame.Question(question).createAnswer();
+		Assert.DoesNotContain(question.answers, a => a.id == added.id);
+
+		M3DP.Legend.Part part = manual.legends[0].parts[0];
+		part.referenceType = M3DP.Legend.Part.ReferenceType.Url;
+		M3DP.Legend.Part copy = new M3DP.Legend.Part(part);
+		Assert.Equal(M3DP.Legend.Part.ReferenceType.Url, copy.referenceType);
+		Assert.Equal("head", copy.name);
+
+		int count = manual.frames.Count, next = manual.nextFrameId;
+		M3DP.Frame parent = manual.createParentFrame(11);
+		Assert.Equal(count + 1, manual.frames.Count);
+		Assert.Equal(new int[] { next, next + 1 }, new int[] { parent.id, manual.nextFrameId });
+		Assert.Equal(new int[] { 11 }, parent.connections.ConvertAll(c => c.frame_id).ToArray());
+	}
 }
