@@ -151,4 +151,30 @@ public class LegendTests
 		Assert.Equal("LegendInvisibleMaterial", Material("Oil_Pan"));
 		Assert.StartsWith("ModelDefault", Material("Head_Cover"));
 	}
+
+	[Fact]
+	public void HighlightingOnlyOneLabelByItsObjectNameClearsTheOthers()
+	{
+		MyModel.Legend legend = new MyModel.Legend();
+		MyModel.Legend.Part head = legend.addPart("Cylinder_Head", "Cylinder head"), crank = legend.addPart("Crank_Case", "Crank case");
+		crank.isLabelHighlight = true;
+
+		legend.hightlightPartLabelFromEntitle(MyModel.Legend.HighlightMode.OnlyOne, "Cylinder_Head");
+
+		Assert.True(head.isLabelHighlight);
+		Assert.False(crank.isLabelHighlight);
+	}
+
+	[Fact]
+	public void ClosingOnePopupKeepsTheOtherOpenWindowsShown()
+	{
+		MyModel.Popup popup = new MyModel.Popup();
+		int first = popup.createWindow(), second = popup.createWindow();
+		popup.openWindow(first);
+		popup.openWindow(second);
+
+		popup.closeWindow(first);
+
+		Assert.Equal(new MyModel.Popup.Window[] { popup.find(second) }, popup.findOpenWindow());
+	}
 }

@@ -154,4 +154,17 @@ public class QuizTests
 		}
 		Assert.DoesNotContain("Exception", console.ToString());
 	}
+
+	[Fact]
+	public void AQuizKnowsTheFrameItWasLoadedFrom()
+	{
+		MyModel model = Viewer.Start().model;
+		M3DP.Frame quiz = model.m3dp.m3dp.getFrame(16);
+		MyModel.QCM qcm = new MyModel.QCM(model);
+
+		qcm.loadQcm(quiz);
+
+		Assert.True(qcm.loadedFrom(quiz));
+		Assert.False(qcm.loadedFrom(model.m3dp.m3dp.getFrame(15)));
+	}
 }

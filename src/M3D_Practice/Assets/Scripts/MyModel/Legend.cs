@@ -105,10 +105,10 @@ public partial class MyModel {
                                         }
                                         break;
                                 case HighlightMode.OnlyOne:
-                                        if (part.label == entitle && !part.isLabelHighlight) {
+                                        if (part.objectName == entitle && !part.isLabelHighlight) {
                                                 part.isLabelHighlight = true;
                                         }
-                                        else if (part.label != entitle && part.isLabelHighlight) {
+                                        else if (part.objectName != entitle && part.isLabelHighlight) {
                                                 part.isLabelHighlight = false;
                                         }
                                         break;
@@ -160,10 +160,10 @@ public partial class MyModel {
                                         }
                                         break;
                                 case HighlightMode.OnlyOne:
-                                        if (part.label == label && !part.isObjectHighlight) {
+                                        if ((part.label == label || part.objectName == label) && !part.isObjectHighlight) {
                                                 highlightPartObject(part);
                                         }
-                                        else if (part.label != label && part.isObjectHighlight) {
+                                        else if (part.label != label && part.objectName != label && part.isObjectHighlight) {
                                                 unhighlightPartObject(part);
                                         }
                                         break;

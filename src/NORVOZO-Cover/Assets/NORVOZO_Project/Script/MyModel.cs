@@ -194,8 +194,8 @@ public partial class MyModel
         {
             
             _finished = false;
-            _frameId = frame.id;
             clear();
+            _frameId = frame.id;
 
             int i = 0;
             global::M3DP.Frame gameObject;
@@ -510,7 +510,7 @@ public partial class MyModel
                 return;
 
             _listOpenWindow.Remove(id);
-            _listOpenWindowObject.Clear();
+            _listOpenWindowObject.Remove(_listWindow[id]);
         }
 
         public bool isWindowOpen(int id)
