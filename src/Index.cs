@@ -24,7 +24,10 @@ public class Index
 	
 	public void appendHeader(string chapter, string section, string name)
 	{
-		_indexData.Add(new IndexData(name, false));
+		IndexData data = new IndexData(name, true);
+		data.chapter = chapter;
+		data.section = section;
+		_indexData.Add(data);
 	}
 	
 	public void add(string chapter, string section, string name)

@@ -2071,8 +2071,12 @@ public class M3DP
 			return;
 		}
 	
-		xmls.Serialize (fileWriter, this);
-		fileWriter.Close ();
+		try {
+			xmls.Serialize (fileWriter, this);
+		}
+		finally {
+			fileWriter.Close ();
+		}
 	}
 	
 	//Static function
@@ -2098,18 +2102,22 @@ public class M3DP
 		Stream fileStream = new FileStream(path, FileMode.Open);
 		M3DP m3dp = null;
 		
-		if(fileStream.CanRead) {
-			XmlTextReader textReader = new XmlTextReader(fileStream);
-			textReader.XmlResolver = null;
-			reader = textReader;
-			if(reader == null || !serializer.CanDeserialize(reader)) {
-				m3dp = null;
-			}
-			else {
-				m3dp = serializer.Deserialize(reader) as M3DP;
+		try {
+			if(fileStream.CanRead) {
+				XmlTextReader textReader = new XmlTextReader(fileStream);
+				textReader.XmlResolver = null;
+				reader = textReader;
+				if(reader == null || !serializer.CanDeserialize(reader)) {
+					m3dp = null;
+				}
+				else {
+					m3dp = serializer.Deserialize(reader) as M3DP;
+				}
 			}
 		}
-		fileStream.Close();
+		finally {
+			fileStream.Close();
+		}
 		
 		return m3dp;
 	}

@@ -80,12 +80,17 @@ public partial class MyModel {
 						Resources.UnloadAsset(img.texture);
 						img.texture = null;
 					}
+					if(img.addonTexture) {
+						Resources.UnloadAsset(img.addonTexture);
+						img.addonTexture = null;
+					}
 				}
 				Resources.UnloadUnusedAssets();
 				System.GC.Collect();
 				System.GC.WaitForPendingFinalizers();
 				this._listImgs.Clear();
 				this._listDisplayRects.Clear();
+				this._listCloseRects.Clear();
 				this._frontImage = null;
 			}
 		}

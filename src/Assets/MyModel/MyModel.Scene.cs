@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public partial class MyModel {
@@ -135,8 +136,9 @@ public partial class MyModel {
                     if(model.search.displayTools) {
 						foreach (string searchKeyword in model.search.SearchKeywords) {
 							string SearchKeywordCapital = StringHelper.UppercaseFirst(searchKeyword);
-							html.html = html.html.Replace(searchKeyword, "<font color=\"#e47f00\">" + searchKeyword + "</font>");
-							html.html = html.html.Replace(SearchKeywordCapital, "<font color=\"#e47f00\">" + SearchKeywordCapital + "</font>");
+							// in the text between the tags only, not in the tags and their attributes
+							html.html = Regex.Replace(html.html, "[^<>]+(?=<|$)", text => text.Value.Replace(searchKeyword, "<font color=\"#e47f00\">" + searchKeyword + "</font>"));
+							html.html = Regex.Replace(html.html, "[^<>]+(?=<|$)", text => text.Value.Replace(SearchKeywordCapital, "<font color=\"#e47f00\">" + SearchKeywordCapital + "</font>"));
 						}
 					}
 				}
@@ -179,7 +181,7 @@ public partial class MyModel {
 		
 		public void clearFrameText(MyModel model) {
 			TextDisplayer displayer;
-			if((displayer = this._textDisplayer.GetComponent<TextDisplayer>()) == null)
+			if(!this._textDisplayer || (displayer = this._textDisplayer.GetComponent<TextDisplayer>()) == null)
 				return;
 
 			displayer.clearAll();
@@ -203,21 +205,21 @@ public partial class MyModel {
 
 		public void resizeFrameText(MyModel model, float size) {
 			TextDisplayer displayer;
-			if((displayer = this._textDisplayer.GetComponent<TextDisplayer>()) == null)
+			if(!this._textDisplayer || (displayer = this._textDisplayer.GetComponent<TextDisplayer>()) == null)
 				return;
 			displayer.resize(size, true);
 		}
 
 		public float getFrameTextSize(MyModel model) {
 			TextDisplayer displayer;
-			if((displayer = this._textDisplayer.GetComponent<TextDisplayer>()) == null)
+			if(!this._textDisplayer || (displayer = this._textDisplayer.GetComponent<TextDisplayer>()) == null)
 				return -1.0f;
 			return displayer.getTextSize();
 		}
 
 		public void setFrameTextIsFullscreen(bool value) {
 			TextDisplayer displayer;
-			if((displayer = this._textDisplayer.GetComponent<TextDisplayer>()) == null)
+			if(!this._textDisplayer || (displayer = this._textDisplayer.GetComponent<TextDisplayer>()) == null)
 				return;
 			displayer.setIsFullscreenMode(value);
 		}
@@ -227,7 +229,7 @@ public partial class MyModel {
 			int pos = -1;
 
 			TextDisplayer displayer;
-			if((displayer = this._textDisplayer.GetComponent<TextDisplayer>())) {
+			if(this._textDisplayer && (displayer = this._textDisplayer.GetComponent<TextDisplayer>())) {
 				Vector3 worldPosition = this._cameraManager.screenToWorldPosition(CameraManager.Select.Secondary, screenPosition, 0.95f);
 				pos = displayer.getTextPositionByWorldPosition(worldPosition);
 			}

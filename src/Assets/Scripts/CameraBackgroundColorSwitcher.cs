@@ -18,6 +18,12 @@ public class CameraBackgroundColorSwitcher : MonoBehaviour {
 			textures[i].Apply();
 		}
 	}
+
+	void OnDestroy () {
+		for (int i=0 ; i<textures.Length ; i++) {
+			Destroy(textures[i]);
+		}
+	}
 	
 	public void applyColor(int chapterIndex) {
 		int i = chapterIndex - startChapterId;

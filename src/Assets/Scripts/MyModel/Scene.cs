@@ -136,13 +136,19 @@ public partial class MyModel
                 XmlReader           tReader;
                 XmlSerializer       tSerializer = new XmlSerializer( typeof( PresetManager ) );
                 Stream              tFs = new FileStream( PresetsXmlPath, FileMode.Open );
-                if ( tFs.CanRead )
+                try
                 {
-                    tReader = new XmlTextReader( tFs ) { XmlResolver = null };
-                    if ( tReader != null && tSerializer.CanDeserialize( tReader ) )
-                        tPresets = ( PresetManager ) tSerializer.Deserialize( tReader );
+                    if ( tFs.CanRead )
+                    {
+                        tReader = new XmlTextReader( tFs ) { XmlResolver = null };
+                        if ( tReader != null && tSerializer.CanDeserialize( tReader ) )
+                            tPresets = ( PresetManager ) tSerializer.Deserialize( tReader );
+                    }
                 }
-                tFs.Close();
+                finally
+                {
+                    tFs.Close();
+                }
 
                 return ( tPresets );
             }
@@ -162,8 +168,14 @@ public partial class MyModel
                 StreamWriter    tWriter = new StreamWriter( PresetsXmlPath, false, Encoding.Unicode );
                 if ( tWriter == null )
                     return;
-                tSerializer.Serialize( tWriter, this );
-                tWriter.Close();
+                try
+                {
+                    tSerializer.Serialize( tWriter, this );
+                }
+                finally
+                {
+                    tWriter.Close();
+                }
             }
 
             /*
@@ -973,6 +985,7 @@ public partial class MyModel
             public void removeAllSwitch()
             {
                 _listSwitch.Clear();
+                _listSwitchLabel.Clear();
                 _switchIndex = 0;
             }
 

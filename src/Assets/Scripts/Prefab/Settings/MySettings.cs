@@ -180,8 +180,14 @@ public class MySettings
 		sw = new StreamWriter(XmlFile, false, Encoding.Unicode);
 		if (sw != null)
 		{
-			serializer.Serialize(sw, this);
-			sw.Close();
+			try
+			{
+				serializer.Serialize(sw, this);
+			}
+			finally
+			{
+				sw.Close();
+			}
 		}
 		else
 		{
@@ -227,31 +233,37 @@ public class MySettings
 
 		FileStream fileStream = new FileStream(XmlFile, FileMode.Open);
 		fs = fileStream;
-		if (fs.CanRead)
+		try
 		{
-			_isLoaded = true;
-			XmlTextReader textReader = new XmlTextReader(fs);
-			textReader.XmlResolver = null;
-			reader = textReader;
-			if (reader != null && serializer.CanDeserialize(reader))
+			if (fs.CanRead)
 			{
-				_instance = serializer.Deserialize(reader) as MySettings;
-				if (_instance == null)
+				_isLoaded = true;
+				XmlTextReader textReader = new XmlTextReader(fs);
+				textReader.XmlResolver = null;
+				reader = textReader;
+				if (reader != null && serializer.CanDeserialize(reader))
 				{
-					Debug.LogWarning("Instance of MySettings is null after loading.");
-		        }
+					_instance = serializer.Deserialize(reader) as MySettings;
+					if (_instance == null)
+					{
+						Debug.LogWarning("Instance of MySettings is null after loading.");
+			        }
+				}
+				else 
+				{
+					Debug.LogWarning("The reader seems not able to deserialize.");
+					_instance = null;
+				}
 			}
-			else 
+			else
 			{
-				Debug.LogWarning("The reader seems not able to deserialize.");
-				_instance = null;
+				Debug.LogWarning("Not allowed to read settings file.");
 			}
 		}
-		else
+		finally
 		{
-			Debug.LogWarning("Not allowed to read settings file.");
+			fs.Close();
 		}
-		fs.Close();
 		if (_instance == null) return -1;
 		
 		_isLoaded = true;
