@@ -136,13 +136,19 @@ public partial class MyModel
                 XmlReader           tReader;
                 XmlSerializer       tSerializer = new XmlSerializer( typeof( PresetManager ) );
                 Stream              tFs = new FileStream( PresetsXmlPath, FileMode.Open );
-                if ( tFs.CanRead )
+                try
                 {
-                    tReader = new XmlTextReader( tFs ) { XmlResolver = null };
-                    if ( tReader != null && tSerializer.CanDeserialize( tReader ) )
-                        tPresets = ( PresetManager ) tSerializer.Deserialize( tReader );
+                    if ( tFs.CanRead )
+                    {
+                        tReader = new XmlTextReader( tFs ) { XmlResolver = null };
+                        if ( tReader != null && tSerializer.CanDeserialize( tReader ) )
+                            tPresets = ( PresetManager ) tSerializer.Deserialize( tReader );
+                    }
                 }
-                tFs.Close();
+                finally
+                {
+                    tFs.Close();
+                }
 
                 return ( tPresets );
             }
@@ -162,8 +168,14 @@ public partial class MyModel
                 StreamWriter    tWriter = new StreamWriter( PresetsXmlPath, false, Encoding.Unicode );
                 if ( tWriter == null )
                     return;
-                tSerializer.Serialize( tWriter, this );
-                tWriter.Close();
+                try
+                {
+                    tSerializer.Serialize( tWriter, this );
+                }
+                finally
+                {
+                    tWriter.Close();
+                }
             }
 
             /*
@@ -755,7 +767,7 @@ public partial class MyModel
                 else if ( boxAxis != Vector3.zero )
                 {
                     _objManager.target.transform.RotateAround( _objManager.target.transform.TransformDirection( targetAxis ), velocity );
-                    _objManager.targetBox.transform.RotateAround( _objManager.scenePivot.transform.position, boxAxis, boxVelocity );
+                    _objManager.targetBox.transform.RotateAround( ( ( bool ) _objManager.scenePivot ? _objManager.scenePivot : _objManager.target ).transform.position, boxAxis, boxVelocity );
                 }
             }
             public void translateLocal( Vector3 axis )
@@ -973,6 +985,7 @@ public partial class MyModel
             public void removeAllSwitch()
             {
                 _listSwitch.Clear();
+                _listSwitchLabel.Clear();
                 _switchIndex = 0;
             }
 
