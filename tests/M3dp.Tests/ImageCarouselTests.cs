@@ -20,6 +20,10 @@ public class ImageCarouselTests
 		Assert.Equal(new[] { "alternator_portrait", "alternator_landscape" }, flow.listItem.Select(i => i.textureName));
 		Assert.Equal(new[] { "alternator_detail", null }, flow.listItem.Select(i => i.addonTextureName));
 		Assert.Equal("alternator_portrait", flow.getCurrentTexture().name);
+		// the hover previews are reduced to their preview rects, not loaded at the image's own size
+		Rect vertical = model.display.coverFlowVerticalPreviewRect, horizontal = model.display.coverFlowHorizontalPreviewRect;
+		Assert.Equal(new[] { Mathf.RoundToInt(vertical.width), Mathf.RoundToInt(vertical.height) }, new[] { flow.listItem[0].minTexture.width, flow.listItem[0].minTexture.height });
+		Assert.Equal(new[] { Mathf.RoundToInt(horizontal.width), Mathf.RoundToInt(horizontal.height) }, new[] { flow.listItem[0].minAddonTexture.width, flow.listItem[0].minAddonTexture.height });
 		Rect top = model.display.dynTopRect;
 		ScreenRecord.Control portrait = Image("alternator_portrait");
 		Assert.NotNull(portrait);
@@ -66,6 +70,8 @@ public class ImageCarouselTests
 		Viewer.Click(Viewer.Find(c => c.Style == "market-shortcut-other"));
 		Assert.NotNull(Image("alternator_landscape"));
 		Assert.Null(Image("alternator_portrait"));
+		// the chosen picture comes to position 0, the other one before it
+		Assert.Equal(new[] { -1, 0 }, model.coverFlow.coverFlow.listItem.Select(i => i.position));
 		Rect preview = Viewer.Find(c => c.Kind == "Texture" && c.Texture == "").Rect;
 		Assert.Equal(model.display.coverFlowVerticalPreviewRect.x, preview.x, 2);
 		Assert.Equal(model.display.coverFlowVerticalPreviewRect.y, preview.y, 2);

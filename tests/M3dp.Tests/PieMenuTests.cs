@@ -120,6 +120,8 @@ public class PieMenuTests
 
 			Slide(Sliders()[0], 0.5f);
 			Assert.Equal(87.5f, model.param.scene.rotateSpeed.x, 3);
+			Assert.Equal(87.5f, model.param.scene.rotateSpeed.y, 3);
+			Assert.Equal(50f, model.param.scene.rotateSpeed.z, 3);
 			MySettings file = new MySettings();
 			Assert.Equal(0, file.load());
 			Assert.Equal(87.5f, file.findVector3(MyModel.Param.Scene.rotateSetting).x, 3);

@@ -171,6 +171,25 @@ public class ReadingTests
 		Assert.Equal(0, HtEngine.DefaultFontScale);
 	}
 
+	// No object of the scene carries MyTextBoxRenderer: the component is tried on an object of its own.
+	[Fact]
+	public void TextBoxRendererScalesTheTextToTheResizedScreen()
+	{
+		Viewer.Start();
+		GameObject box = new GameObject("text box");
+		box.AddComponent<CCText>();
+		box.AddComponent<MyTextBoxRenderer>();
+		Player.Frames(2);
+		Screen.height = 1440;
+		try {
+			Player.Frames(2);
+			Assert.Equal(1440 * 0.012f / 800, box.transform.localScale.x, 6);
+		}
+		finally {
+			Screen.height = 720;
+		}
+	}
+
 	[Fact]
 	public void LastPageOfAChapterHasNoNext()
 	{

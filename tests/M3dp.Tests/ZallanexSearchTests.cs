@@ -180,6 +180,23 @@ public class ZallanexSearchTests
 	}
 
 	[Fact]
+	public void LightboxImageStillDragsAfterTheSeparatorResizesTheGallery()
+	{
+		MyController controller = OpenChapter("zchapter2_thumb");
+		ClickTexture("phasor_diagram");
+		ClickTexture("phasor_diagram");
+		Assert.True(controller.model.lightbox.isOpen);
+
+		Rect separator = Viewer.Find(c => c.Style == "vertical-separator").Rect;
+		Viewer.Drag(separator.x + separator.width / 2, 200, 600, 200);
+		Player.Frames(5);
+		float x = Viewer.Find(c => c.Texture == "phasor_diagram").Rect.x;
+		Viewer.Drag(700, 300, 800, 300);
+		Player.Frames(5);
+		Assert.Equal(x + 100, Viewer.Find(c => c.Texture == "phasor_diagram").Rect.x, 2);
+	}
+
+	[Fact]
 	public void SearchSuggestsListsAndIsFilteredAndSorted()
 	{
 		MyController controller = Search("relay cont");

@@ -167,6 +167,15 @@ public class ImageCoverFlow : MonoBehaviour {
 		item.addonTexture = null;
 	}
 
+	// the texture's pixels sampled down to width x height
+	Color[] scalePixels(Texture2D texture, int width, int height) {
+		Color[] pixels = new Color[width * height];
+		for (int i = 0; i < pixels.Length; i++) {
+			pixels[i] = texture.GetPixelBilinear((i % width + 0.5f) / width, (i / width + 0.5f) / height);
+		}
+		return pixels;
+	}
+
 	void minimizeTexture(MyModel model, Item item) {
 		Texture2D normalTexture;
 		if (item.texture) {
@@ -190,7 +199,7 @@ public class ImageCoverFlow : MonoBehaviour {
 		item.minTexture = new Texture2D(width, height, TextureFormat.RGB24, false);
 		if (normalTexture) {
 			if (normalTexture.format == (TextureFormat.RGB24) || normalTexture.format == TextureFormat.RGBA32) {
-				item.minTexture.LoadImage(normalTexture.EncodeToPNG());
+				item.minTexture.SetPixels(scalePixels(normalTexture, width, height));
 				item.minTexture.Apply();
 				normalTexture = null;
 			}
@@ -202,7 +211,7 @@ public class ImageCoverFlow : MonoBehaviour {
 		item.minAddonTexture = new Texture2D(width, height, TextureFormat.RGB24, false);
 		if (addonTexture) {
 			if (addonTexture.format == (TextureFormat.RGB24) || addonTexture.format == TextureFormat.RGBA32) {
-				item.minAddonTexture.LoadImage(addonTexture.EncodeToPNG());
+				item.minAddonTexture.SetPixels(scalePixels(addonTexture, width, height));
 				item.minAddonTexture.Apply();
 				addonTexture = null;
 			}
@@ -360,7 +369,7 @@ public class ImageCoverFlow : MonoBehaviour {
 			return;
 		}
 		int first = 0;
-		int decal = toDisplay.itemPosition;
+		int decal = -toDisplay.position;
 		foreach (Item item in _listItem) {
 			if (item.position == 0) {
 				unloadItemTexture(item);
@@ -437,6 +446,7 @@ public class ImageCoverFlow : MonoBehaviour {
 			item.minAddonTexture = null;
 		}
 		_listItem.Clear ();
+		_currentItem = null;
 		_itemCount = 0;
 		_itemMinPosition = 0;
 		_itemPositionChange = true;

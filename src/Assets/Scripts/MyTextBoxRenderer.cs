@@ -25,6 +25,7 @@ public class MyTextBoxRenderer : MonoBehaviour {
 	void Update () {
 		if (!isInit || Screen.width != currentScreenSize.x || Screen.height != currentScreenSize.y) {
 			if (!isInit) isInit = true;
+			currentScreenSize = new Vector2(Screen.width, Screen.height);
 
 			applyTextScale();
 			applyTextWidth();

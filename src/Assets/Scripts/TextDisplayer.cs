@@ -367,12 +367,14 @@ public class TextDisplayer : MonoBehaviour {
         material = new Material(model.loadMaterial("ImageRendererMaterial"));
         if(smallContentBackground != null && material != null) {
             material.mainTexture = (Texture)smallContentBackground.normal.background;
+            if(_smallBackground) Destroy(_smallBackground);
             _smallBackground = material;
         }
 
         material = new Material(model.loadMaterial("ImageRendererMaterial"));
         if(fullContentBackground != null && material != null) {
             material.mainTexture = (Texture)fullContentBackground.normal.background;
+            if(_fullBackground) Destroy(_fullBackground);
             _fullBackground = material;
         }
 
@@ -485,8 +487,6 @@ public class TextDisplayer : MonoBehaviour {
                 if(worldPosition.y < obj.transform.position.y && worldPosition.y > obj.transform.position.y - height) {
                     return position;
                 }
-            }
-            else {
                 position++;
             }
         }

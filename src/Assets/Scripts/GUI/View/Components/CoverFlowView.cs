@@ -134,7 +134,7 @@ public class CoverFlowView : IViewComponent
 
         /* Getting the displayed image */
         Texture i_tex = null;
-        if (model.display.isComponentFullscreen(view.dynamicPannel))
+        if (model.display.isComponentFullscreen(view.dynamicPannel) && model.coverFlow.coverFlow)
         {
             i_tex = model.coverFlow.coverFlow.getCurrentAddonTexture();
         }
@@ -175,7 +175,7 @@ public class CoverFlowView : IViewComponent
                 scale = (float)(i_tex.height) / i_tex.width;
                 i_scaled_height = scale * i_scaled_width;
 
-                posX = 0;
+                posX = model.display.dynTopRect.x;
                 posY = model.display.dynTopRect.y + (model.display.dynTopRect.height / 2 - i_scaled_height / 2);
             }
 

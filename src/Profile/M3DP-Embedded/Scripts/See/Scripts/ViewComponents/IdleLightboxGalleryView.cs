@@ -329,7 +329,8 @@ public class ImageLightboxGalleryView : IViewComponent
 				this.computeImageDisplayRect(model, img, true);
 			});
 			
-			if (model.imageData.lightboxSelection != null) {
+			if (model.imageData.lightboxSelection != null
+				&& !model.imageData.displayRects.ContainsKey(model.imageData.lightboxSelection)) {
 				model.imageData.lightboxRect = new Rect(0.0f, 0.0f, 
 					model.display.fullscreenRect.width, model.display.fullscreenRect.height);
 					

@@ -42,7 +42,7 @@ public class SettingsPieMenuItem : PieMenuItem {
     if (modifiedSliderWidget != null) {
       value = modifiedSliderWidget.getFloatValue();
       if ( modifiedSliderWidget.getNameValue() == "rot") {
-        model.param.scene.rotateSpeed = new Vector3(value*model.param.scene.defaultRotateSpeed.x/100,value/100*model.param.scene.rotateSpeed.y,value/100*model.param.scene.rotateSpeed.z);
+        model.param.scene.rotateSpeed = new Vector3(value*model.param.scene.defaultRotateSpeed.x/100,value/100*model.param.scene.defaultRotateSpeed.y,value/100*model.param.scene.defaultRotateSpeed.z);
         model.settings.persist(MyModel.Param.Scene.rotateSetting, model.param.scene.rotateSpeed);
         model.settings.flush();
       } else if ( modifiedSliderWidget.getNameValue() == "zoom") {
