@@ -104,7 +104,7 @@ public partial class Display
             _dataMiddleFullscreenRect = new Rect(0, _dataTopRect.height, param.screenWidth, _dataMiddleRect.height);
             _dataMiddleAreaRect  = new Rect(0, _dataMiddleRect.y, dataWidth, _dataMiddleRect.height);
 
-            _dataImageAreaRect   = new Rect(0, 0, dataWidth, _dataRect.width / ((float)16) * ((float)9));
+            _dataImageAreaRect   = new Rect(0, 0, dataWidth, dataWidth / ((float)16) * ((float)9));
 
             float previewHeight  = dataTopHeight / 2;
             _dataTitlePreviewRect = new Rect(_dataMiddleRect.x+1, _dataMiddleRect.y + _dataMiddleRect.height - (previewHeight + dataTopHeight*0.1f), _dataMiddleRect.width, previewHeight);
@@ -583,12 +583,12 @@ public partial class Display
                 list.Add(rect);
                 inc++;
                 top += height;
-                if(inc > itemCount )
+                if(inc >= itemCount )
                     break;
             }
             left += width;
             // security
-            if (inc > itemCount)
+            if (inc >= itemCount)
                         break;
         }
     }

@@ -275,9 +275,10 @@ public class DragableList
 	
 	public void setView(int perc)
 	{
-		int newIdx = perc * (_itemCount-1);
+		int newIdx = perc * (_itemCount-1) / 100;
 		
 		_currentIndex = newIdx;
+		_globalDrag = -(newIdx * Mathf.FloorToInt(_rectSize.x));
 		
 		update(0);
 	}

@@ -328,6 +328,9 @@ public class DynamicPannel : IViewComponent {
 
 	public	void	onDragEndDetected(Vector2 position)
 	{
+		if (RaiseInputEvent == null)
+			return;
+
 		InputEventArgs ev = new InputEventArgs(InputEventArgs.Type.DragEnd);
 		ev.time = Time.deltaTime;
 
@@ -600,7 +603,7 @@ public class DynamicPannel : IViewComponent {
 
     	if (GUI.Button(model.display.dynExtendButtonRect, string.Empty, 
     			onOff)
-			&& !_viewSizeChanging) {
+			&& !_viewSizeChanging && RaiseInputEvent != null) {
     		InputEventArgs ev = new InputEventArgs(InputEventArgs.Type.ToggleFullscreen);
 			ev.senderComponent = this;
     		RaiseInputEvent(this,ev);

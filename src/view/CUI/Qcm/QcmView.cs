@@ -53,7 +53,7 @@ public class QcmView : IViewComponent
 		{
 			for(int i = 0; i < 12; ++i)
 			{
-				if(i == 0 && percent >= 0)
+				if(i == 0 && percent > 0)
 				{
 					GUILayout.Label(string.Empty, GUI.skin.GetStyle("qcm-progress-start-full"));
 				}

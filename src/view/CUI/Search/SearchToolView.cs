@@ -22,7 +22,7 @@ public class SearchToolView : IViewComponent
 	
 	public bool stopParentInput(InputEventArgs.Type inputType, Vector2 screenInputPosition)
 	{
-		return false;
+		return _lastDrawRect.Contains(screenInputPosition);
 	}
 	
 	// ids of the frames the results lead to, in result order, as the filter keeps them
@@ -44,6 +44,7 @@ public class SearchToolView : IViewComponent
 	{
 		if (!model.search.displayTools || model.lightbox.isOpen || model.pieMenu.oneIsOpen)
 		{
+			_lastDrawRect = new Rect();
 			return;
 		}
 

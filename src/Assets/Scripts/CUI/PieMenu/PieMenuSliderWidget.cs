@@ -49,7 +49,7 @@ public class PieMenuSliderWidget : PieMenuWidget
 		GUILayout.Label(tLabel, GUI.skin.GetStyle(SkinToggleLabel), GUILayout.Width(w2), GUILayout.ExpandHeight(true));
 		
 		//	Scrollbar.
-		float	scrollValue	= GUILayout.HorizontalScrollbar (_fValue, _scrollSize, 0.0F, 100.0F+_scrollSize, GUI.skin.GetStyle(SkinToggleScrollbar), GUILayout.Width (wScroll), GUILayout.ExpandHeight(true));
+		float	scrollValue	= GUILayout.HorizontalScrollbar (_fValue, _scrollSize, 0.0F, _rightValue+_scrollSize, GUI.skin.GetStyle(SkinToggleScrollbar), GUILayout.Width (wScroll), GUILayout.ExpandHeight(true));
 
 		GUILayout.Label(rightValue, GUI.skin.GetStyle(SkinToggleValue), GUILayout.Width(w3), GUILayout.ExpandHeight(true));
 		

@@ -92,7 +92,7 @@ public class AnimationPlayerView : IViewComponent
             updateControlGUI(model);
         }
 
-        _lastDrawRect = model.display.videoControllerRect;
+        _lastDrawRect = model.display.animationControllerRect;
     }
 
     public void onUpdate(MyModel model)

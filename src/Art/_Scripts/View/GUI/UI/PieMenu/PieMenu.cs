@@ -132,7 +132,7 @@ public class PieMenu {
     private void updatePosition(float startAngle, int size, MyModel model) {
         float angleRange;
         if (size > 1) {
-            angleRange = 360/size;
+            angleRange = 360f/size;
         } else if (size == 1) {
             angleRange = 90;
         } else {
@@ -228,7 +228,7 @@ public class PieMenu {
         int indexDiff;
         float angle;
         float selectAngle = 90;
-        float currentItemRange = 360/_listDisplayItem.Count;
+        float currentItemRange = 360f/_listDisplayItem.Count;
         foreach (PieMenuItem item in _listDisplayItem) {
             indexDiff = item.index - selection.index;
             angle = selectAngle + indexDiff*currentItemRange;

@@ -144,11 +144,11 @@ public class LegendPannel : IViewComponent
 		GUILayout.EndHorizontal();
 		
 		
-		if(_displayChips && _displayChips) { // scroll space replacement for Up chip
+		if(_displayChips && _displayUpChip) { // scroll space replacement for Up chip
 			GUILayout.BeginHorizontal();
 			GUILayout.Label(string.Empty, GUILayout.Height(model.display.legendExtendSize.y));
 			GUILayout.EndHorizontal();
-		} else if (!(_displayUpChip && _displayUpChip)) {
+		} else if (!(_displayChips && _displayUpChip)) {
 			GUILayout.BeginVertical();
 			GUILayout.Space(model.display.legendExtendSize.y + 8.0f);
 			GUILayout.EndVertical();
