@@ -177,4 +177,21 @@ public class LegendTests
 
 		Assert.Equal(new MyModel.Popup.Window[] { popup.find(second) }, popup.findOpenWindow());
 	}
+
+	[Fact]
+	public void LeavingTheLegendPageClosesTheLegendWhichSetInOpens()
+	{
+		MyController controller = Viewer.OpenPage(11);
+		OpenLegend();
+		Viewer.Click(Viewer.Styled("search-next-button"));
+		Player.Frames(10);
+		Viewer.Click(Viewer.Styled("search-back-button"));
+		Player.Frames(10);
+		Assert.Null(Viewer.Find(c => c.Style == "legend-item"));
+
+		controller.model.display.setIn(controller.model, controller.view.legendPannel, controller.view.legendPannel.Pannel);
+		Player.Frames(2);
+		Assert.True(controller.model.display.isComponentFullscreen(controller.view.legendPannel));
+		Assert.NotNull(Viewer.Find(c => c.Text == "Cylinder head" && c.Style == "legend-item"));
+	}
 }

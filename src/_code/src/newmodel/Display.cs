@@ -15,10 +15,10 @@ public partial class MyModel {
 		public void setIn (MyModel model, IViewComponent component, int id) {
 			FullscreenRequest request = _listFullscreenRq.Find(r => r.component == component && r.id == id);
 			if (request != null) {
-				request.current = request.outRect;
-				request.mode = FullscreenRequest.Mode.Out;
-				request.component.onGoToUnfullscreen(model, request);
-				setIsComponentFullscreen(request.component,false);
+				request.current = request.inRect;
+				request.mode = FullscreenRequest.Mode.In;
+				request.component.onGoToFullscreen(model, request);
+				setIsComponentFullscreen(request.component,true);
 			}
 		}
 		

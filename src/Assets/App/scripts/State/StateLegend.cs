@@ -88,8 +88,8 @@ public class StateLegend : IState
 	{
 		// INIT
 		model.hotspot.close();
-		model.display.setIn(model, view.legendPannel, view.legendPannel.Pannel);
-		model.display.setIn(model, view.hotspotView, view.hotspotView.rectIdentifier);
+		model.display.setOut(model, view.legendPannel, view.legendPannel.Pannel);
+		model.display.setOut(model, view.hotspotView, view.hotspotView.rectIdentifier);
 		model.popup.destroyAll();
 		model.scene.target.resetTargetData();
 		
