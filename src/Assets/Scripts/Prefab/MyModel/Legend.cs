@@ -32,11 +32,11 @@ partial class MyModel
                         break;
                         
                     case HighlightMode.OnlyOne:
-                        if (part.label == label && part.isObjectHighlight)
+                        if ((part.label == label || part.objectName == label) && part.isObjectHighlight)
                         {
                             unhighlightPartObject(part);
                         }
-                        else if (part.label != label && !part.isObjectHighlight)
+                        else if (part.label != label && part.objectName != label && !part.isObjectHighlight)
                         {
                             highlightPartObject(part);
                         }
@@ -130,11 +130,11 @@ partial class MyModel
                         break;
                         
                     case HighlightMode.OnlyOne:
-                        if (part.label == label && !part.isHidden)
+                        if ((part.label == label || part.objectName == label) && !part.isHidden)
                         {
                             hidePartObject(part);
                         }
-                        else if (part.label != label && part.isHidden)
+                        else if (part.label != label && part.objectName != label && part.isHidden)
                         {
                             unhidePartObject(part);
                         }
@@ -176,11 +176,11 @@ partial class MyModel
                         break;
                         
                     case HighlightMode.OnlyOne:
-                        if (part.label == label && part.isHidden)
+                        if ((part.label == label || part.objectName == label) && part.isHidden)
                         {
                             unhidePartObject(part);
                         }
-                        else if (part.label != label && !part.isHidden)
+                        else if (part.label != label && part.objectName != label && !part.isHidden)
                         {
                             hidePartObject(part);
                         }
