@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -134,10 +133,7 @@ public class ImageCarouselTests
 	public void LeavingTheImagePageBeforeItIsLoadedRaisesNoError()
 	{
 		MyController controller = Viewer.OpenPage(11);
-		StringWriter console = new StringWriter();
-		TextWriter stdout = System.Console.Out;
-		System.Console.SetOut(console);
-		try {
+		Viewer.RunsWithoutException(() => {
 			// next twice, the second press before the image page has loaded
 			Rect next = Viewer.Styled("search-next-button").Rect;
 			Input.SetMousePosition(next.x + next.width / 2, Screen.height - (next.y + next.height / 2));
@@ -151,11 +147,7 @@ public class ImageCarouselTests
 
 			Assert.Equal(13, Viewer.FrameId(controller));
 			Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
-		}
-		finally {
-			System.Console.SetOut(stdout);
-		}
-		Assert.DoesNotContain("Exception", console.ToString());
+		});
 	}
 
 	// Every image page loads the ImageCoverFlow prefab as its target: only a direct call meets a loaded scene without one.

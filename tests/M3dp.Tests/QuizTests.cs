@@ -137,10 +137,7 @@ public class QuizTests
 		string text = File.ReadAllText(Path.Combine(Player.SourceRoot(), "src", "Assets", "Resources", "Manual", "manual.xml"));
 		Directory.CreateDirectory(Path.Combine(root, "Manual"));
 		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), text.Replace("<question frame_id=\"30\">", "<question frame_id=\"99\">"));
-		StringWriter console = new StringWriter();
-		TextWriter stdout = Console.Out;
-		Console.SetOut(console);
-		try {
+		Viewer.RunsWithoutException(() => {
 			MyController controller = Viewer.OpenPage(16, root);
 
 			Assert.Equal(16, controller.model.m3dp.getCurrentFrame().id);
@@ -148,31 +145,20 @@ public class QuizTests
 			Assert.Null(controller.model.scene.objects.target);
 			Assert.Null(Viewer.Styled("pie-menu-qcm-button"));
 			Assert.Null(Viewer.Find(c => c.Style == "qcm-progress-label"));
-		}
-		finally {
-			Console.SetOut(stdout);
-		}
-		Assert.DoesNotContain("Exception", console.ToString());
+		});
 	}
 
 	[Fact]
 	public void ANextQuestionNamingNoFrameShowsItsProgressWithoutError()
 	{
 		string resources = Viewer.EditedManual("<question frame_id=\"31\">", "<question frame_id=\"99\">");
-		StringWriter console = new StringWriter();
-		TextWriter stdout = Console.Out;
-		Console.SetOut(console);
-		try {
+		Viewer.RunsWithoutException(() => {
 			MyController controller = Viewer.OpenPage(16, resources);
 			Answer("Open the breaker");
 
 			Assert.Null(controller.model.qcm.currentContent);
 			Assert.Equal("2 / 2", Progress());
-		}
-		finally {
-			Console.SetOut(stdout);
-		}
-		Assert.DoesNotContain("Exception", console.ToString());
+		});
 	}
 
 	[Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -146,19 +145,12 @@ public class VideoTests
 	public void VideosWithoutAsManyPreviewsShowNoPreviewAndNoError()
 	{
 		string resources = Viewer.EditedManual("        <content id=\"1\" type=\"Image\" lang=\"eng\" resource=\"shutdown_preview\" />\n", "");
-		StringWriter console = new StringWriter();
-		TextWriter stdout = Console.Out;
-		Console.SetOut(console);
-		try {
+		Viewer.RunsWithoutException(() => {
 			MyController controller = Viewer.OpenPage(13, resources);
 
 			Assert.Same(StateManager.stateVideoPlayer, Viewer.States(controller).state);
 			Assert.Null(Preview("startup_preview"));
 			Assert.Empty(Viewer.Screen.Where(c => c.Kind == "Button" && c.Texture != null));
-		}
-		finally {
-			Console.SetOut(stdout);
-		}
-		Assert.DoesNotContain("Exception", console.ToString());
+		});
 	}
 }

@@ -126,4 +126,19 @@ public static class Viewer
 	{
 		Click(Button("No"));
 	}
+
+	// Runs the steps with the console captured, and asserts that they printed no exception.
+	public static void RunsWithoutException(System.Action steps)
+	{
+		StringWriter console = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(console);
+		try {
+			steps();
+		}
+		finally {
+			Console.SetOut(stdout);
+		}
+		Assert.DoesNotContain("Exception", console.ToString());
+	}
 }

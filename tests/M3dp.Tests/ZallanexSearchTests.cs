@@ -112,10 +112,7 @@ public class ZallanexSearchTests
 		string text = File.ReadAllText(Path.Combine(Viewer.Zallanex, "Manual", "manual.xml"));
 		Directory.CreateDirectory(Path.Combine(root, "Manual"));
 		File.WriteAllText(Path.Combine(root, "Manual", "manual.xml"), text.Replace("#page#6", "#page#2").Replace("#img#Fig1.2", "#page#2"));
-		StringWriter console = new StringWriter();
-		TextWriter stdout = System.Console.Out;
-		System.Console.SetOut(console);
-		try {
+		Viewer.RunsWithoutException(() => {
 			MyController controller = Viewer.Start(root);
 			Viewer.DismissRestore();
 			Viewer.Click(Viewer.Find(c => c.Texture == "zchapter1_thumb"));
@@ -128,11 +125,7 @@ public class ZallanexSearchTests
 			Assert.Same(StateManager.stateImagePannel, Viewer.States(controller).state);
 			ClickWord("Fig1.2");
 			Assert.Equal(11, controller.model.m3dp.getCurrentFrame().id);
-		}
-		finally {
-			System.Console.SetOut(stdout);
-		}
-		Assert.DoesNotContain("Exception", console.ToString());
+		});
 	}
 
 	[Fact]
