@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the cover, its chapter carousel, and restoring the last session (MarketUtil sample).
+// The cover, its chapter carousel, and restoring the last session (MarketUtil sample).
 public class CoverTests
 {
 

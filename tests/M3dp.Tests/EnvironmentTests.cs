@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: moving through the harbour environment (frame 14, Prefab/Harbour_Env) with the boat and fly controllers.
+// Moving through the harbour environment (frame 14, Prefab/Harbour_Env) with the boat and fly controllers.
 public class EnvironmentTests
 {
 	static void Run(string format, params object[] args)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the image carousel of the sample's Image frame (frame 12, Default renderer); the same frame as a
+// The image carousel of the sample's Image frame (frame 12, Default renderer); the same frame as a
 // DragableAndLightbox gallery on a language switch.
 public class ImageCarouselTests
 {

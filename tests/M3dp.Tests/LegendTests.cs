@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the legend of a labelled model on the MarketUtil sample's Legend frame (frame 11, Engine_Legend).
+// The legend of a labelled model on the MarketUtil sample's Legend frame (frame 11, Engine_Legend).
 public class LegendTests
 {
 	static void OpenLegend()

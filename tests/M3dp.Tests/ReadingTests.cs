@@ -5,7 +5,7 @@ using HTMLEngine;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: reading a page and paging through a chapter in the data column (MarketUtil sample).
+// Reading a page and paging through a chapter in the data column (MarketUtil sample).
 public class ReadingTests
 {
 	static MyController Start(string resources = null)

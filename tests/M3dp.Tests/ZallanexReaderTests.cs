@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The ZallanexTemplate01 reader (issue 15): contents, index, picture library, chapter lists, back, chapter colours.
+// The ZallanexTemplate01 reader: contents, index, picture library, chapter lists, back, chapter colours.
 public class ZallanexReaderTests
 {
 	static MyController StartReader()
