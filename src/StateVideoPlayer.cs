@@ -159,8 +159,8 @@ public class StateVideoPlayer : IState
 		_playTime 	= 0.0f;
 		_isPlaying 	= false;
 		
-		((DynamicPannel)view.dynamicPannel).RaiseInputEvent +=new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
-		FingerGestures.OnFingerTap += ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
+		view.dynamicPannel.RaiseInputEvent +=new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
+		FingerGestures.OnFingerTap += view.dynamicPannel.onFingerTapDetected;
 		view.add(view.dynamicPannel);
 		
 		M3DP.Type type = model.m3dp.m3dp.type;
@@ -170,14 +170,14 @@ public class StateVideoPlayer : IState
 		case M3DP.Type.MarketUtil:
 			
 			view.add(view.marketDataView);
-			FingerGestures.OnDragBegin += ((MarketDataView)view.marketDataView).onDragBeginDetected;
-			FingerGestures.OnDragMove += ((MarketDataView)view.marketDataView).onDragMoveDetected;
-			FingerGestures.OnDragEnd += ((MarketDataView)view.marketDataView).onDragEndDetected;
-			FingerGestures.OnPinchMove += ((MarketDataView)view.marketDataView).onPinchMoveDetected;
-			FingerGestures.OnTwoFingerLongPress += ((MarketDataView)view.marketDataView).onTwoFingerLongPress;
+			FingerGestures.OnDragBegin += view.marketDataView.onDragBeginDetected;
+			FingerGestures.OnDragMove += view.marketDataView.onDragMoveDetected;
+			FingerGestures.OnDragEnd += view.marketDataView.onDragEndDetected;
+			FingerGestures.OnPinchMove += view.marketDataView.onPinchMoveDetected;
+			FingerGestures.OnTwoFingerLongPress += view.marketDataView.onTwoFingerLongPress;
 			
-			((MarketDataView)view.marketDataView).RaiseLogicEvent += new System.EventHandler<LogicEventArgs>(view.OnHandleLogicEvent);
-			((MarketDataView)view.marketDataView).RaiseInputEvent += new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
+			view.marketDataView.RaiseLogicEvent += new System.EventHandler<LogicEventArgs>(view.OnHandleLogicEvent);
+			view.marketDataView.RaiseInputEvent += new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
 			
 			break;
 		}
@@ -211,8 +211,8 @@ public class StateVideoPlayer : IState
 		}
 		destroyMovies(model);
 		
-		((DynamicPannel)view.dynamicPannel).RaiseInputEvent -= new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
-		FingerGestures.OnFingerTap -= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
+		view.dynamicPannel.RaiseInputEvent -= new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
+		FingerGestures.OnFingerTap -= view.dynamicPannel.onFingerTapDetected;
 		view.remove(view.dynamicPannel);
 		
 		M3DP.Type type = model.m3dp.m3dp.type;
@@ -221,14 +221,14 @@ public class StateVideoPlayer : IState
 		{
 		case M3DP.Type.MarketUtil:
 			
-			FingerGestures.OnDragBegin -= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-			FingerGestures.OnDragMove -= ((MarketDataView)view.marketDataView).onDragMoveDetected;
-			FingerGestures.OnDragEnd -= ((MarketDataView)view.marketDataView).onDragEndDetected;
-			FingerGestures.OnPinchMove -= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
-			FingerGestures.OnTwoFingerLongPress -= ((MarketDataView)view.marketDataView).onTwoFingerLongPress;
+			FingerGestures.OnDragBegin -= view.marketDataView.onDragBeginDetected;
+			FingerGestures.OnDragMove -= view.marketDataView.onDragMoveDetected;
+			FingerGestures.OnDragEnd -= view.marketDataView.onDragEndDetected;
+			FingerGestures.OnPinchMove -= view.marketDataView.onPinchMoveDetected;
+			FingerGestures.OnTwoFingerLongPress -= view.marketDataView.onTwoFingerLongPress;
 			
-			((MarketDataView)view.marketDataView).RaiseLogicEvent -= new System.EventHandler<LogicEventArgs>(view.OnHandleLogicEvent);
-			((MarketDataView)view.marketDataView).RaiseInputEvent -= new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
+			view.marketDataView.RaiseLogicEvent -= new System.EventHandler<LogicEventArgs>(view.OnHandleLogicEvent);
+			view.marketDataView.RaiseInputEvent -= new System.EventHandler<InputEventArgs>(view.OnHandleInputEvent);
 			
 			view.remove(view.marketDataView);
 			break;

@@ -387,7 +387,7 @@ public class MyController : MonoBehaviour {
             case InputEventArgs.Type.MouseMiddleClick:
                 if (!_model.pieMenu.oneIsOpen)
                 {
-                    ((PieMenuView)_view.pieMenuView).setPieMenu(model.pieMenu.main);
+                    _view.pieMenuView.setPieMenu(model.pieMenu.main);
                     _model.pieMenu.open("main", _view);
                 }
                 else
@@ -413,7 +413,7 @@ public class MyController : MonoBehaviour {
             case InputEventArgs.Type.LongPress3:
                 if (!_model.pieMenu.oneIsOpen)
                 {
-                    ((PieMenuView)_view.pieMenuView).setPieMenu(model.pieMenu.main);
+                    _view.pieMenuView.setPieMenu(model.pieMenu.main);
                     _model.pieMenu.open("main", _view);
                 }
                 else

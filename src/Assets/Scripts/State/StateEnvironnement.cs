@@ -24,29 +24,29 @@ public class StateEnvironnement : IState
 				view.add(view.dynamicPannel) ;	
 				view.add(view.marketDataView) ;
 
-				FingerGestures.OnFingerTap 			+= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected ;
-				FingerGestures.OnFingerStationary 	+= ((DynamicPannel)view.dynamicPannel).onStationnaryDetected;
-				FingerGestures.OnDragMove 			+= ((DynamicPannel)view.dynamicPannel).onDragMoveDetected ;
-				FingerGestures.OnDragEnd 			+= ((DynamicPannel)view.dynamicPannel).onDragEndDetected;
-				FingerGestures.OnTwoFingerDragMove 	+= ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected ;
-				FingerGestures.OnPinchBegin 		+= ((DynamicPannel)view.dynamicPannel).onPinchStartDetected ;
-				FingerGestures.OnPinchMove 			+= ((DynamicPannel)view.dynamicPannel).onPinchMoveDetected ;
-				FingerGestures.OnPinchEnd 			+= ((DynamicPannel)view.dynamicPannel).onPinchEndDetected ;	
-				FingerGestures.OnRotationBegin 		+= ((DynamicPannel)view.dynamicPannel).onRotationStartDetected;
-				FingerGestures.OnRotationMove 		+= ((DynamicPannel)view.dynamicPannel).onRotationMoveDetected ;
-				FingerGestures.OnRotationEnd 		+= ((DynamicPannel)view.dynamicPannel).onRotationEndDetected;
+				FingerGestures.OnFingerTap 			+= view.dynamicPannel.onFingerTapDetected ;
+				FingerGestures.OnFingerStationary 	+= view.dynamicPannel.onStationnaryDetected;
+				FingerGestures.OnDragMove 			+= view.dynamicPannel.onDragMoveDetected ;
+				FingerGestures.OnDragEnd 			+= view.dynamicPannel.onDragEndDetected;
+				FingerGestures.OnTwoFingerDragMove 	+= view.dynamicPannel.onDrag2MoveDetected ;
+				FingerGestures.OnPinchBegin 		+= view.dynamicPannel.onPinchStartDetected ;
+				FingerGestures.OnPinchMove 			+= view.dynamicPannel.onPinchMoveDetected ;
+				FingerGestures.OnPinchEnd 			+= view.dynamicPannel.onPinchEndDetected ;	
+				FingerGestures.OnRotationBegin 		+= view.dynamicPannel.onRotationStartDetected;
+				FingerGestures.OnRotationMove 		+= view.dynamicPannel.onRotationMoveDetected ;
+				FingerGestures.OnRotationEnd 		+= view.dynamicPannel.onRotationEndDetected;
 
 
-				FingerGestures.OnDragBegin 					+= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-				FingerGestures.OnDragMove 					+= ((MarketDataView)view.marketDataView).onDragMoveDetected ;
-				FingerGestures.OnDragEnd 					+= ((MarketDataView)view.marketDataView).onDragEndDetected;
-				FingerGestures.OnPinchMove 					+= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+				FingerGestures.OnDragBegin 					+= view.marketDataView.onDragBeginDetected;
+				FingerGestures.OnDragMove 					+= view.marketDataView.onDragMoveDetected ;
+				FingerGestures.OnDragEnd 					+= view.marketDataView.onDragEndDetected;
+				FingerGestures.OnPinchMove 					+= view.marketDataView.onPinchMoveDetected;
 
 
-				((DynamicPannel)view.dynamicPannel).RaiseInputEvent 			+= view.OnHandleInputEvent;
+				view.dynamicPannel.RaiseInputEvent 			+= view.OnHandleInputEvent;
 
-				((MarketDataView)view.marketDataView).RaiseInputEvent 			+= view.OnHandleInputEvent;
-				((MarketDataView)view.marketDataView).RaiseLogicEvent 			+= view.OnHandleLogicEvent;
+				view.marketDataView.RaiseInputEvent 			+= view.OnHandleInputEvent;
+				view.marketDataView.RaiseLogicEvent 			+= view.OnHandleLogicEvent;
 
 				break ;
 		}
@@ -109,30 +109,30 @@ public class StateEnvironnement : IState
 		{
 		case M3DP.Type.MarketUtil : 
 
-			FingerGestures.OnFingerTap 			-= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected ;
-			FingerGestures.OnFingerStationary 	-= ((DynamicPannel)view.dynamicPannel).onStationnaryDetected;
-			FingerGestures.OnDragMove 			-= ((DynamicPannel)view.dynamicPannel).onDragMoveDetected ;
-			FingerGestures.OnDragEnd 			-= ((DynamicPannel)view.dynamicPannel).onDragEndDetected;
-			FingerGestures.OnTwoFingerDragMove 	-= ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected ;
-			FingerGestures.OnPinchBegin 		-= ((DynamicPannel)view.dynamicPannel).onPinchStartDetected ;
-			FingerGestures.OnPinchMove 			-= ((DynamicPannel)view.dynamicPannel).onPinchMoveDetected ;
-			FingerGestures.OnPinchEnd 			-= ((DynamicPannel)view.dynamicPannel).onPinchEndDetected ;	
-			FingerGestures.OnRotationBegin 		-= ((DynamicPannel)view.dynamicPannel).onRotationStartDetected;
-			FingerGestures.OnRotationMove 		-= ((DynamicPannel)view.dynamicPannel).onRotationMoveDetected ;
-			FingerGestures.OnRotationEnd 		-= ((DynamicPannel)view.dynamicPannel).onRotationEndDetected;
+			FingerGestures.OnFingerTap 			-= view.dynamicPannel.onFingerTapDetected ;
+			FingerGestures.OnFingerStationary 	-= view.dynamicPannel.onStationnaryDetected;
+			FingerGestures.OnDragMove 			-= view.dynamicPannel.onDragMoveDetected ;
+			FingerGestures.OnDragEnd 			-= view.dynamicPannel.onDragEndDetected;
+			FingerGestures.OnTwoFingerDragMove 	-= view.dynamicPannel.onDrag2MoveDetected ;
+			FingerGestures.OnPinchBegin 		-= view.dynamicPannel.onPinchStartDetected ;
+			FingerGestures.OnPinchMove 			-= view.dynamicPannel.onPinchMoveDetected ;
+			FingerGestures.OnPinchEnd 			-= view.dynamicPannel.onPinchEndDetected ;	
+			FingerGestures.OnRotationBegin 		-= view.dynamicPannel.onRotationStartDetected;
+			FingerGestures.OnRotationMove 		-= view.dynamicPannel.onRotationMoveDetected ;
+			FingerGestures.OnRotationEnd 		-= view.dynamicPannel.onRotationEndDetected;
 
 
-			FingerGestures.OnDragBegin 					-= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-			FingerGestures.OnDragMove 					-= ((MarketDataView)view.marketDataView).onDragMoveDetected ;
-			FingerGestures.OnDragEnd 					-= ((MarketDataView)view.marketDataView).onDragEndDetected;
-			FingerGestures.OnPinchMove 					-= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+			FingerGestures.OnDragBegin 					-= view.marketDataView.onDragBeginDetected;
+			FingerGestures.OnDragMove 					-= view.marketDataView.onDragMoveDetected ;
+			FingerGestures.OnDragEnd 					-= view.marketDataView.onDragEndDetected;
+			FingerGestures.OnPinchMove 					-= view.marketDataView.onPinchMoveDetected;
 
 
-			((MarketDataView)view.marketDataView).RaiseInputEvent 			-= view.OnHandleInputEvent;
-			((MarketDataView)view.marketDataView).RaiseLogicEvent 			-= view.OnHandleLogicEvent;
+			view.marketDataView.RaiseInputEvent 			-= view.OnHandleInputEvent;
+			view.marketDataView.RaiseLogicEvent 			-= view.OnHandleLogicEvent;
 
 
-			((DynamicPannel)view.dynamicPannel).RaiseInputEvent 			-= view.OnHandleInputEvent;
+			view.dynamicPannel.RaiseInputEvent 			-= view.OnHandleInputEvent;
 			view.remove(view.dynamicPannel) ;
 			view.remove(view.marketDataView) ;
 

@@ -64,9 +64,9 @@ public class StateCover : IState
 
 
 				// image gallery
-				FingerGestures.OnDragBegin += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragBeginDetected;
-				FingerGestures.OnDragMove += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragMoveDetected;
-				FingerGestures.OnDragEnd += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragEndDetected;
+				FingerGestures.OnDragBegin += view.imageLightboxIndexerView.onDragBeginDetected;
+				FingerGestures.OnDragMove += view.imageLightboxIndexerView.onDragMoveDetected;
+				FingerGestures.OnDragEnd += view.imageLightboxIndexerView.onDragEndDetected;
 
 				FingerGestures.OnDragMove += ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onDragMoveDetected;
 				FingerGestures.OnPinchMove += ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onPinchMoveDetected;
@@ -74,7 +74,7 @@ public class StateCover : IState
 
 				((ImageLightboxGalleryView)view.imageLightboxGalleryView).RaiseInputEvent += new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
 
-				((ImageGalleryIndexerView)view.imageLightboxIndexerView).RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				view.imageLightboxIndexerView.RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
 				view.add (view.coverView);
 
@@ -159,9 +159,9 @@ public class StateCover : IState
 
 
 				// image gallery
-				FingerGestures.OnDragBegin -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragBeginDetected;
-				FingerGestures.OnDragMove -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragMoveDetected;
-				FingerGestures.OnDragEnd -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragEndDetected;
+				FingerGestures.OnDragBegin -= view.imageLightboxIndexerView.onDragBeginDetected;
+				FingerGestures.OnDragMove -= view.imageLightboxIndexerView.onDragMoveDetected;
+				FingerGestures.OnDragEnd -= view.imageLightboxIndexerView.onDragEndDetected;
 
 				FingerGestures.OnDragMove -= ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onDragMoveDetected;
 				FingerGestures.OnPinchMove -= ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onPinchMoveDetected;
@@ -169,7 +169,7 @@ public class StateCover : IState
 
 				((ImageLightboxGalleryView)view.imageLightboxGalleryView).RaiseInputEvent -= new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
 
-				((ImageGalleryIndexerView)view.imageLightboxIndexerView).RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				view.imageLightboxIndexerView.RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
 				view.coverView.remove(view.imageLightboxIndexerView);
 				view.coverView.remove(view.imageLightboxGalleryView);

@@ -16,14 +16,14 @@ public class StateEmpty : IState
 			{
 				view.add (view.marketDataView);
 				
-				FingerGestures.OnDragBegin += ((MarketDataView)view.marketDataView).onDragBeginDetected;
-				FingerGestures.OnDragMove += ((MarketDataView)view.marketDataView).onDragMoveDetected;
-				FingerGestures.OnDragEnd += ((MarketDataView)view.marketDataView).onDragEndDetected;
+				FingerGestures.OnDragBegin += view.marketDataView.onDragBeginDetected;
+				FingerGestures.OnDragMove += view.marketDataView.onDragMoveDetected;
+				FingerGestures.OnDragEnd += view.marketDataView.onDragEndDetected;
 				
-				FingerGestures.OnPinchMove += ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+				FingerGestures.OnPinchMove += view.marketDataView.onPinchMoveDetected;
 				
-				((MarketDataView)view.marketDataView).RaiseInputEvent += new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
-				((MarketDataView)view.marketDataView).RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				view.marketDataView.RaiseInputEvent += new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
+				view.marketDataView.RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
 				break;
 			}
@@ -36,23 +36,23 @@ public class StateEmpty : IState
 				// image gallery indexer
 				view.marketDataView.add (view.imageLightboxIndexerView);
 				
-				FingerGestures.OnDragBegin += ((MarketDataView)view.marketDataView).onDragBeginDetected;
-				FingerGestures.OnDragMove += ((MarketDataView)view.marketDataView).onDragMoveDetected;
-				FingerGestures.OnDragEnd += ((MarketDataView)view.marketDataView).onDragEndDetected;
+				FingerGestures.OnDragBegin += view.marketDataView.onDragBeginDetected;
+				FingerGestures.OnDragMove += view.marketDataView.onDragMoveDetected;
+				FingerGestures.OnDragEnd += view.marketDataView.onDragEndDetected;
 
 
 				// image gallery indexer
-				FingerGestures.OnDragBegin += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragBeginDetected;
-				FingerGestures.OnDragMove += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragMoveDetected;
-				FingerGestures.OnDragEnd += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragEndDetected;
+				FingerGestures.OnDragBegin += view.imageLightboxIndexerView.onDragBeginDetected;
+				FingerGestures.OnDragMove += view.imageLightboxIndexerView.onDragMoveDetected;
+				FingerGestures.OnDragEnd += view.imageLightboxIndexerView.onDragEndDetected;
 
 				
-				FingerGestures.OnPinchMove += ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+				FingerGestures.OnPinchMove += view.marketDataView.onPinchMoveDetected;
 				
-				((MarketDataView)view.marketDataView).RaiseInputEvent += new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
-				((MarketDataView)view.marketDataView).RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				view.marketDataView.RaiseInputEvent += new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
+				view.marketDataView.RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
-				((ImageGalleryIndexerView)view.imageLightboxIndexerView).RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				view.imageLightboxIndexerView.RaiseLogicEvent += new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 				
 				break;
 			}
@@ -81,14 +81,14 @@ public class StateEmpty : IState
 		switch (model.m3dp.m3dp.type) {
 		case M3DP.Type.MarketUtil:
 			{
-				FingerGestures.OnDragBegin -= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-				FingerGestures.OnDragMove -= ((MarketDataView)view.marketDataView).onDragMoveDetected;
-				FingerGestures.OnDragEnd -= ((MarketDataView)view.marketDataView).onDragEndDetected;
+				FingerGestures.OnDragBegin -= view.marketDataView.onDragBeginDetected;
+				FingerGestures.OnDragMove -= view.marketDataView.onDragMoveDetected;
+				FingerGestures.OnDragEnd -= view.marketDataView.onDragEndDetected;
 				
-				FingerGestures.OnPinchMove -= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+				FingerGestures.OnPinchMove -= view.marketDataView.onPinchMoveDetected;
 				
-				((MarketDataView)view.marketDataView).RaiseInputEvent -= new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
-				((MarketDataView)view.marketDataView).RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				view.marketDataView.RaiseInputEvent -= new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
+				view.marketDataView.RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
 				view.remove (view.marketDataView);
 				
@@ -98,22 +98,22 @@ public class StateEmpty : IState
 
 		case M3DP.Type.ZallanexTemplate01:
 			{
-				FingerGestures.OnDragBegin -= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-				FingerGestures.OnDragMove -= ((MarketDataView)view.marketDataView).onDragMoveDetected;
-				FingerGestures.OnDragEnd -= ((MarketDataView)view.marketDataView).onDragEndDetected;
+				FingerGestures.OnDragBegin -= view.marketDataView.onDragBeginDetected;
+				FingerGestures.OnDragMove -= view.marketDataView.onDragMoveDetected;
+				FingerGestures.OnDragEnd -= view.marketDataView.onDragEndDetected;
 
 
 				// image gallery indexer
-				FingerGestures.OnDragBegin -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragBeginDetected;
-				FingerGestures.OnDragMove -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragMoveDetected;
-				FingerGestures.OnDragEnd -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragEndDetected;
+				FingerGestures.OnDragBegin -= view.imageLightboxIndexerView.onDragBeginDetected;
+				FingerGestures.OnDragMove -= view.imageLightboxIndexerView.onDragMoveDetected;
+				FingerGestures.OnDragEnd -= view.imageLightboxIndexerView.onDragEndDetected;
 				
-				FingerGestures.OnPinchMove -= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+				FingerGestures.OnPinchMove -= view.marketDataView.onPinchMoveDetected;
 				
-				((MarketDataView)view.marketDataView).RaiseInputEvent -= new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
-				((MarketDataView)view.marketDataView).RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				view.marketDataView.RaiseInputEvent -= new EventHandler<InputEventArgs> (view.OnHandleInputEvent);
+				view.marketDataView.RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
-				((ImageGalleryIndexerView)view.imageLightboxIndexerView).RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
+				view.imageLightboxIndexerView.RaiseLogicEvent -= new EventHandler<LogicEventArgs> (view.OnHandleLogicEvent);
 
 				view.remove (view.marketDataView);
 

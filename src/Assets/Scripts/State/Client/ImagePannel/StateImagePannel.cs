@@ -117,21 +117,21 @@ public class StateImagePannel : IState
                 view.add(view.dynamicPannel);
                 view.add (view.marketDataView);
             
-                FingerGestures.OnFingerTap += ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
-                FingerGestures.OnDragMove += ((DynamicPannel)view.dynamicPannel).onDragMoveDetected;
-                FingerGestures.OnFingerStationaryBegin += ((MarketDataView)view.marketDataView).onStationnaryBeginDetected;
-                FingerGestures.OnFingerStationary += ((MarketDataView)view.marketDataView).onStationnaryDetected;
-                FingerGestures.OnFingerStationaryEnd += ((MarketDataView)view.marketDataView).onStationnaryEndDetected;
-                FingerGestures.OnTwoFingerDragMove += ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected;
-                FingerGestures.OnPinchMove += ((MarketDataView)view.marketDataView).onPinchMoveDetected;
-                FingerGestures.OnDragBegin += ((MarketDataView)view.marketDataView).onDragBeginDetected;
-                FingerGestures.OnDragMove += ((MarketDataView)view.marketDataView).onDragMoveDetected;
-                FingerGestures.OnDragEnd += ((MarketDataView)view.marketDataView).onDragEndDetected;
-                FingerGestures.OnFingerLongPress += ((DynamicPannel)view.dynamicPannel).onFingerLongPressDetected;
+                FingerGestures.OnFingerTap += view.dynamicPannel.onFingerTapDetected;
+                FingerGestures.OnDragMove += view.dynamicPannel.onDragMoveDetected;
+                FingerGestures.OnFingerStationaryBegin += view.marketDataView.onStationnaryBeginDetected;
+                FingerGestures.OnFingerStationary += view.marketDataView.onStationnaryDetected;
+                FingerGestures.OnFingerStationaryEnd += view.marketDataView.onStationnaryEndDetected;
+                FingerGestures.OnTwoFingerDragMove += view.dynamicPannel.onDrag2MoveDetected;
+                FingerGestures.OnPinchMove += view.marketDataView.onPinchMoveDetected;
+                FingerGestures.OnDragBegin += view.marketDataView.onDragBeginDetected;
+                FingerGestures.OnDragMove += view.marketDataView.onDragMoveDetected;
+                FingerGestures.OnDragEnd += view.marketDataView.onDragEndDetected;
+                FingerGestures.OnFingerLongPress += view.dynamicPannel.onFingerLongPressDetected;
 
-                ((DynamicPannel)view.dynamicPannel).RaiseInputEvent += view.OnHandleInputEvent;
-                ((MarketDataView)view.marketDataView).RaiseInputEvent += view.OnHandleInputEvent;
-                ((MarketDataView)view.marketDataView).RaiseLogicEvent += view.OnHandleLogicEvent;
+                view.dynamicPannel.RaiseInputEvent += view.OnHandleInputEvent;
+                view.marketDataView.RaiseInputEvent += view.OnHandleInputEvent;
+                view.marketDataView.RaiseLogicEvent += view.OnHandleLogicEvent;
                 break;
 
             case M3DP.Type.ZallanexTemplate01:
@@ -141,27 +141,27 @@ public class StateImagePannel : IState
                 view.marketDataView.add(view.imageLightboxIndexerView);
                 view.marketDataView.add(view.imageLightboxGalleryView);
 
-                FingerGestures.OnDragMove += ((DynamicPannel)view.dynamicPannel).onDragMoveDetected;
-                FingerGestures.OnFingerTap += ((MarketDataView)view.marketDataView).onFingerTapDetected;
-                FingerGestures.OnFingerStationaryBegin += ((MarketDataView)view.marketDataView).onStationnaryBeginDetected;
-                FingerGestures.OnFingerStationary += ((MarketDataView)view.marketDataView).onStationnaryDetected;
-                FingerGestures.OnFingerStationaryEnd += ((MarketDataView)view.marketDataView).onStationnaryEndDetected;
-                FingerGestures.OnPinchMove += ((MarketDataView)view.marketDataView).onPinchMoveDetected;
-                FingerGestures.OnTwoFingerDragMove += ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected;
-                FingerGestures.OnDragBegin += ((MarketDataView)view.marketDataView).onDragBeginDetected;
-                FingerGestures.OnDragMove += ((MarketDataView)view.marketDataView).onDragMoveDetected;
-                FingerGestures.OnDragEnd += ((MarketDataView)view.marketDataView).onDragEndDetected;
-                FingerGestures.OnDragBegin += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragBeginDetected;
-                FingerGestures.OnDragMove += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragMoveDetected;
-                FingerGestures.OnDragEnd += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragEndDetected;
+                FingerGestures.OnDragMove += view.dynamicPannel.onDragMoveDetected;
+                FingerGestures.OnFingerTap += view.marketDataView.onFingerTapDetected;
+                FingerGestures.OnFingerStationaryBegin += view.marketDataView.onStationnaryBeginDetected;
+                FingerGestures.OnFingerStationary += view.marketDataView.onStationnaryDetected;
+                FingerGestures.OnFingerStationaryEnd += view.marketDataView.onStationnaryEndDetected;
+                FingerGestures.OnPinchMove += view.marketDataView.onPinchMoveDetected;
+                FingerGestures.OnTwoFingerDragMove += view.dynamicPannel.onDrag2MoveDetected;
+                FingerGestures.OnDragBegin += view.marketDataView.onDragBeginDetected;
+                FingerGestures.OnDragMove += view.marketDataView.onDragMoveDetected;
+                FingerGestures.OnDragEnd += view.marketDataView.onDragEndDetected;
+                FingerGestures.OnDragBegin += view.imageLightboxIndexerView.onDragBeginDetected;
+                FingerGestures.OnDragMove += view.imageLightboxIndexerView.onDragMoveDetected;
+                FingerGestures.OnDragEnd += view.imageLightboxIndexerView.onDragEndDetected;
                 FingerGestures.OnDragMove += ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onDragMoveDetected;
-                FingerGestures.OnFingerLongPress += ((DynamicPannel)view.dynamicPannel).onFingerLongPressDetected;
+                FingerGestures.OnFingerLongPress += view.dynamicPannel.onFingerLongPressDetected;
             
                 RaiseLogicEvent += view.OnHandleLogicEvent;
-                ((DynamicPannel)view.dynamicPannel).RaiseInputEvent += view.OnHandleInputEvent;
-                ((MarketDataView)view.marketDataView).RaiseInputEvent += view.OnHandleInputEvent;
-                ((MarketDataView)view.marketDataView).RaiseLogicEvent += view.OnHandleLogicEvent;
-                ((ImageGalleryIndexerView)view.imageLightboxIndexerView).RaiseLogicEvent += view.OnHandleLogicEvent;
+                view.dynamicPannel.RaiseInputEvent += view.OnHandleInputEvent;
+                view.marketDataView.RaiseInputEvent += view.OnHandleInputEvent;
+                view.marketDataView.RaiseLogicEvent += view.OnHandleLogicEvent;
+                view.imageLightboxIndexerView.RaiseLogicEvent += view.OnHandleLogicEvent;
                 break;
             default:
                 // Nothing to do
@@ -195,49 +195,49 @@ public class StateImagePannel : IState
 
         switch (model.m3dp.m3dp.type) {
             case M3DP.Type.MarketUtil:
-                FingerGestures.OnFingerTap -= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
-                FingerGestures.OnDragMove -= ((DynamicPannel)view.dynamicPannel).onDragMoveDetected;
-                FingerGestures.OnFingerStationaryBegin -= ((MarketDataView)view.marketDataView).onStationnaryBeginDetected;
-                FingerGestures.OnFingerStationary -= ((MarketDataView)view.marketDataView).onStationnaryDetected;
-                FingerGestures.OnFingerStationaryEnd -= ((MarketDataView)view.marketDataView).onStationnaryEndDetected;
-                FingerGestures.OnTwoFingerDragMove -= ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected;
-                FingerGestures.OnPinchMove -= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
-                FingerGestures.OnDragBegin -= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-                FingerGestures.OnDragMove -= ((MarketDataView)view.marketDataView).onDragMoveDetected;
-                FingerGestures.OnDragEnd -= ((MarketDataView)view.marketDataView).onDragEndDetected;
-                FingerGestures.OnFingerLongPress -= ((DynamicPannel)view.dynamicPannel).onFingerLongPressDetected;
+                FingerGestures.OnFingerTap -= view.dynamicPannel.onFingerTapDetected;
+                FingerGestures.OnDragMove -= view.dynamicPannel.onDragMoveDetected;
+                FingerGestures.OnFingerStationaryBegin -= view.marketDataView.onStationnaryBeginDetected;
+                FingerGestures.OnFingerStationary -= view.marketDataView.onStationnaryDetected;
+                FingerGestures.OnFingerStationaryEnd -= view.marketDataView.onStationnaryEndDetected;
+                FingerGestures.OnTwoFingerDragMove -= view.dynamicPannel.onDrag2MoveDetected;
+                FingerGestures.OnPinchMove -= view.marketDataView.onPinchMoveDetected;
+                FingerGestures.OnDragBegin -= view.marketDataView.onDragBeginDetected;
+                FingerGestures.OnDragMove -= view.marketDataView.onDragMoveDetected;
+                FingerGestures.OnDragEnd -= view.marketDataView.onDragEndDetected;
+                FingerGestures.OnFingerLongPress -= view.dynamicPannel.onFingerLongPressDetected;
 
-                ((MarketDataView)view.marketDataView).RaiseInputEvent -= view.OnHandleInputEvent;
-                ((MarketDataView)view.marketDataView).RaiseLogicEvent -= view.OnHandleLogicEvent;
-                ((DynamicPannel)view.dynamicPannel).RaiseInputEvent -= view.OnHandleInputEvent;
+                view.marketDataView.RaiseInputEvent -= view.OnHandleInputEvent;
+                view.marketDataView.RaiseLogicEvent -= view.OnHandleLogicEvent;
+                view.dynamicPannel.RaiseInputEvent -= view.OnHandleInputEvent;
 
                 view.remove(view.marketDataView);
                 view.remove(view.dynamicPannel);
                 break;
 
             case M3DP.Type.ZallanexTemplate01:
-                FingerGestures.OnFingerTap -= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
-                FingerGestures.OnDragMove -= ((DynamicPannel)view.dynamicPannel).onDragMoveDetected;
-                FingerGestures.OnFingerTap -= ((MarketDataView)view.marketDataView).onFingerTapDetected;
-                FingerGestures.OnFingerStationaryBegin -= ((MarketDataView)view.marketDataView).onStationnaryBeginDetected;
-                FingerGestures.OnFingerStationary -= ((MarketDataView)view.marketDataView).onStationnaryDetected;
-                FingerGestures.OnFingerStationaryEnd -= ((MarketDataView)view.marketDataView).onStationnaryEndDetected;
-                FingerGestures.OnTwoFingerDragMove -= ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected;
-                FingerGestures.OnPinchMove -= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
-                FingerGestures.OnDragBegin -= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-                FingerGestures.OnDragMove -= ((MarketDataView)view.marketDataView).onDragMoveDetected;
-                FingerGestures.OnDragEnd -= ((MarketDataView)view.marketDataView).onDragEndDetected;
-                FingerGestures.OnDragBegin -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragBeginDetected;
-                FingerGestures.OnDragMove -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragMoveDetected;
-                FingerGestures.OnDragEnd -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragEndDetected;
+                FingerGestures.OnFingerTap -= view.dynamicPannel.onFingerTapDetected;
+                FingerGestures.OnDragMove -= view.dynamicPannel.onDragMoveDetected;
+                FingerGestures.OnFingerTap -= view.marketDataView.onFingerTapDetected;
+                FingerGestures.OnFingerStationaryBegin -= view.marketDataView.onStationnaryBeginDetected;
+                FingerGestures.OnFingerStationary -= view.marketDataView.onStationnaryDetected;
+                FingerGestures.OnFingerStationaryEnd -= view.marketDataView.onStationnaryEndDetected;
+                FingerGestures.OnTwoFingerDragMove -= view.dynamicPannel.onDrag2MoveDetected;
+                FingerGestures.OnPinchMove -= view.marketDataView.onPinchMoveDetected;
+                FingerGestures.OnDragBegin -= view.marketDataView.onDragBeginDetected;
+                FingerGestures.OnDragMove -= view.marketDataView.onDragMoveDetected;
+                FingerGestures.OnDragEnd -= view.marketDataView.onDragEndDetected;
+                FingerGestures.OnDragBegin -= view.imageLightboxIndexerView.onDragBeginDetected;
+                FingerGestures.OnDragMove -= view.imageLightboxIndexerView.onDragMoveDetected;
+                FingerGestures.OnDragEnd -= view.imageLightboxIndexerView.onDragEndDetected;
                 FingerGestures.OnDragMove -= ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onDragMoveDetected;
-                FingerGestures.OnFingerLongPress -= ((DynamicPannel)view.dynamicPannel).onFingerLongPressDetected;
+                FingerGestures.OnFingerLongPress -= view.dynamicPannel.onFingerLongPressDetected;
             
                 RaiseLogicEvent -= view.OnHandleLogicEvent;
-                ((MarketDataView)view.marketDataView).RaiseInputEvent -= view.OnHandleInputEvent;
-                ((MarketDataView)view.marketDataView).RaiseLogicEvent -= view.OnHandleLogicEvent;
-                ((DynamicPannel)view.dynamicPannel).RaiseInputEvent -= view.OnHandleInputEvent;
-                ((ImageGalleryIndexerView)view.imageLightboxIndexerView).RaiseLogicEvent -= view.OnHandleLogicEvent;
+                view.marketDataView.RaiseInputEvent -= view.OnHandleInputEvent;
+                view.marketDataView.RaiseLogicEvent -= view.OnHandleLogicEvent;
+                view.dynamicPannel.RaiseInputEvent -= view.OnHandleInputEvent;
+                view.imageLightboxIndexerView.RaiseLogicEvent -= view.OnHandleLogicEvent;
 
                 view.remove(view.marketDataView);
                 view.remove(view.dynamicPannel);
@@ -312,7 +312,7 @@ public class StateImagePannel : IState
             idx = 1 + offset - parent.pageId;
 
             if (idx > 0 && idx < sibblings.Count) {
-                ((MarketDataView)view.marketDataView).updateNavIndex(idx-1, false);
+                view.marketDataView.updateNavIndex(idx-1, false);
                 if (RaiseLogicEvent != null) {
                     RaiseLogicEvent(this, new LogicEventArgs(LogicEventArgs.Type.goNextFrame){frameId = sibblings[idx].id});
                 }

@@ -166,9 +166,9 @@ public class PieMenu {
         }
         view.dynamicPannel.add(view.pieMenuView);
 
-        FingerGestures.OnDragBegin += ((PieMenuView)view.pieMenuView).onDragBeginDetected;
-        FingerGestures.OnDragMove += ((PieMenuView)view.pieMenuView).onDragMoveDetected;
-        FingerGestures.OnDragEnd += ((PieMenuView)view.pieMenuView).onDragEndDetected;
+        FingerGestures.OnDragBegin += view.pieMenuView.onDragBeginDetected;
+        FingerGestures.OnDragMove += view.pieMenuView.onDragMoveDetected;
+        FingerGestures.OnDragEnd += view.pieMenuView.onDragEndDetected;
 
         _isOpen = true;
     }
@@ -180,9 +180,9 @@ public class PieMenu {
         deselectItem();
         view.dynamicPannel.remove(view.pieMenuView);
 
-        FingerGestures.OnDragBegin -= ((PieMenuView)view.pieMenuView).onDragBeginDetected;
-        FingerGestures.OnDragMove -= ((PieMenuView)view.pieMenuView).onDragMoveDetected;
-        FingerGestures.OnDragEnd -= ((PieMenuView)view.pieMenuView).onDragEndDetected;
+        FingerGestures.OnDragBegin -= view.pieMenuView.onDragBeginDetected;
+        FingerGestures.OnDragMove -= view.pieMenuView.onDragMoveDetected;
+        FingerGestures.OnDragEnd -= view.pieMenuView.onDragEndDetected;
 
         _isOpen = false;
 

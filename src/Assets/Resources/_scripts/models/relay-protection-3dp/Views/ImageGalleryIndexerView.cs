@@ -594,7 +594,7 @@ public class ImageGalleryIndexerView : IViewComponent {
             if (model.m3dp.getPreviousFrame() != null) {
                 if(model.lightbox.isOpen)
                     model.lightbox.isOpen = false;
-                ((MarketDataView)view.marketDataView).updateNavIndex((model.m3dp.getPreviousFrame().pageId - model.m3dp.m3dp.getParentCover(model.m3dp.getCurrentFrame()).pageId), false);
+                view.marketDataView.updateNavIndex((model.m3dp.getPreviousFrame().pageId - model.m3dp.m3dp.getParentCover(model.m3dp.getCurrentFrame()).pageId), false);
                 RaiseLogicEvent(this, new LogicEventArgs(LogicEventArgs.Type.goBackFrame));
             }
         }
@@ -1112,7 +1112,7 @@ public class ImageGalleryIndexerView : IViewComponent {
 	}
 
     public void tryOpenImageFromReference( MyModel model, MyView view, Frame.ContentReference reference){
-        if(((CoverView)view.coverView).components.Contains(view.imageLightboxGalleryView) || ((MarketDataView)view.marketDataView).components.Contains(view.imageLightboxGalleryView)){
+        if(((CoverView)view.coverView).components.Contains(view.imageLightboxGalleryView) || view.marketDataView.components.Contains(view.imageLightboxGalleryView)){
             Frame frame = model.m3dp.m3dp.getFrame(reference.frameId);
             if(frame != null){
                 Frame.Content content = frame.getContent(reference.contentType, reference.contentId, model.param.lang);
@@ -1131,7 +1131,7 @@ public class ImageGalleryIndexerView : IViewComponent {
     public void tryOpenFrameFromContentReference( MyModel model, MyView view, Frame.ContentReference reference){
         Frame frame = model.m3dp.m3dp.getFrame(reference.frameId);
         if (RaiseLogicEvent != null) { 
-            ((MarketDataView)view.marketDataView).updateNavIndex((reference.framePageId - model.m3dp.m3dp.getParentCover(frame).pageId), true);
+            view.marketDataView.updateNavIndex((reference.framePageId - model.m3dp.m3dp.getParentCover(frame).pageId), true);
             model.lightbox.isOpen = false;
             _isOpen = false;
             _display = Display.None;
@@ -1145,7 +1145,7 @@ public class ImageGalleryIndexerView : IViewComponent {
     public void tryOpenFrameFromTextReference(MyModel model, MyView view, Frame.TextReference reference){
         Frame frame = model.m3dp.m3dp.getFrame(reference.frameId);
         if (RaiseLogicEvent != null) {
-            ((MarketDataView)view.marketDataView).updateNavIndex((reference.framePageId - model.m3dp.m3dp.getParentCover(frame).pageId), true);
+            view.marketDataView.updateNavIndex((reference.framePageId - model.m3dp.m3dp.getParentCover(frame).pageId), true);
             model.lightbox.isOpen = false;
             _isOpen = false;
             _display = Display.None;

@@ -45,28 +45,28 @@ public class StateImageLightboxGallery : IState
 			view.add (view.dynamicPannel);
 			view.add (view.marketDataView);
 			
-			FingerGestures.OnFingerTap += ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
-			FingerGestures.OnDragMove += ((DynamicPannel)view.dynamicPannel).onDragMoveDetected;
+			FingerGestures.OnFingerTap += view.dynamicPannel.onFingerTapDetected;
+			FingerGestures.OnDragMove += view.dynamicPannel.onDragMoveDetected;
 		
-			FingerGestures.OnFingerStationaryBegin += ((MarketDataView)view.marketDataView).onStationnaryBeginDetected;
-			FingerGestures.OnFingerStationary += ((MarketDataView)view.marketDataView).onStationnaryDetected;
-			FingerGestures.OnFingerStationaryEnd += ((MarketDataView)view.marketDataView).onStationnaryEndDetected;
+			FingerGestures.OnFingerStationaryBegin += view.marketDataView.onStationnaryBeginDetected;
+			FingerGestures.OnFingerStationary += view.marketDataView.onStationnaryDetected;
+			FingerGestures.OnFingerStationaryEnd += view.marketDataView.onStationnaryEndDetected;
 		
-			FingerGestures.OnPinchMove += ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+			FingerGestures.OnPinchMove += view.marketDataView.onPinchMoveDetected;
 		
-			FingerGestures.OnTwoFingerDragMove += ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected;
+			FingerGestures.OnTwoFingerDragMove += view.dynamicPannel.onDrag2MoveDetected;
 		
-			FingerGestures.OnDragBegin += ((MarketDataView)view.marketDataView).onDragBeginDetected;
-			FingerGestures.OnDragMove += ((MarketDataView)view.marketDataView).onDragMoveDetected;
-			FingerGestures.OnDragEnd += ((MarketDataView)view.marketDataView).onDragEndDetected;
+			FingerGestures.OnDragBegin += view.marketDataView.onDragBeginDetected;
+			FingerGestures.OnDragMove += view.marketDataView.onDragMoveDetected;
+			FingerGestures.OnDragEnd += view.marketDataView.onDragEndDetected;
 		
 			// install input observers
-			FingerGestures.OnFingerLongPress += ((DynamicPannel)view.dynamicPannel).onFingerLongPressDetected;
+			FingerGestures.OnFingerLongPress += view.dynamicPannel.onFingerLongPressDetected;
 			
-			((DynamicPannel)view.dynamicPannel).RaiseInputEvent += view.OnHandleInputEvent;
+			view.dynamicPannel.RaiseInputEvent += view.OnHandleInputEvent;
 			
-			((MarketDataView)view.marketDataView).RaiseInputEvent += view.OnHandleInputEvent;
-			((MarketDataView)view.marketDataView).RaiseLogicEvent += view.OnHandleLogicEvent;
+			view.marketDataView.RaiseInputEvent += view.OnHandleInputEvent;
+			view.marketDataView.RaiseLogicEvent += view.OnHandleLogicEvent;
 			break;
 		
 		case M3DP.Type.ZallanexTemplate01:
@@ -77,36 +77,36 @@ public class StateImageLightboxGallery : IState
 			view.marketDataView.add (view.imageLightboxGalleryView);
 			
 			// Install Finger Gestures event handlers
-			FingerGestures.OnFingerTap += ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
-			FingerGestures.OnDragBegin += ((DynamicPannel)view.dynamicPannel).onDragBeginDetected;
-			FingerGestures.OnDragMove += ((DynamicPannel)view.dynamicPannel).onDragMoveDetected;
-			FingerGestures.OnDragEnd += ((DynamicPannel)view.dynamicPannel).onDragEndDetected;
-			FingerGestures.OnPinchMove += ((DynamicPannel)view.dynamicPannel).onPinchMoveDetected;
+			FingerGestures.OnFingerTap += view.dynamicPannel.onFingerTapDetected;
+			FingerGestures.OnDragBegin += view.dynamicPannel.onDragBeginDetected;
+			FingerGestures.OnDragMove += view.dynamicPannel.onDragMoveDetected;
+			FingerGestures.OnDragEnd += view.dynamicPannel.onDragEndDetected;
+			FingerGestures.OnPinchMove += view.dynamicPannel.onPinchMoveDetected;
 
-			FingerGestures.OnFingerTap += ((MarketDataView)view.marketDataView).onFingerTapDetected;
-			FingerGestures.OnFingerDoubleTap += ((MarketDataView)view.marketDataView).onFingerDoubleTapDetected;
+			FingerGestures.OnFingerTap += view.marketDataView.onFingerTapDetected;
+			FingerGestures.OnFingerDoubleTap += view.marketDataView.onFingerDoubleTapDetected;
 			
-			FingerGestures.OnFingerStationaryBegin += ((MarketDataView)view.marketDataView).onStationnaryBeginDetected;
-			FingerGestures.OnFingerStationary += ((MarketDataView)view.marketDataView).onStationnaryDetected;
-			FingerGestures.OnFingerStationaryEnd += ((MarketDataView)view.marketDataView).onStationnaryEndDetected;
+			FingerGestures.OnFingerStationaryBegin += view.marketDataView.onStationnaryBeginDetected;
+			FingerGestures.OnFingerStationary += view.marketDataView.onStationnaryDetected;
+			FingerGestures.OnFingerStationaryEnd += view.marketDataView.onStationnaryEndDetected;
 			
-			FingerGestures.OnPinchMove += ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+			FingerGestures.OnPinchMove += view.marketDataView.onPinchMoveDetected;
 
-			FingerGestures.OnTwoFingerDragMove += ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected;
+			FingerGestures.OnTwoFingerDragMove += view.dynamicPannel.onDrag2MoveDetected;
 			
-			FingerGestures.OnDragBegin += ((MarketDataView)view.marketDataView).onDragBeginDetected;
-			FingerGestures.OnDragMove += ((MarketDataView)view.marketDataView).onDragMoveDetected;
-			FingerGestures.OnDragEnd += ((MarketDataView)view.marketDataView).onDragEndDetected;
+			FingerGestures.OnDragBegin += view.marketDataView.onDragBeginDetected;
+			FingerGestures.OnDragMove += view.marketDataView.onDragMoveDetected;
+			FingerGestures.OnDragEnd += view.marketDataView.onDragEndDetected;
 
 			//foreign, its own
-			FingerGestures.OnDragBegin += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragBeginDetected;
-			FingerGestures.OnDragMove += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragMoveDetected;
-			FingerGestures.OnDragEnd += ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragEndDetected;
+			FingerGestures.OnDragBegin += view.imageLightboxIndexerView.onDragBeginDetected;
+			FingerGestures.OnDragMove += view.imageLightboxIndexerView.onDragMoveDetected;
+			FingerGestures.OnDragEnd += view.imageLightboxIndexerView.onDragEndDetected;
 			
 			FingerGestures.OnDragMove += ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onDragMoveDetected;
 			
 			// install input observers
-			FingerGestures.OnFingerLongPress += ((DynamicPannel)view.dynamicPannel).onFingerLongPressDetected;
+			FingerGestures.OnFingerLongPress += view.dynamicPannel.onFingerLongPressDetected;
 
 			FingerGestures.OnPinchMove += ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onPinchMoveDetected;
 			
@@ -114,11 +114,11 @@ public class StateImageLightboxGallery : IState
 			RaiseLogicEvent += view.OnHandleLogicEvent;
 			RaiseInputEvent += view.OnHandleInputEvent;
 
-			((DynamicPannel)view.dynamicPannel).RaiseInputEvent += view.OnHandleInputEvent;
-			((MarketDataView)view.marketDataView).RaiseInputEvent += view.OnHandleInputEvent;
-			((MarketDataView)view.marketDataView).RaiseLogicEvent += view.OnHandleLogicEvent;
+			view.dynamicPannel.RaiseInputEvent += view.OnHandleInputEvent;
+			view.marketDataView.RaiseInputEvent += view.OnHandleInputEvent;
+			view.marketDataView.RaiseLogicEvent += view.OnHandleLogicEvent;
 			((ImageLightboxGalleryView)view.imageLightboxGalleryView).RaiseInputEvent += view.OnHandleInputEvent;
-			((ImageGalleryIndexerView)view.imageLightboxIndexerView).RaiseLogicEvent += view.OnHandleLogicEvent;
+			view.imageLightboxIndexerView.RaiseLogicEvent += view.OnHandleLogicEvent;
 			break;
 		default:
 			break;
@@ -149,26 +149,26 @@ public class StateImageLightboxGallery : IState
 		switch (model.m3dp.m3dp.type)
 		{
 		case M3DP.Type.MarketUtil:
-			FingerGestures.OnFingerTap -= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
-			FingerGestures.OnDragMove -= ((DynamicPannel)view.dynamicPannel).onDragMoveDetected;
+			FingerGestures.OnFingerTap -= view.dynamicPannel.onFingerTapDetected;
+			FingerGestures.OnDragMove -= view.dynamicPannel.onDragMoveDetected;
 			
-			FingerGestures.OnFingerStationaryBegin -= ((MarketDataView)view.marketDataView).onStationnaryBeginDetected;
-			FingerGestures.OnFingerStationary -= ((MarketDataView)view.marketDataView).onStationnaryDetected;
-			FingerGestures.OnFingerStationaryEnd -= ((MarketDataView)view.marketDataView).onStationnaryEndDetected;
+			FingerGestures.OnFingerStationaryBegin -= view.marketDataView.onStationnaryBeginDetected;
+			FingerGestures.OnFingerStationary -= view.marketDataView.onStationnaryDetected;
+			FingerGestures.OnFingerStationaryEnd -= view.marketDataView.onStationnaryEndDetected;
 			
-			FingerGestures.OnTwoFingerDragMove -= ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected;
+			FingerGestures.OnTwoFingerDragMove -= view.dynamicPannel.onDrag2MoveDetected;
 			
-			FingerGestures.OnPinchMove -= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+			FingerGestures.OnPinchMove -= view.marketDataView.onPinchMoveDetected;
 			
-			FingerGestures.OnDragBegin -= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-			FingerGestures.OnDragMove -= ((MarketDataView)view.marketDataView).onDragMoveDetected;
-			FingerGestures.OnDragEnd -= ((MarketDataView)view.marketDataView).onDragEndDetected;
+			FingerGestures.OnDragBegin -= view.marketDataView.onDragBeginDetected;
+			FingerGestures.OnDragMove -= view.marketDataView.onDragMoveDetected;
+			FingerGestures.OnDragEnd -= view.marketDataView.onDragEndDetected;
 			
-			FingerGestures.OnFingerLongPress -= ((DynamicPannel)view.dynamicPannel).onFingerLongPressDetected;
+			FingerGestures.OnFingerLongPress -= view.dynamicPannel.onFingerLongPressDetected;
 			
-			((MarketDataView)view.marketDataView).RaiseInputEvent -= view.OnHandleInputEvent;
-			((MarketDataView)view.marketDataView).RaiseLogicEvent -= view.OnHandleLogicEvent;
-			((DynamicPannel)view.dynamicPannel).RaiseInputEvent -= view.OnHandleInputEvent;
+			view.marketDataView.RaiseInputEvent -= view.OnHandleInputEvent;
+			view.marketDataView.RaiseLogicEvent -= view.OnHandleLogicEvent;
+			view.dynamicPannel.RaiseInputEvent -= view.OnHandleInputEvent;
 			
 			view.remove (view.dynamicPannel);
 			view.remove (view.marketDataView);
@@ -181,35 +181,35 @@ public class StateImageLightboxGallery : IState
 			//installed last will get the event, and all subsequent ones
 			//will be cancelled.
 			// Uninstall gesture observers
-			FingerGestures.OnFingerTap -= ((DynamicPannel)view.dynamicPannel).onFingerTapDetected;
-			FingerGestures.OnDragBegin -= ((DynamicPannel)view.dynamicPannel).onDragBeginDetected;
-			FingerGestures.OnDragMove -= ((DynamicPannel)view.dynamicPannel).onDragMoveDetected;
-			FingerGestures.OnDragEnd -= ((DynamicPannel)view.dynamicPannel).onDragEndDetected;
-			FingerGestures.OnPinchMove -= ((DynamicPannel)view.dynamicPannel).onPinchMoveDetected;
+			FingerGestures.OnFingerTap -= view.dynamicPannel.onFingerTapDetected;
+			FingerGestures.OnDragBegin -= view.dynamicPannel.onDragBeginDetected;
+			FingerGestures.OnDragMove -= view.dynamicPannel.onDragMoveDetected;
+			FingerGestures.OnDragEnd -= view.dynamicPannel.onDragEndDetected;
+			FingerGestures.OnPinchMove -= view.dynamicPannel.onPinchMoveDetected;
 
-			FingerGestures.OnFingerTap -= ((MarketDataView)view.marketDataView).onFingerTapDetected;
-			FingerGestures.OnFingerDoubleTap -= ((MarketDataView)view.marketDataView).onFingerDoubleTapDetected;
+			FingerGestures.OnFingerTap -= view.marketDataView.onFingerTapDetected;
+			FingerGestures.OnFingerDoubleTap -= view.marketDataView.onFingerDoubleTapDetected;
 			
-			FingerGestures.OnFingerStationaryBegin -= ((MarketDataView)view.marketDataView).onStationnaryBeginDetected;
-			FingerGestures.OnFingerStationary -= ((MarketDataView)view.marketDataView).onStationnaryDetected;
-			FingerGestures.OnFingerStationaryEnd -= ((MarketDataView)view.marketDataView).onStationnaryEndDetected;
+			FingerGestures.OnFingerStationaryBegin -= view.marketDataView.onStationnaryBeginDetected;
+			FingerGestures.OnFingerStationary -= view.marketDataView.onStationnaryDetected;
+			FingerGestures.OnFingerStationaryEnd -= view.marketDataView.onStationnaryEndDetected;
 
-			FingerGestures.OnTwoFingerDragMove -= ((DynamicPannel)view.dynamicPannel).onDrag2MoveDetected;
+			FingerGestures.OnTwoFingerDragMove -= view.dynamicPannel.onDrag2MoveDetected;
 
-			FingerGestures.OnPinchMove -= ((MarketDataView)view.marketDataView).onPinchMoveDetected;
+			FingerGestures.OnPinchMove -= view.marketDataView.onPinchMoveDetected;
 		
-			FingerGestures.OnDragBegin -= ((MarketDataView)view.marketDataView).onDragBeginDetected;
-			FingerGestures.OnDragMove -= ((MarketDataView)view.marketDataView).onDragMoveDetected;
-			FingerGestures.OnDragEnd -= ((MarketDataView)view.marketDataView).onDragEndDetected;
+			FingerGestures.OnDragBegin -= view.marketDataView.onDragBeginDetected;
+			FingerGestures.OnDragMove -= view.marketDataView.onDragMoveDetected;
+			FingerGestures.OnDragEnd -= view.marketDataView.onDragEndDetected;
 
 			//foreign, its own
-			FingerGestures.OnDragBegin -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragBeginDetected;
-			FingerGestures.OnDragMove -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragMoveDetected;
-			FingerGestures.OnDragEnd -= ((ImageGalleryIndexerView)view.imageLightboxIndexerView).onDragEndDetected;
+			FingerGestures.OnDragBegin -= view.imageLightboxIndexerView.onDragBeginDetected;
+			FingerGestures.OnDragMove -= view.imageLightboxIndexerView.onDragMoveDetected;
+			FingerGestures.OnDragEnd -= view.imageLightboxIndexerView.onDragEndDetected;
 
 			FingerGestures.OnDragMove -= ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onDragMoveDetected;
 			
-			FingerGestures.OnFingerLongPress -= ((DynamicPannel)view.dynamicPannel).onFingerLongPressDetected;
+			FingerGestures.OnFingerLongPress -= view.dynamicPannel.onFingerLongPressDetected;
 			
 			FingerGestures.OnPinchMove -= ((ImageLightboxGalleryView)view.imageLightboxGalleryView).onPinchMoveDetected;
 			
@@ -217,11 +217,11 @@ public class StateImageLightboxGallery : IState
 			RaiseLogicEvent -= view.OnHandleLogicEvent;
 			RaiseInputEvent -= view.OnHandleInputEvent;
 			
-			((MarketDataView)view.marketDataView).RaiseInputEvent -= view.OnHandleInputEvent;
-			((MarketDataView)view.marketDataView).RaiseLogicEvent -= view.OnHandleLogicEvent;
-			((DynamicPannel)view.dynamicPannel).RaiseInputEvent -= view.OnHandleInputEvent;
+			view.marketDataView.RaiseInputEvent -= view.OnHandleInputEvent;
+			view.marketDataView.RaiseLogicEvent -= view.OnHandleLogicEvent;
+			view.dynamicPannel.RaiseInputEvent -= view.OnHandleInputEvent;
 			((ImageLightboxGalleryView)view.imageLightboxGalleryView).RaiseInputEvent -= view.OnHandleInputEvent;
-			((ImageGalleryIndexerView)view.imageLightboxIndexerView).RaiseLogicEvent -= view.OnHandleLogicEvent;
+			view.imageLightboxIndexerView.RaiseLogicEvent -= view.OnHandleLogicEvent;
 			
 			view.remove (view.marketDataView);
 			view.remove (view.dynamicPannel);
@@ -252,7 +252,7 @@ public class StateImageLightboxGallery : IState
 
 		// a figure newly picked from a reader list: show it in the lightbox, as a click on the page does
 		if (_lightboxSelection != null && RaiseInputEvent != null
-			&& ((ImageGalleryIndexerView)view.imageLightboxIndexerView).display != ImageGalleryIndexerView.Display.None)
+			&& view.imageLightboxIndexerView.display != ImageGalleryIndexerView.Display.None)
 			RaiseInputEvent (this, new InputEventArgs(InputEventArgs.Type.ToggleFullscreen) { senderComponent = view.imageLightboxGalleryView });
 	}
 
@@ -303,7 +303,7 @@ public class StateImageLightboxGallery : IState
 
 				int idx = frameuri + 1 - cover.pageId;
 				if (idx > 0 && idx < sections.Count) {
-					((MarketDataView)view.marketDataView).updateNavIndex (idx -1, false);
+					view.marketDataView.updateNavIndex (idx -1, false);
 					if (RaiseLogicEvent != null)
 						RaiseLogicEvent (this, new LogicEventArgs (LogicEventArgs.Type.goNextFrame) { frameId = sections[idx].id});
 				}

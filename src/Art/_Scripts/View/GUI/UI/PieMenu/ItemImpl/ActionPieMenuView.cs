@@ -65,7 +65,7 @@ public class ActionPieMenuView : IViewComponent {
                 if ( model.pieMenu.oneIsOpen && model.pieMenu.isOpen("action") ) {
                     model.pieMenu.close();
                 } else if ( ! model.pieMenu.oneIsOpen ) {
-                    ((PieMenuView)view.pieMenuView).setPieMenu(model.pieMenu.action);
+                    view.pieMenuView.setPieMenu(model.pieMenu.action);
                     model.pieMenu.open("action", view);
                 }
             }

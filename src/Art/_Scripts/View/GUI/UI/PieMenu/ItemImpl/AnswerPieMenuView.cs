@@ -53,7 +53,7 @@ public class AnswerPieMenuView : IViewComponent {
                 if ( model.pieMenu.oneIsOpen && model.pieMenu.isOpen("answer") ) {
                     model.pieMenu.close();
                 } else if ( ! model.pieMenu.oneIsOpen ) {
-                    ((PieMenuView)view.pieMenuView).setPieMenu(model.pieMenu.answer);
+                    view.pieMenuView.setPieMenu(model.pieMenu.answer);
                     model.pieMenu.open("answer", view);
                 }
             }
