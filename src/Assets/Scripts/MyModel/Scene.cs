@@ -13,7 +13,7 @@ public partial class MyModel
         public void reset()
         {
             // Reset object to initial position and rotation
-            if (( bool ) _objManager.target)
+            if (_objManager.target)
             {
                 _targetManager.resetPositionAndRotation();
                 _targetManager.stopAutoXRotation();
@@ -21,7 +21,7 @@ public partial class MyModel
             }
 
             // Reset scene to initial position and rotation
-            if (( bool ) _objManager.targetBox)
+            if (_objManager.targetBox)
             {
                 _objManager.targetBox.transform.position = Vector3.zero;
                 _objManager.targetBox.transform.rotation = Quaternion.identity;
@@ -33,7 +33,7 @@ public partial class MyModel
 
         public void setCameraBackground( Texture texture )
         {
-            if (( bool ) _cameraBackground && ( bool ) _cameraBackground.renderer)
+            if (_cameraBackground && _cameraBackground.renderer)
             {
                 _cameraBackground.renderer.material.mainTexture = texture;
             }
@@ -184,7 +184,7 @@ public partial class MyModel
              */
             public void loadPreset( Preset preset, MyModel model )
             {
-                if (( bool ) model.scene.objects.target)
+                if (model.scene.objects.target)
                 {
                     model.scene.objects.target.transform.rotation = preset.objectRotation;
                     model.scene.objects.target.transform.position = preset.objectPosition;
@@ -457,7 +457,7 @@ public partial class MyModel
                 _mainCamera.AddComponent<Skybox>();
                 _mainCamera.GetComponent<Skybox>().material = tSkyBox.material;
 
-                if ( ( bool ) _mainCameraBackground && ( bool ) _mainCameraBackground.renderer )
+                if ( _mainCameraBackground && _mainCameraBackground.renderer )
                     _mainCameraBackground.renderer.enabled = false;
             }
 
@@ -481,7 +481,7 @@ public partial class MyModel
                     else if ( child.gameObject.tag == "CameraAddon" )
                     {
                         // SkyBox of the GameObject and update scene's environnement and camera.
-                        if ( ( bool ) ( tComponent = child.gameObject.GetComponent< Skybox >() ) )
+                        if ( ( tComponent = child.gameObject.GetComponent< Skybox >() ) )
                             onParseSkyBoxComponent( tComponent );
                     }
                     else if ( child.gameObject.GetComponent< Switchable >() ) {
@@ -490,7 +490,7 @@ public partial class MyModel
                     else
                     {
                         // Acknoledge for pov(s).
-                        if ( ( bool ) ( tComponent = child.GetComponent< MyPointOfView >() ) )
+                        if ( ( tComponent = child.GetComponent< MyPointOfView >() ) )
                             _listPointOfView.Add( ( MyPointOfView ) tComponent );
                     }
                     parseTargetPart( child.gameObject );
@@ -510,13 +510,13 @@ public partial class MyModel
                 {
                     if ( child.gameObject.tag == "CameraAddon" ) {
                         // Setup skybox if available
-                        if ( ( bool ) ( tComponent = child.gameObject.GetComponent< Skybox >() ) )
+                        if ( ( tComponent = child.gameObject.GetComponent< Skybox >() ) )
                             onParseSkyBoxComponent( tComponent );
                     }
                     else if ( child.gameObject.tag == "Player" ) {
                         registerController( child.gameObject );
                     }
-                    else if ( ( bool ) ( child.GetComponent< Light >() ) )
+                    else if ( child.GetComponent< Light >() )
                     {
                         child.transform.parent = null;
                         registerSceneObject( child.gameObject );
@@ -617,14 +617,14 @@ public partial class MyModel
 
             public void restoreBackground()
             {
-                if ( ( bool ) _mainCameraBackground && ( bool ) _mainCameraBackground.renderer )
+                if ( _mainCameraBackground && _mainCameraBackground.renderer )
                     _mainCameraBackground.renderer.enabled = true;
             }
 
             // Called after loading scene
             public void resetScene()
             {
-                if ( ( bool ) _targetBox )
+                if ( _targetBox )
                 {
                     _targetBox.transform.rotation = Quaternion.identity;
                     _targetBox.transform.position = Vector3.zero;
@@ -739,11 +739,11 @@ public partial class MyModel
 
             public void rotateAroundLocal( Vector3 axis, Single velocity )
             {
-                if ( !( bool ) _objManager.target )
+                if ( !_objManager.target )
                     return;
 
                 // Global GameObject rotation
-                if ( ( bool ) _objManager.scenePivot )
+                if ( _objManager.scenePivot )
                     _objManager.target.transform.RotateAround( _objManager.scenePivot.transform.TransformDirection( axis ), velocity );
                 else
                     _objManager.target.transform.RotateAroundLocal( _objManager.target.transform.TransformDirection( axis ), velocity );
@@ -751,12 +751,12 @@ public partial class MyModel
 
             public void rotateAroundLocal( Vector3 targetAxis, Single velocity, Vector3 boxAxis, float boxVelocity )
             {
-                if ( !( bool ) _objManager.target || !( bool ) _objManager.targetBox )
+                if ( !_objManager.target || !_objManager.targetBox )
                     return;
 
                 // Each case, the axis must be updated with auto rotation bool
                 // Note: boja have no pivot so we can check for target axis.
-                if ( ( bool ) _objManager.scenePivot && targetAxis != Vector3.zero )
+                if ( _objManager.scenePivot && targetAxis != Vector3.zero )
                 {
                     _objManager.target.transform.RotateAround(_objManager.scenePivot.transform.position, _objManager.scenePivot.transform.TransformDirection(targetAxis), velocity );
 
@@ -767,12 +767,12 @@ public partial class MyModel
                 else if ( boxAxis != Vector3.zero )
                 {
                     _objManager.target.transform.RotateAround( _objManager.target.transform.TransformDirection( targetAxis ), velocity );
-                    _objManager.targetBox.transform.RotateAround( ( ( bool ) _objManager.scenePivot ? _objManager.scenePivot : _objManager.target ).transform.position, boxAxis, boxVelocity );
+                    _objManager.targetBox.transform.RotateAround( ( _objManager.scenePivot ? _objManager.scenePivot : _objManager.target ).transform.position, boxAxis, boxVelocity );
                 }
             }
             public void translateLocal( Vector3 axis )
             {
-                if ( !( bool ) _objManager.targetBox )
+                if ( !_objManager.targetBox )
                     return;
 
                 // Not using any physics now, no need to use the RigidBody.
@@ -781,7 +781,7 @@ public partial class MyModel
 
             public void translate( Vector3 axis )
             {
-                if ( !( bool ) _objManager.targetBox )
+                if ( !_objManager.targetBox )
                     return;
 
                 // Not using any physics now, no need to use the RigidBody.
@@ -790,13 +790,13 @@ public partial class MyModel
 
             public void savePositionAndRotation()
             {
-                if ( ( bool ) _objManager.target )
+                if ( _objManager.target )
                 {
                     _targetSavedPosition = _objManager.target.transform.position;
                     _targetSavedRotation = _objManager.target.transform.rotation;
                 }
 
-                if ( ( bool ) _objManager.targetBox )
+                if ( _objManager.targetBox )
                 {
                     _targetBoxSavedPosition = _objManager.targetBox.transform.position;
                     _targetBoxSavedRotation = _objManager.targetBox.transform.rotation;
@@ -805,12 +805,12 @@ public partial class MyModel
 
             public void resetPositionAndRotation()
             {
-                if ( ( bool ) _objManager.target )
+                if ( _objManager.target )
                 {
                     _objManager.target.transform.position = _targetSavedPosition;
                     _objManager.target.transform.rotation = _targetSavedRotation;
                 }
-                if ( ( bool ) _objManager.targetBox )
+                if ( _objManager.targetBox )
                 {
                     _objManager.targetBox.transform.position = _targetBoxSavedPosition;
                     _objManager.targetBox.transform.rotation = _targetBoxSavedRotation;
@@ -1051,7 +1051,7 @@ public partial class MyModel
 
             public Boolean allowModeOnlyU()
             {
-                if ( ( bool ) _objManager.target )
+                if ( _objManager.target )
                 {
                     Target   tTarget;
                     if ( ( tTarget = _objManager.target.GetComponent< Target >() ) )
