@@ -104,7 +104,7 @@ public partial class Display
             _dataMiddleFullscreenRect = new Rect(0, _dataTopRect.height, param.screenWidth, _dataMiddleRect.height);
             _dataMiddleAreaRect  = new Rect(0, _dataMiddleRect.y, dataWidth, _dataMiddleRect.height);
 
-            _dataImageAreaRect   = new Rect(0, 0, dataWidth, dataWidth / ((float)16) * ((float)9));
+            _dataImageAreaRect   = new Rect(0, 0, dataWidth, dataWidth / 16 * 9);
 
             float previewHeight  = dataTopHeight / 2;
             _dataTitlePreviewRect = new Rect(_dataMiddleRect.x+1, _dataMiddleRect.y + _dataMiddleRect.height - (previewHeight + dataTopHeight*0.1f), _dataMiddleRect.width, previewHeight);
@@ -148,7 +148,7 @@ public partial class Display
             _dataMiddleFullscreenRect = new Rect(0, _dataTopRect.height, param.screenWidth, _dataMiddleRect.height);
             _dataMiddleAreaRect  = new Rect(0, _dataMiddleRect.y, _dataMiddleRect.width, _dataMiddleRect.height);
             
-            _dataImageAreaRect   = new Rect(0, 0, _dataRect.width, _dataRect.width / ((float)16) * ((float)9));
+            _dataImageAreaRect   = new Rect(0, 0, _dataRect.width, _dataRect.width / 16 * 9);
 
             _dataTitlePreviewRect = new Rect(_dataBottomRect.x, _dataBottomRect.y - dataBottomHeightWithPadding, _dataBottomRect.width, dataBottomHeightWithPadding);
             _dataTitlePreviewFullRect = new Rect(_dataBottomFullscreenRect.x, _dataBottomFullscreenRect.y - dataBottomHeightWithPadding, _dataBottomRect.width, dataBottomHeightWithPadding);

@@ -60,7 +60,7 @@ public class ImageLightboxGallery : MonoBehaviour {
             }
 
             if (toLoad != null && 
-                ((_imgToLoad == null)|| (_imgToLoad != null && (object)_imgToLoad != (object)toLoad))) {
+                ((_imgToLoad == null)|| (_imgToLoad != null && _imgToLoad != toLoad))) {
 
 				GC.Collect();
                 _imgToLoad = toLoad;

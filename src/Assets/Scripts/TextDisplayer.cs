@@ -206,7 +206,7 @@ public class TextDisplayer : MonoBehaviour {
         foreach(Transform child in gameObject.transform) {
             if(_listGameObjectScaleRef.ContainsKey(child.gameObject)) {
                 if(ccText = child.gameObject.GetComponent<CCText>()) {
-                    ccText.Width = (float)(_textRefSize + 1 * (0.95f / _textSize - 1) / 0.5f + (setupXDiff) * _textSpaceDiffMargin + space);
+                    ccText.Width = _textRefSize + 1 * (0.95f / _textSize - 1) / 0.5f + (setupXDiff) * _textSpaceDiffMargin + space;
                     child.gameObject.transform.localScale = _listGameObjectScaleRef[child.gameObject] * _textSize;
                 }
             }
@@ -261,21 +261,21 @@ public class TextDisplayer : MonoBehaviour {
                 CCText ccText = child.GetComponent<CCText>();
                 if(ccText) {
 
-                    child.transform.Translate(0, (float)(sumDiff - child.transform.position.y), 0);
-                    sumDiff = (float)(child.transform.position.y - (ccText.LineCount * ccText.LineHeight * child.transform.localScale.y));
+                    child.transform.Translate(0, sumDiff - child.transform.position.y, 0);
+                    sumDiff = child.transform.position.y - (ccText.LineCount * ccText.LineHeight * child.transform.localScale.y);
                 }
             }
             else {
-                float diff = (float)(child.transform.localScale.z * 11);
+                float diff = child.transform.localScale.z * 11;
 
-                child.transform.Translate(0, (float)(sumDiff - (diff / 2) - child.transform.position.y), 0, Space.World);
-                sumDiff = (float)(child.transform.position.y - (diff / 2));
+                child.transform.Translate(0, sumDiff - (diff / 2) - child.transform.position.y, 0, Space.World);
+                sumDiff = child.transform.position.y - (diff / 2);
             }
 
             index++;
         }
 
-        _blockDiffSize = (float)Mathf.Abs(sumDiff + _blockDiffSize);
+        _blockDiffSize = Mathf.Abs(sumDiff + _blockDiffSize);
     }
 
     public void render(MyModel model, MyView view, bool resizeBackground) {
@@ -366,14 +366,14 @@ public class TextDisplayer : MonoBehaviour {
 
         material = new Material(model.loadMaterial("ImageRendererMaterial"));
         if(smallContentBackground != null && material != null) {
-            material.mainTexture = (Texture)smallContentBackground.normal.background;
+            material.mainTexture = smallContentBackground.normal.background;
             if(_smallBackground) Destroy(_smallBackground);
             _smallBackground = material;
         }
 
         material = new Material(model.loadMaterial("ImageRendererMaterial"));
         if(fullContentBackground != null && material != null) {
-            material.mainTexture = (Texture)fullContentBackground.normal.background;
+            material.mainTexture = fullContentBackground.normal.background;
             if(_fullBackground) Destroy(_fullBackground);
             _fullBackground = material;
         }

@@ -706,7 +706,7 @@ public class ImageGalleryIndexerView : IViewComponent {
             j = 0;
             foreach(SearchEngine.Result item in model.search.SearchResults)
             {
-                if((int)(model.search.filter) == 0 || model.search.filter == item.friendFilter){
+                if(model.search.filter == SearchEngine.FilterType.None || model.search.filter == item.friendFilter){
                     if(j>0){
                          GUILayout.BeginHorizontal();
                         GUILayout.Space(20);
@@ -758,7 +758,7 @@ public class ImageGalleryIndexerView : IViewComponent {
 
         if(Event.current.type == EventType.Repaint)  {
 
-            _drag.max = (int)(Mathf.RoundToInt(j - _displaySize.y));
+            _drag.max = Mathf.RoundToInt(j - _displaySize.y);
         }
 
         if(_tmpString != _searchText && _tmpString.CompareTo(model.search.Suggest) != 0 && !suggestionchanged){
@@ -796,10 +796,10 @@ public class ImageGalleryIndexerView : IViewComponent {
 
         GUILayout.Space (_halfWidth4);
         for( i = 0; i < posList.Length; i++){
-            if (GUILayout.Button(posList[i].ToString(), GUI.skin.GetStyle(SkinNavPageButton), GUILayout.Height(_displaySize.y))) {
+            if (GUILayout.Button(posList[i], GUI.skin.GetStyle(SkinNavPageButton), GUILayout.Height(_displaySize.y))) {
                 for(int k = 0; k < _index.idx.Count; k++){
                     if(_index.idx[k].publicName.Length == 1){
-                        if(_index.idx[k].publicName.CompareTo(posList[i].ToString()) == 0){
+                        if(_index.idx[k].publicName.CompareTo(posList[i]) == 0){
                             _drag.update (0.0f);
                             _drag.reset();
                             _drag.globalDrag = (int)_index.idx[k].labelRect.y;
@@ -1005,10 +1005,10 @@ public class ImageGalleryIndexerView : IViewComponent {
 
         GUILayout.Space (_halfWidth4);
         for( i = 0; i < posList.Length; i++){
-            if (GUILayout.Button(posList[i].ToString(), GUI.skin.GetStyle(SkinNavPageButton), GUILayout.Height(_displaySize.y))) {
+            if (GUILayout.Button(posList[i], GUI.skin.GetStyle(SkinNavPageButton), GUILayout.Height(_displaySize.y))) {
                 for(int k = 0; k < _picturesContent.idx.Count; k++){
                     if(_picturesContent.idx[k].publicName.Length == 1){
-                        if(_picturesContent.idx[k].publicName.CompareTo(posList[i].ToString()) == 0){
+                        if(_picturesContent.idx[k].publicName.CompareTo(posList[i]) == 0){
                             _drag.update (0.0f);
                             _drag.reset();
                             _drag.globalDrag = (int)_picturesContent.idx[k].labelRect.y;
