@@ -2104,9 +2104,7 @@ public class M3DP
 		
 		try {
 			if(fileStream.CanRead) {
-				XmlTextReader textReader = new XmlTextReader(fileStream);
-				textReader.XmlResolver = null;
-				reader = textReader;
+				reader = new XmlTextReader(fileStream) { XmlResolver = null };
 				if(reader == null || !serializer.CanDeserialize(reader)) {
 					m3dp = null;
 				}
@@ -2128,9 +2126,7 @@ public class M3DP
         XmlReader reader;
         XmlSerializer serializer = new XmlSerializer(typeof(M3DP));
         StringReader stringReader = new StringReader(text);
-        XmlTextReader textReader = new XmlTextReader(stringReader);
-        textReader.XmlResolver = null;
-        reader = textReader;
+        reader = new XmlTextReader(stringReader) { XmlResolver = null };
         M3DP m3dp = null;
 
 

@@ -242,8 +242,7 @@ public partial class Display
 
             // for template01
             float sizeLoading      = 150.0f * (param.screenHeight / 2048.0f);
-            float screenScale        = 1;
-            width                = sizeLoading * screenScale;
+            width                = sizeLoading;
 
             x                    = navRect.x + 3*switcherSize.x;
             realX                      = navRect.y + (navRect.height-sizeLoading)/2;

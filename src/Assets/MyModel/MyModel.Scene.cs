@@ -62,8 +62,7 @@ public partial class MyModel {
 		}
 
 		public Component getComponent(string componentType) {
-			Component component = this._controller.GetComponent(componentType);
-			return component;
+			return this._controller.GetComponent(componentType);
 		}
 
 		public void removeComponent(Component component) {

@@ -55,13 +55,12 @@ public class BoatController : IController {
 			Debug.DrawRay(scene.cameras.stickedGameObject.transform.position, objFwd*1000.0f, Color.yellow);
 			Debug.DrawRay(objPos, destSubObjPos*1000.0f, Color.green);
 
-			float calculatedAngle = angle;
 			float decalAngle = _angleSpeed*time;
-			if ((calculatedAngle - decalAngle) < 0) {
-				decalAngle = calculatedAngle;
+			if ((angle - decalAngle) < 0) {
+				decalAngle = angle;
 			}
 			decalAngle = decalAngle*indicator;
-			float speed = _speed * time * ((180.0f-calculatedAngle) / 180.0f);
+			float speed = _speed * time * ((180.0f-angle) / 180.0f);
 			scene.cameras.stickedGameObject.transform.Rotate(Vector3.up, decalAngle);
 			scene.mainCamera.gameObject.transform.Translate(objFwd*speed, Space.World);
 		}

@@ -184,7 +184,7 @@ public class ImageCoverFlow : MonoBehaviour {
 			normalTexture = (Texture2D)model.loadTexture(item.textureName);
 		}
 
-		Texture2D addonTexture = (Texture2D)item.addonTexture;;
+		Texture2D addonTexture;
 		if (item.addonTexture) {
 			addonTexture = (Texture2D)item.addonTexture;
 		}else {
@@ -219,7 +219,6 @@ public class ImageCoverFlow : MonoBehaviour {
 	}
 
 	public void updatePosition(float screenXDecal, bool userInput) {
-		int first;
 		int last;
 		int posBefore;
 		float itemDecalCalculated;
@@ -248,7 +247,6 @@ public class ImageCoverFlow : MonoBehaviour {
 		_itemMaxPosition += last;
 		_itemDecalRest = screenDecalCalculated;
 		
-		first = 0;
 		foreach (Item item in _listItem) {
 			item.absPosition += itemDecalCalculated;
 
@@ -266,7 +264,6 @@ public class ImageCoverFlow : MonoBehaviour {
 					loadItemTexture(_currentItem);
 				}
 			}
-			first++;
 		}
 		if (userInput && _autoRotate == true) {
 			_autoRotate = false;

@@ -42,8 +42,7 @@ public class MyTextBoxRenderer : MonoBehaviour {
 		/*
 			Calculate localTextScale
 		*/
-		float seuil = currentScreenSize.y;
-		localTextScale = seuil * 0.012f / 800;
+		localTextScale = currentScreenSize.y * 0.012f / 800;
 
 		/*
 			Apply localTextScale to local transform

@@ -158,17 +158,11 @@ public partial class MyModel {
 		}
 		
 		public Image find (string assetName) {
-			Image res;
-			res = _listImgs.Find(i => i.assetName.CompareTo(assetName) == 0);
-			
-			return res;
+			return _listImgs.Find(i => i.assetName.CompareTo(assetName) == 0);
 		}
 		
 		public Image findInstance (Image img) {
-			Image res;
-			res = _listImgs.Find(i => i == img);
-			
-			return res;
+			return _listImgs.Find(i => i == img);
 		}
 		
 		public void setFrontImage (Image image) {

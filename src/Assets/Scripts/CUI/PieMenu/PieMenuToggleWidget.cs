@@ -82,8 +82,7 @@ public class PieMenuToggleWidget : PieMenuWidget
 
 	override public bool hasChanged()
 	{		
-		bool	hasChanged = true;
-		return ((_clicked == hasChanged) ? hasChanged : false);
+		return _clicked;
 	}
 
 	override public string getNameValue()

@@ -231,16 +231,13 @@ public class MySettings
 		XmlReader reader;
 		XmlSerializer serializer = new XmlSerializer(typeof(MySettings));
 
-		FileStream fileStream = new FileStream(XmlFile, FileMode.Open);
-		fs = fileStream;
+		fs = new FileStream(XmlFile, FileMode.Open);
 		try
 		{
 			if (fs.CanRead)
 			{
 				_isLoaded = true;
-				XmlTextReader textReader = new XmlTextReader(fs);
-				textReader.XmlResolver = null;
-				reader = textReader;
+				reader = new XmlTextReader(fs) { XmlResolver = null };
 				if (reader != null && serializer.CanDeserialize(reader))
 				{
 					_instance = serializer.Deserialize(reader) as MySettings;

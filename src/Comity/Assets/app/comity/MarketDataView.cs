@@ -469,14 +469,13 @@ public class MarketDataView  : IViewComponent {
 
 	public void onTwoFingerLongPress (Vector2 fingerPos) {
 		Vector2 screenPos;
-		int rc;
 		
 		screenPos = new Vector2(fingerPos.x, Screen.height - fingerPos.y);
 		if (!_model.display.dataMiddleRect.Contains(screenPos)) {
 			return;
 		}
 
-		rc = _model.scene.getTextPositionByWorldPosition (fingerPos);
+		_model.scene.getTextPositionByWorldPosition (fingerPos);
 	}
 
 
@@ -1061,9 +1060,7 @@ public class MarketDataView  : IViewComponent {
 		if (_textList.changed ) {
 			HtmlBehaviour htmlBehaviour;
 			htmlBehaviour = model.scene.textDisplayer.GetComponent<TextDisplayer> ()._textRenderer.GetComponent<HtmlBehaviour> ();
-			int  rc = htmlBehaviour.height;
-			
-			_textList.max = rc;
+			_textList.max = htmlBehaviour.height;
 			htmlBehaviour.setViewRect (
 				htmlBehaviour.x,
 				htmlBehaviour.minY - Mathf.Clamp(Mathf.Abs(_textList.globalDrag), 0, htmlBehaviour.height),

@@ -925,22 +925,19 @@ public partial class MyModel
     public Texture loadTexture(string name)
     {
         string path = ("Texture/" + name);
-        Texture tex = (Texture)Resources.Load(path);
-        return (tex);
+        return (Texture)Resources.Load(path);
     }
 
     public Material loadMaterial(string name)
     {
         string path = ("Material/" + name);
-        Material tex = (Material)Resources.Load(path);
-        return (tex);
+        return (Material)Resources.Load(path);
     }
 
     public GUISkin loadGUISkin(string name)
     {
         string path = ("GUI/" + name);
-        GUISkin tex = (GUISkin)Resources.Load(path);
-        return (tex);
+        return (GUISkin)Resources.Load(path);
     }
 
     public GameObject loadPrefab(string name)
@@ -971,8 +968,7 @@ public partial class MyModel
     public MovieTexture loadMovieTexture(string name)
     {
         string path = ("Video/" + name);
-        MovieTexture tex = (MovieTexture)Resources.Load(path);
-        return (tex);
+        return (MovieTexture)Resources.Load(path);
     }
 
     public MyController controller

@@ -17,7 +17,6 @@ public class StateImagePannel : IState
     public event EventHandler<LogicEventArgs> RaiseLogicEvent;
 
     private void initScene(MyModel model) {
-        Texture tmpImageSys;
         M3DP.Frame currFrame;
 
         if (model.qcm.currentContent != null)
@@ -75,7 +74,6 @@ public class StateImagePannel : IState
     }
     
     private void reloadScene(MyModel model) {
-        Texture tmpImageSys;
         
         M3DP.Frame currFrame = model.qcm.currentContent != null ? model.qcm.currentContent : model.m3dp.getCurrentFrame();
         if (currFrame == null) {
@@ -289,18 +287,14 @@ public class StateImagePannel : IState
         txt = txt.Substring(beginIdx, len);
         
         parseText(model, view, txt);
-        Match m;
     }
 
     public void parseText(MyModel model, MyView view, string text) {
-        int i;
-        string tmp = text;
-        if (tmp.StartsWith("#page#")) {
-            tryLoadFrame(model, view, tmp.Substring(6));
-        } else if (tmp.StartsWith("#img#")) {
-            tryOpenImage(model, view, tmp.Substring(5));
+        if (text.StartsWith("#page#")) {
+            tryLoadFrame(model, view, text.Substring(6));
+        } else if (text.StartsWith("#img#")) {
+            tryOpenImage(model, view, text.Substring(5));
         }
-        Match m;
     }
     
     private void tryLoadFrame(MyModel model, MyView view, string page) {

@@ -37,8 +37,7 @@ public class PieMenuButtonWidget : PieMenuWidget {
     }
 
     override public bool hasChanged() {
-        bool toPass = true;
-        return _clicked == toPass;
+        return _clicked;
     }
 
     override public string getNameValue() {

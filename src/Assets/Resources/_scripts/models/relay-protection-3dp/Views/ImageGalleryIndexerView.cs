@@ -150,9 +150,8 @@ public class ImageGalleryIndexerView : IViewComponent {
 
         _screenDisplaySize = new Vector2(x, y - _headerHeight);
 
-        float tmpVal = 0.4017758f;
         w = _halfWidth4 * 0.75f;
-        h = w * tmpVal;
+        h = w * 0.4017758f;
 
         _listButtonSize = new Vector2(_halfWidth3, h);
         _halfWidth2ButtonPadding = (_halfWidth - (2 * (w * 0.75f))) / 3;

@@ -72,9 +72,6 @@ public class ImageLightboxGalleryView : IViewComponent
 			_model.imageData.closeRects[dragImg] = cRect;
 
 		} else if ((dragImg = _model.imageData.lightboxSelection) != null) { // For the lightbox' gallery's image
-			bool existsInGallery = (
-				_model.imageData.findInstance(_model.imageData.lightboxSelection) != null);
-
 			rect = _model.imageData.lightboxRect;
 			cRect = _model.imageData.lightboxCloseRect;
 			
