@@ -2395,15 +2395,15 @@ public class M3DP
 	// get a custom frame list for the editor
 	public List<Frame> getEditorFrameList()
 	{
-		List<Frame> tmp = new List<Frame>();
+		List<Frame> editorFrames = new List<Frame>();
 		
 		foreach(Frame f in this.frames)
 		{
 			if(f.type == Frame.Type.Normal)
-				tmp.Add(f);
+				editorFrames.Add(f);
 		}
 		
-		return tmp;
+		return editorFrames;
 	}
 
 	public Frame getFrameRef(Frame original)
@@ -2450,12 +2450,12 @@ public class M3DP
 			return res;
 		}
 
-		string[] lag = lang.Split(' ');
+		string[] langs = lang.Split(' ');
 
-		for(int i=0; i < lag.Length; i++)
+		for(int i=0; i < langs.Length; i++)
 		{
-			if(lag[i].Length > 0)
-				res.Add(lag[i]);
+			if(langs[i].Length > 0)
+				res.Add(langs[i]);
 		}
 
 		return res;
@@ -2463,11 +2463,11 @@ public class M3DP
 
 	public bool hasLang(string language)
 	{
-		string[] lag = lang.Split(' ');
+		string[] langs = lang.Split(' ');
 		
-		for(int i=0; i < lag.Length; i++)
+		for(int i=0; i < langs.Length; i++)
 		{
-			if( lag[i].Length > 0 && lag[i] == language)
+			if( langs[i].Length > 0 && langs[i] == language)
 				return true;
 		}
 
@@ -2502,16 +2502,16 @@ public class M3DP
 			legend.addTitle(name, string.Empty);
 			foreach(Legend.Part lPart in legend.parts)
 			{
-				string titl;
+				string title;
 				string[] titles = lPart.entitle.Split('_');
 				if(titles.Length > 0)
-					titl = titles[titles.Length-1];
+					title = titles[titles.Length-1];
 				else
-					titl = string.Empty;
+					title = string.Empty;
 
 				if(!lPart.hasLang(name))
 				{
-					lPart.addTitle(name, titl);
+					lPart.addTitle(name, title);
 					lPart.addPopupTitle(name, string.Empty);
 					lPart.addDescription(name, string.Empty);
 					lPart.addImage(name, string.Empty);
@@ -2524,16 +2524,16 @@ public class M3DP
 	
 	public void removeLang(string name)
 	{
-		string[] lag = lang.Split(' ');
+		string[] langs = lang.Split(' ');
 		lang = string.Empty;
 
 		// create new list without the lang to remove
-		for(int i=0; i < lag.Length; i++)
+		for(int i=0; i < langs.Length; i++)
 		{
-			if(lag[i] != name)
+			if(langs[i] != name)
 			{
 				if(lang.Length > 0) { lang += " "; };
-				lang += lag[i];
+				lang += langs[i];
 			}
 		}
 		

@@ -169,8 +169,8 @@ public partial class Display
         this.dynConstRect    = new Rect( this._dynRect.x, this._dynRect.y, this._dynRect.width, this._dynRect.height );
         
         //icon mode - hotspot
-        float tmp            = _dataBottomRect.height / 3;
-        hotspotSwitchSize    = new Vector2( tmp, tmp );
+        float hotspotSwitchSide = _dataBottomRect.height / 3;
+        hotspotSwitchSize    = new Vector2( hotspotSwitchSide, hotspotSwitchSide );
 
         _fullScreenRect      = new Rect(0, 0, param.screenWidth, param.screenHeight );
         _fullScreenButtonSize = new Vector2( param.screenWidth / 18, param.screenHeight / 24 );
@@ -184,13 +184,13 @@ public partial class Display
         verticalSeparatorRect = new Rect(x, y, verticalSeparatorWidth, height);
 
         //cover constant
-        float d              = 9;
+        float coverItemMargin = 9;
 
         
         float heightMax      = param.screenHeight * 0.12f;
         width                = (param.screenWidth - param.coverItemPerLine * (2*param.coverItemPadding)) / param.coverItemPerLine - 1;
 
-        height               = heightMax - 2*(param.coverItemPadding + d);
+        height               = heightMax - 2*(param.coverItemPadding + coverItemMargin);
 
         float bottom         = param.screenHeight - heightMax;
         _coverItemSize       = new Vector2(width, height);
@@ -207,11 +207,11 @@ public partial class Display
         x                    = 0;
         float h              = _dynRect.height;
         width                = _dynRect.width;
-        float w              = width / 16 * 9;
-        float l              = (h - w)/2; 
+        float hdHeight       = width / 16 * 9;
+        float hdTop          = (h - hdHeight)/2; 
 
-        _dynMiddleHDRect     = new Rect(x, l, width, w );
-        _dynMiddleHDAreaRect = new Rect(x, l, width, w );
+        _dynMiddleHDRect     = new Rect(x, hdTop, width, hdHeight );
+        _dynMiddleHDAreaRect = new Rect(x, hdTop, width, hdHeight );
         Vector2 fs           = new Vector2(param.screenWidth - 2 * x, (param.screenWidth - 2 * x) / 16 * 9);
         _dynMiddleHDFullscreenRect = new Rect(x, param.screenHeight / 2 - fs.y / 2, fs.x, fs.y);
 
@@ -232,12 +232,12 @@ public partial class Display
             screenX              = param.screenWidth - (left + y);
             dynExtendButtonFullscreenRect = new Rect(screenX, x, left, width);
 
-            float realX          = param.screenHeight / 2 + width / 2;
+            float top            = param.screenHeight / 2 + width / 2;
             screenX              = _dynRect.width + left / 2- (left + y);
 
-            dataExtendButtonRect = new Rect(screenX, realX, left, width);
+            dataExtendButtonRect = new Rect(screenX, top, left, width);
             screenX              = y;
-            dataExtendButtonFullscreenRect = new Rect(screenX, realX, left, width);
+            dataExtendButtonFullscreenRect = new Rect(screenX, top, left, width);
 
 
             // for template01
@@ -245,18 +245,18 @@ public partial class Display
             width                = sizeLoading;
 
             x                    = navRect.x + 3*switcherSize.x;
-            realX                      = navRect.y + (navRect.height-sizeLoading)/2;
-            _loadingRect         = new Rect(x, realX, width, sizeLoading);
-            loadingFullscreenRect= new Rect(x, realX, width, sizeLoading);
+            top                        = navRect.y + (navRect.height-sizeLoading)/2;
+            _loadingRect         = new Rect(x, top, width, sizeLoading);
+            loadingFullscreenRect= new Rect(x, top, width, sizeLoading);
             _loadingRect         = loadingFullscreenRect;
 
             //alert
             width                = screen.x/3;
             height               = screen.y/4;
-            float xx             = screen.x - width*1.2f;
-            float yy             = screen.y - height*1.2f;
+            float alertX         = screen.x - width*1.2f;
+            float alertY         = screen.y - height*1.2f;
 
-            _alertRect           = new Rect(xx, yy, width, height);
+            _alertRect           = new Rect(alertX, alertY, width, height);
             _alertFullscreenRect = new Rect(screen.x/2 - width/2, screen.y/2 - height/2, width, height);
 
             // searcher tool
@@ -294,10 +294,10 @@ public partial class Display
             //alert
             width                = dynRect.width/2;
             height               = dynRect.height/4;
-            float xx             = dynWidth/2 - width/2;
-            float yy             = dynHeight/2 - height/2;
+            float alertX         = dynWidth/2 - width/2;
+            float alertY         = dynHeight/2 - height/2;
 
-            _alertRect           = new Rect(xx, yy, width, height);
+            _alertRect           = new Rect(alertX, alertY, width, height);
             _alertFullscreenRect = new Rect(_dynFullScreenRect.width/2 - width/2, dynHeight/2 - height/2, width, height);
 
             // searcher tool
@@ -351,9 +351,9 @@ public partial class Display
         float xOffSet        = dynExtendButtonRect.width;
         x                    = xOffSet*1.5f;
         width                = _dynRect.width - (x*2);
-        w              = width / 16 * 9;
-        l              = (h - w)/2; 
-        dynButtonMiddleHDRect = new Rect(x, l, width, w );
+        hdHeight       = width / 16 * 9;
+        hdTop          = (h - hdHeight)/2; 
+        dynButtonMiddleHDRect = new Rect(x, hdTop, width, hdHeight );
         fs           = new Vector2(param.screenWidth - (x*2), (param.screenWidth - (x*2)) / 16 * 9);
         dynButtonMiddleHDFullscreenRect = new Rect(x, param.screenHeight / 2 - fs.y / 2, fs.x, fs.y);
         
@@ -430,13 +430,13 @@ public partial class Display
 
 
         //popup window
-        float tmp3               = _dynRect.width/2;
-        float tmp4               = 0.56250f;
-        float tmp5               = 0.178f;
+        float popupWidth         = _dynRect.width/2;
+        float rectBlockRatio     = 0.56250f;
+        float lineBlockRatio     = 0.178f;
 
-        _popupWindowSize         = new Vector2(tmp3, 0); //height initialized at 0 for the animation
-        _popupWindowLineBlockSize= new Vector2(tmp3, tmp3 * tmp5);
-        _popupWindowRectBlockSize= new Vector2(tmp3, tmp3 * tmp4);
+        _popupWindowSize         = new Vector2(popupWidth, 0); //height initialized at 0 for the animation
+        _popupWindowLineBlockSize= new Vector2(popupWidth, popupWidth * lineBlockRatio);
+        _popupWindowRectBlockSize= new Vector2(popupWidth, popupWidth * rectBlockRatio);
         _popupWindowDecal        = new Vector2(_popupWindowSize.x / 4, - (_popupWindowSize.x / 3));
         
         

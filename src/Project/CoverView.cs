@@ -177,9 +177,9 @@ public class CoverView : IViewComponent {
 			_mainTexture = null;
 		}
 	}
-	private void unloadTexture(Texture text)
+	private void unloadTexture(Texture texture)
 	{
-		Resources.UnloadAsset(text);
+		Resources.UnloadAsset(texture);
 	}
 
 

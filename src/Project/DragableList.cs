@@ -44,11 +44,11 @@ public class DragableList
 #endregion //CONSTRUCTOR
 	
 #region GENERAL
-	public void init(bool builRect, Vector2 displayPos, Vector2 displaySize, int itemDisplayedCount, int itemCount)
+	public void init(bool buildRect, Vector2 displayPos, Vector2 displaySize, int itemDisplayedCount, int itemCount)
 	{
 		reset();
 		_changed = true;
-		_buildRect = builRect;
+		_buildRect = buildRect;
 		_displayPos = displayPos;
 		_itemCount = itemCount;
 

@@ -219,7 +219,7 @@ public class ImageCoverFlow : MonoBehaviour {
 	}
 
 	public void updatePosition(float screenXDecal, bool userInput) {
-		int last;
+		int itemShift;
 		int posBefore;
 		float itemDecalCalculated;
 		float screenDecalCalculated;
@@ -229,13 +229,13 @@ public class ImageCoverFlow : MonoBehaviour {
 		itemDecalCalculated = screenXDecal/2/100;
 		screenDecalCalculated = _itemDecalRest + itemDecalCalculated;
 
-		last = Mathf.RoundToInt(screenDecalCalculated);
-		screenDecalCalculated -= last;
+		itemShift = Mathf.RoundToInt(screenDecalCalculated);
+		screenDecalCalculated -= itemShift;
 		
-		if (last != 0) {
-			if (_itemMinPosition == 0 && last > 0) {
+		if (itemShift != 0) {
+			if (_itemMinPosition == 0 && itemShift > 0) {
 				blockedFirst = true;
-			}else if (_itemMaxPosition == 0 && last < 0) {
+			}else if (_itemMaxPosition == 0 && itemShift < 0) {
 				blockedEnd = true;
 			}
 			if (blockedFirst || blockedEnd) {
@@ -243,8 +243,8 @@ public class ImageCoverFlow : MonoBehaviour {
 			}
 		}
 
-		_itemMinPosition += last;
-		_itemMaxPosition += last;
+		_itemMinPosition += itemShift;
+		_itemMaxPosition += itemShift;
 		_itemDecalRest = screenDecalCalculated;
 		
 		foreach (Item item in _listItem) {

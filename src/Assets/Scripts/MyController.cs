@@ -530,18 +530,18 @@ public class MyController : MonoBehaviour {
 
     System.Collections.IEnumerator processLoadFrame(M3DP.Frame frame)
     {   
-        IViewComponent view = null;
+        IViewComponent loadingView = null;
 
         // show loading while thes chapter changed and we're not coming from cover
         if (_model.m3dp.m3dp.type == M3DP.Type.ZallanexTemplate01 && frame.type != M3DP.Frame.Type.MainCover && _model.m3dp.getCurrentFrame().type != M3DP.Frame.Type.MainCover  ) {
-            view = _view.loadingView2;
+            loadingView = _view.loadingView2;
             applyBackgroundColor(frame);
         }
 
         _model.scene.loadingDone = false;
 
-        if (view != null) {
-            _view.add(view);
+        if (loadingView != null) {
+            _view.add(loadingView);
         }
 
         yield return new WaitForSeconds(0.1f);
@@ -586,8 +586,8 @@ public class MyController : MonoBehaviour {
 
         yield return new WaitForEndOfFrame();
 
-        if (view != null) {
-            _view.remove(view);
+        if (loadingView != null) {
+            _view.remove(loadingView);
         }
     }
 

@@ -37,7 +37,7 @@ public class PieMenuSliderWidget : PieMenuWidget
 		{
 			tLabel				= _label;
 		}
-		string	rightValue		= string.Empty + intValue;
+		string	valueText		= string.Empty + intValue;
 		
 		float	w2				= displayRect.width / 3.0F + displayRect.width / 10.0F - 8.0F;
 		float	w3				= displayRect.width / 4.0F - 8.0F;
@@ -51,7 +51,7 @@ public class PieMenuSliderWidget : PieMenuWidget
 		//	Scrollbar.
 		float	scrollValue	= GUILayout.HorizontalScrollbar (_fValue, _scrollSize, 0.0F, _rightValue+_scrollSize, GUI.skin.GetStyle(SkinToggleScrollbar), GUILayout.Width (wScroll), GUILayout.ExpandHeight(true));
 
-		GUILayout.Label(rightValue, GUI.skin.GetStyle(SkinToggleValue), GUILayout.Width(w3), GUILayout.ExpandHeight(true));
+		GUILayout.Label(valueText, GUI.skin.GetStyle(SkinToggleValue), GUILayout.Width(w3), GUILayout.ExpandHeight(true));
 		
 		GUILayout.EndHorizontal();
 		

@@ -163,14 +163,14 @@ public partial class MyModel{
                         }
                         public void lookAtTargetChild (Select select, GameObject gObj) {
                                 if (!_listCamera.ContainsKey(select)) return;
-				Vector3      v3mouse, v3distance;
+				Vector3      v3viewCenter, v3distance;
                                 GameObject   camera;
                                 camera = _listCamera[select];
-                                v3mouse = new Vector3(Screen.width*0.6f/2f, Screen.height/2, camera.camera.nearClipPlane + 5);
-                                v3mouse = camera.camera.ScreenToWorldPoint(v3mouse);
+                                v3viewCenter = new Vector3(Screen.width*0.6f/2f, Screen.height/2, camera.camera.nearClipPlane + 5);
+                                v3viewCenter = camera.camera.ScreenToWorldPoint(v3viewCenter);
                                 if (camera.transform.childCount > 0) {
                                         if (!gObj.transform.IsChildOf(_objManager.target.transform)) return;
-                                        v3distance = v3mouse - gObj.transform.TransformPoint(Vector3.zero);
+                                        v3distance = v3viewCenter - gObj.transform.TransformPoint(Vector3.zero);
                                         _objManager.target.transform.position += v3distance;
                                 }
                         }

@@ -599,20 +599,20 @@ public class MarketDataView  : IViewComponent {
 		Rect fix;
 		Rect scroll;
 
-		float width = 2f;
-		float h = (model.display.dataBottomRect.height * .1f - 2 *width) * 2.5f;
-		float totalHeight = model.display.screen.y - (model.display.dataTopRect.height + model.display.dataBottomRect.height) - 2 * width;
+		float margin = 2f;
+		float barWidth = (model.display.dataBottomRect.height * .1f - 2 *margin) * 2.5f;
+		float totalHeight = model.display.screen.y - (model.display.dataTopRect.height + model.display.dataBottomRect.height) - 2 * margin;
 
-		float posX = model.display.dataMiddleRect.x + model.display.dataMiddleRect.width - (h + 2 * width);
-		float Y = model.display.dataTopRect.height + width;
+		float posX = model.display.dataMiddleRect.x + model.display.dataMiddleRect.width - (barWidth + 2 * margin);
+		float Y = model.display.dataTopRect.height + margin;
 
 		if (_textList.globalDrag != 0) {
 			scrollValue = ((float) Mathf.Abs (_textList.globalDrag) / (float) Mathf.Abs (_textList.max)) * totalHeight;
 		} else {
 			scrollValue = 0;
 		}
-		fix = new Rect (posX, Y, h, scrollValue);
-		scroll = new Rect (posX, Y + scrollValue, h, totalHeight - scrollValue);
+		fix = new Rect (posX, Y, barWidth, scrollValue);
+		scroll = new Rect (posX, Y + scrollValue, barWidth, totalHeight - scrollValue);
 
 		GUI.Label (fix, string.Empty, GUI.skin.GetStyle (SkinNavProgressLeft));
 		GUI.Label (scroll, string.Empty, GUI.skin.GetStyle (SkinNavProgressRight));
@@ -1093,7 +1093,7 @@ public class MarketDataView  : IViewComponent {
 	}
 
 	private void checkFrame(MyModel model) {
-		Rect rc;
+		Rect navListRect;
 
 		M3DP.Frame cFrame = model.m3dp.getCurrentFrame ();
 
@@ -1103,12 +1103,12 @@ public class MarketDataView  : IViewComponent {
 				List<M3DP.Frame> items = model.m3dp.m3dp.getSectionItems (cover);
 
 				_currentFrameId = cFrame.id;
-				rc = new Rect (
+				navListRect = new Rect (
 					model.display.navRect.x + _shortcutSize.x,
 					model.display.navRect.y + model.display.navRect.height * .1f,
 					4 * _shortcutSize.x,
 					_shortcutSize.y);
-				_navList.init (true, new Vector2 (rc.x, rc.y), new Vector2 (rc.width, rc.height), 4, items.Count-1);
+				_navList.init (true, new Vector2 (navListRect.x, navListRect.y), new Vector2 (navListRect.width, navListRect.height), 4, items.Count-1);
 				_textList.init (false, new Vector2(), new Vector2 (), 0, 0);
 			}
 

@@ -198,16 +198,16 @@ public partial class MyModel
             _frameId = frame.id;
 
             int i = 0;
-            global::M3DP.Frame gameObject;
+            global::M3DP.Frame contentFrame;
             foreach(global::M3DP.Frame.Question question in frame.questions)
             {
                 _listQuestion.Add(question);
 
                 if (question.content_frame_id != -1)
-                    gameObject = _model.m3dp.m3dp.getFrame(question.content_frame_id);
+                    contentFrame = _model.m3dp.m3dp.getFrame(question.content_frame_id);
                 else
-                    gameObject = null;
-                _listQuestionContent.Add(i, gameObject);
+                    contentFrame = null;
+                _listQuestionContent.Add(i, contentFrame);
                 i++;
             }
         }
@@ -799,7 +799,7 @@ public partial class MyModel
         if (title != null)
             title = title.Replace("__", "\n");
         string description = reference.getDescription(_param.lang);
-        string type = reference.getReference(_param.lang);
+        string referenceText = reference.getReference(_param.lang);
         string hlink = reference.getHLink(_param.lang);
         if (hlink != null && hlink.Length == 0)
             hlink = null;
@@ -822,7 +822,7 @@ public partial class MyModel
         if (description != null && description.Length > 0)
             dest.hasHotspot = true;
 
-        dest.popupWindowId = _popup.createWindow(title, description, image, type, button, hlink);
+        dest.popupWindowId = _popup.createWindow(title, description, image, referenceText, button, hlink);
         if (dest.gameObject)
         {
             if (_popup.find(dest.popupWindowId) != null)

@@ -108,21 +108,21 @@ public class CoverFlowView : IViewComponent
         if (_shortcutOver != null)
         {
             Rect titlePreviewRect;
-            Texture text;
+            Texture previewTexture;
 
             if (!model.display.isComponentFullscreen(view.dynamicPannel))
             {
-                text = _shortcutOver.minTexture;
+                previewTexture = _shortcutOver.minTexture;
                 titlePreviewRect = model.display.coverFlowVerticalPreviewRect;
             }
             else
             {
-                text = _shortcutOver.minAddonTexture;
+                previewTexture = _shortcutOver.minAddonTexture;
                 titlePreviewRect = model.display.coverFlowHorizontalPreviewRect;
             }
-            if (text)
+            if (previewTexture)
             {
-                GUI.DrawTexture(titlePreviewRect, text);
+                GUI.DrawTexture(titlePreviewRect, previewTexture);
             }
         }
     }

@@ -257,55 +257,55 @@ public class ImageGalleryIndexerView : IViewComponent {
 
         _picturesContent.scrollRect = new Rect(0, posY, Screen.width, Screen.height - posY - model.display.dataBottomRect.height);
 
-        IndexData data1, indexTmp;
-        indexTmp = new IndexData();
-        indexTmp.isSection = true;
-        indexTmp.style = GUI.skin.GetStyle(SkinIndexHeaderLabel);
-        calcHeight = indexTmp.style.CalcHeight(new GUIContent(" "), _halfWidth);
+        IndexData data, header;
+        header = new IndexData();
+        header.isSection = true;
+        header.style = GUI.skin.GetStyle(SkinIndexHeaderLabel);
+        calcHeight = header.style.CalcHeight(new GUIContent(" "), _halfWidth);
 
-        indexTmp.labelRect = new Rect(0, height, _halfWidth4 / 2, calcHeight);
-        _picturesContent.idx.Add(indexTmp);
+        header.labelRect = new Rect(0, height, _halfWidth4 / 2, calcHeight);
+        _picturesContent.idx.Add(header);
         height = height + calcHeight + (_displaySize.y / 5);
 
         foreach (Frame.ContentReference reference in model.m3dp.m3dp.getMainCover().contentReferences) {
-            data1 = new IndexData(reference.publicName);
-            data1.section = reference.designation;
-            data1.pageId = reference.framePageId;
-            data1.reference = reference;
+            data = new IndexData(reference.publicName);
+            data.section = reference.designation;
+            data.pageId = reference.framePageId;
+            data.reference = reference;
 
-            if((data1.publicName.Substring(0, 1).ToLower().CompareTo(lastPos) < 0 && data1.publicName.ToLower().CompareTo("a") >= 0) || (data1.publicName.Substring(0, 1).ToLower().CompareTo(lastPos) > 0 && data1.publicName.ToLower().CompareTo("a") > 0)) {
+            if((data.publicName.Substring(0, 1).ToLower().CompareTo(lastPos) < 0 && data.publicName.ToLower().CompareTo("a") >= 0) || (data.publicName.Substring(0, 1).ToLower().CompareTo(lastPos) > 0 && data.publicName.ToLower().CompareTo("a") > 0)) {
 
-                indexTmp = new IndexData();
+                header = new IndexData();
 
-                indexTmp.style = GUI.skin.GetStyle(SkinIndexHeaderLabel);
-                calcHeight = indexTmp.style.CalcHeight(new GUIContent(indexTmp.publicName), _halfWidth);
-                indexTmp.labelRect = new Rect(0, height, _halfWidth4 / 2, calcHeight);
-                _picturesContent.idx.Add(indexTmp);
+                header.style = GUI.skin.GetStyle(SkinIndexHeaderLabel);
+                calcHeight = header.style.CalcHeight(new GUIContent(header.publicName), _halfWidth);
+                header.labelRect = new Rect(0, height, _halfWidth4 / 2, calcHeight);
+                _picturesContent.idx.Add(header);
                 height = height + calcHeight + (_displaySize.y / 5);
 
-                lastPos = data1.publicName.ToLower().Substring(0, 1);
+                lastPos = data.publicName.ToLower().Substring(0, 1);
 
-                indexTmp = new IndexData(lastPos.ToUpper());
-                indexTmp.isSection = true;
+                header = new IndexData(lastPos.ToUpper());
+                header.isSection = true;
 
-                indexTmp.style = GUI.skin.GetStyle(SkinIndexHeaderLabel);
-                calcHeight = indexTmp.style.CalcHeight(new GUIContent(indexTmp.publicName), _halfWidth);
-                indexTmp.labelRect = new Rect(0, height, _halfWidth4 / 2, calcHeight);
-                _picturesContent.idx.Add(indexTmp);
+                header.style = GUI.skin.GetStyle(SkinIndexHeaderLabel);
+                calcHeight = header.style.CalcHeight(new GUIContent(header.publicName), _halfWidth);
+                header.labelRect = new Rect(0, height, _halfWidth4 / 2, calcHeight);
+                _picturesContent.idx.Add(header);
                 height = height + calcHeight + (_displaySize.y / 5);
             }
 
-            data1.buttonRect = new Rect(_halfWidth + _halfWidth3, height, _halfWidth3, _listButtonSize.y);
-            calcHeight = GUI.skin.GetStyle(SkinIndexLabel).CalcHeight(new GUIContent(data1.publicName), _halfWidth);
+            data.buttonRect = new Rect(_halfWidth + _halfWidth3, height, _halfWidth3, _listButtonSize.y);
+            calcHeight = GUI.skin.GetStyle(SkinIndexLabel).CalcHeight(new GUIContent(data.publicName), _halfWidth);
 
-            data1.style = GUI.skin.GetStyle(SkinIndexLabel);
-            data1.labelRect = new Rect(_halfWidth + _halfWidth3 - value, height, _halfWidth + _halfWidth3, calcHeight);
+            data.style = GUI.skin.GetStyle(SkinIndexLabel);
+            data.labelRect = new Rect(_halfWidth + _halfWidth3 - value, height, _halfWidth + _halfWidth3, calcHeight);
 
             if (calcHeight < _listButtonSize.y)
                 height += _listButtonSize.y + (_displaySize.y / 5);
             else
                 height += calcHeight + (_displaySize.y / 5);
-            _picturesContent.idx.Add(data1);
+            _picturesContent.idx.Add(data);
         }
 
         _picturesContent.viewRect = new Rect(0, 0, Screen.width, height);
@@ -380,16 +380,16 @@ public class ImageGalleryIndexerView : IViewComponent {
     }
 
     private void onUpdateViewSection (Display display, Rect displayRect, GUIStyle style, MyModel model) {
-        bool tmpUpdate;
+        bool clicked;
 
-        if (style != null) tmpUpdate = GUI.Button(displayRect, string.Empty, style);
-        else               tmpUpdate = GUI.Button(displayRect, string.Empty, GUI.skin.GetStyle("empty-style"));
+        if (style != null) clicked = GUI.Button(displayRect, string.Empty, style);
+        else               clicked = GUI.Button(displayRect, string.Empty, GUI.skin.GetStyle("empty-style"));
 
         if (_display == display) {
             GUI.Label (displayRect, string.Empty, GUI.skin.GetStyle(SkinNavActive));
         }
 
-        if (tmpUpdate && model.imageData.lightboxSelection == null) {
+        if (clicked && model.imageData.lightboxSelection == null) {
 
             if(!_isOpen || _display != display){
 
@@ -601,16 +601,16 @@ public class ImageGalleryIndexerView : IViewComponent {
     }
 
     public void onSearchGUI(MyModel model, MyView view){
-        CameraBackgroundColorSwitcher tmpCam = model.scene.mainCamera.GetComponent<CameraBackgroundColorSwitcher>();
+        CameraBackgroundColorSwitcher colorSwitcher = model.scene.mainCamera.GetComponent<CameraBackgroundColorSwitcher>();
         int i, j;
         bool suggestionchanged = false;
-        string _tmpString;
+        string typedText;
         j = 0;
         GUILayout.BeginArea(_lastDrawRect, GUI.skin.GetStyle(SkinIndexBackground));
 
         GUILayout.BeginHorizontal();
         GUILayout.Space(_halfWidth3);
-        _tmpString = GUILayout.TextField(_searchText);
+        typedText = GUILayout.TextField(_searchText);
 
         if (GUILayout.Button("Search", GUILayout.Width(150))){
             model.search.stopSuggestionSearch();
@@ -637,8 +637,8 @@ public class ImageGalleryIndexerView : IViewComponent {
                 }
                 if (GUILayout.Button(tmp, GUI.skin.GetStyle(SkinSuggestionLabel), GUILayout.Width(_suggestWidth))){
 					suggestionchanged = true;
-					_tmpString = tmp;
-					_searchText = _tmpString;
+					typedText = tmp;
+					_searchText = typedText;
                     model.search.clearSuggestion();
                     break;
                 }
@@ -729,7 +729,7 @@ public class ImageGalleryIndexerView : IViewComponent {
                         }
                     }
 
-                    GUI.DrawTexture(GUILayoutUtility.GetLastRect() , tmpCam.getTexture(item.chapterId), ScaleMode.StretchToFill , false); 
+                    GUI.DrawTexture(GUILayoutUtility.GetLastRect() , colorSwitcher.getTexture(item.chapterId), ScaleMode.StretchToFill , false); 
                     GUI.Label(GUILayoutUtility.GetLastRect(), item.section, GUI.skin.GetStyle(SkinSectionColoredLabel));
 
                     GUILayout.EndVertical();
@@ -760,12 +760,12 @@ public class ImageGalleryIndexerView : IViewComponent {
             _drag.max = Mathf.RoundToInt(j - _displaySize.y);
         }
 
-        if(_tmpString != _searchText && _tmpString.CompareTo(model.search.Suggest) != 0 && !suggestionchanged){
+        if(typedText != _searchText && typedText.CompareTo(model.search.Suggest) != 0 && !suggestionchanged){
             model.search.clearSuggestion();
-            model.controller.StartCoroutine(model.search.findSuggests(_tmpString));
+            model.controller.StartCoroutine(model.search.findSuggests(typedText));
         }
 
-        _searchText = _tmpString;
+        _searchText = typedText;
 
     }
 

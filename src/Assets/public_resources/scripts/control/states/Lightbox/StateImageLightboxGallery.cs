@@ -294,14 +294,14 @@ public class StateImageLightboxGallery : IState
 	{
 		if (page.Length > 0)
 		{
-			int frameuri;
-			if (Int32.TryParse (page, out frameuri))
+			int pageId;
+			if (Int32.TryParse (page, out pageId))
 			{
 				M3DP.Frame currentFrame = model.m3dp.getCurrentFrame ();
 				M3DP.Frame cover = model.m3dp.m3dp.getParentCover (currentFrame);
 				List< M3DP.Frame > sections = model.m3dp.m3dp.getSectionItems (cover);
 
-				int idx = frameuri + 1 - cover.pageId;
+				int idx = pageId + 1 - cover.pageId;
 				if (idx > 0 && idx < sections.Count) {
 					view.marketDataView.updateNavIndex (idx -1, false);
 					if (RaiseLogicEvent != null)

@@ -44,12 +44,12 @@ public class ActionPieMenuItem : PieMenuItem {
 
     override public bool onUpdate(MyModel model) {
         foreach (PieMenuWidget widget in widgetContainer.listWidget) {
-            PieMenuButtonWidget buildingPartWidget = (PieMenuButtonWidget) widget;
-            if (buildingPartWidget.hasChanged() && _listAction.ContainsKey(buildingPartWidget)) {
-                Action currentAction = _listAction[buildingPartWidget];
+            PieMenuButtonWidget buttonWidget = (PieMenuButtonWidget) widget;
+            if (buttonWidget.hasChanged() && _listAction.ContainsKey(buttonWidget)) {
+                Action currentAction = _listAction[buttonWidget];
                 currentAction.setResolved();
-            } else if (buildingPartWidget.hasChanged()) {
-                Debug.Log("hasChanged : " + _listAction.ContainsKey(buildingPartWidget));
+            } else if (buttonWidget.hasChanged()) {
+                Debug.Log("hasChanged : " + _listAction.ContainsKey(buttonWidget));
             }
         }
         return true;

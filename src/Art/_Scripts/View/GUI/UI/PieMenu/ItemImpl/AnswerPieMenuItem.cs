@@ -25,9 +25,9 @@ public class AnswerPieMenuItem : PieMenuItem {
 
     override public bool onUpdate(MyModel model) {
         foreach (PieMenuWidget widget in widgetContainer.listWidget) {
-            PieMenuButtonWidget buildingPartWidget = (PieMenuButtonWidget) widget;
-            if (buildingPartWidget.hasChanged()) {
-                int answerId = int.Parse(buildingPartWidget.getNameValue());
+            PieMenuButtonWidget buttonWidget = (PieMenuButtonWidget) widget;
+            if (buttonWidget.hasChanged()) {
+                int answerId = int.Parse(buttonWidget.getNameValue());
                 M3DP.Frame.Question.Answer answer = model.qcm.currentQuestion.getAnswerObjectById(answerId, model.param.lang);
                 if (answer != null) {
                     model.qcm.processAnswer(answer);
