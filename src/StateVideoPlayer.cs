@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 public class StateVideoPlayer : IState
 {
-	private GUITexture	 			_guiText;
+	private GUITexture	 			_guiTexture;
 	private AudioSource				_audioSource;
 	
 	private Rect					_controlRect;
@@ -45,7 +45,7 @@ public class StateVideoPlayer : IState
 	
 	private bool initMovieTexture(MyModel model)
 	{
-	    if (!(_guiText = (GUITexture)model.scene.addComponent("GUITexture")))
+	    if (!(_guiTexture = (GUITexture)model.scene.addComponent("GUITexture")))
 	    {
 	        Debug.LogWarning("No GUITexture available for " + this);
 	        return false;
@@ -59,13 +59,13 @@ public class StateVideoPlayer : IState
 		float height = r.height - 2;
 				
 	
-		_guiText.transform.localScale = Vector3.zero;
-		_guiText.pixelInset = new Rect(x,y,width,height);
+		_guiTexture.transform.localScale = Vector3.zero;
+		_guiTexture.pixelInset = new Rect(x,y,width,height);
 		
 		
 		_audioSource = (AudioSource)model.scene.addComponent("AudioSource");
 		
-		return  (_guiText && _audioSource);
+		return  (_guiTexture && _audioSource);
 	}
 
 	
@@ -292,9 +292,9 @@ public class StateVideoPlayer : IState
 				_audioSource.clip = video.audioClip;
 			}
 			
-			if (_guiText)
+			if (_guiTexture)
 			{
-				_guiText.texture = video.movie;
+				_guiTexture.texture = video.movie;
 			}
 			
 			return true;
@@ -311,9 +311,9 @@ public class StateVideoPlayer : IState
 			video.movie = null;
 		}
 				
-		if (_guiText)
+		if (_guiTexture)
 		{
-			_guiText.texture = null;
+			_guiTexture.texture = null;
 		}
 		
 	}

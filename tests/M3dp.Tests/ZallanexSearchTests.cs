@@ -183,7 +183,7 @@ public class ZallanexSearchTests
 		Assert.NotNull(Viewer.Find(c => c.Texture == "vector_sum"));
 
 		ClickTexture("phasor_diagram");
-		Assert.Equal("phasor_diagram", model.imageData.frontTexture.assetName);
+		Assert.Equal("phasor_diagram", model.imageData.frontImage.assetName);
 		Assert.Equal("phasor_diagram", Viewer.Screen.Last(c => c.Texture == "phasor_diagram" || c.Texture == "vector_sum").Texture);
 		Assert.False(model.lightbox.isOpen);
 

@@ -178,7 +178,7 @@ public partial class MyModel {
 			set { this._changed = value; }
 		}
 
-		public Image frontTexture {
+		public Image frontImage {
 			get { return this._frontImage; }
 			set { this._frontImage = value; }
 		}

@@ -17,7 +17,7 @@ public class DynamicPannel : IViewComponent {
 
     int AlertRectIdentifier
         = IdGenerator.gen();
-    int AnimControllRectIdentifier
+    int VideoControllerRectIdentifier
         = IdGenerator.gen();
     int AutoXRotateRectIdentifier
         = IdGenerator.gen();
@@ -29,9 +29,9 @@ public class DynamicPannel : IViewComponent {
         = IdGenerator.gen();
     int CoverFlowRectIdentitfier
         = IdGenerator.gen();
-    int CoverFlowVRectIdentitfier
-        = IdGenerator.gen();
     int CoverFlowHRectIdentitfier
+        = IdGenerator.gen();
+    int CoverFlowVRectIdentitfier
         = IdGenerator.gen();
     int DynRectIdentifier
         = IdGenerator.gen();
@@ -141,7 +141,7 @@ public class DynamicPannel : IViewComponent {
 		                                 dataRectFullscren,
 		                                 0.5f);
 
-		model.display.onToggleFullscreen (this, AnimControllRectIdentifier,
+		model.display.onToggleFullscreen (this, VideoControllerRectIdentifier,
 		                                 model.display.videoControllerRect,
 		                                 model.display.videoControllerFullRect,
 		                                 0.5f);
@@ -233,12 +233,12 @@ public class DynamicPannel : IViewComponent {
                                          model.display.dynExtendButtonFullscreenRect,
                                          0.5f);  
 
-        model.display.onToggleFullscreen (this, CoverFlowVRectIdentitfier,
+        model.display.onToggleFullscreen (this, CoverFlowHRectIdentitfier,
                                          model.display.coverFlowHorizontalPreviewRect,
                                          model.display.coverFlowHorizontalPreviewFullscreenRect,
                                          0.5f);
 
-        model.display.onToggleFullscreen (this, CoverFlowHRectIdentitfier,
+        model.display.onToggleFullscreen (this, CoverFlowVRectIdentitfier,
                                          model.display.coverFlowVerticalPreviewRect,
                                          model.display.coverFlowVerticalPreviewFullscreenRect,
                                          0.5f);
@@ -670,7 +670,7 @@ public class DynamicPannel : IViewComponent {
         if (request.id < ListMiddleIdentifier) {
             if (request.id == AlertRectIdentifier) {// alert at top of middle
                 model.display.alertRect = request.current;
-            } else if (request.id == AnimControllRectIdentifier) {
+            } else if (request.id == VideoControllerRectIdentifier) {
                 model.display.videoControllerRect = request.current;
             } else if (request.id == AutoXRotateRectIdentifier) {
                 model.display.autoXRotationRect = request.current;
@@ -708,7 +708,7 @@ public class DynamicPannel : IViewComponent {
                 model.display.dynMiddleHDRect = request.current;
             } else if (request.id == DynButtonMiddleHDRectIdentifier) {
                 model.display.dynButtonMiddleHDRect = request.current;
-            } else if (request.id == CoverFlowVRectIdentitfier) {
+            } else if (request.id == CoverFlowHRectIdentitfier) {
                 model.display.coverFlowHorizontalPreviewRect = request.current;
             } else {
                 model.display.coverFlowVerticalPreviewRect = request.current; 
@@ -760,7 +760,7 @@ public class DynamicPannel : IViewComponent {
         if (request.id < ListMiddleIdentifier) {
             if (request.id == AlertRectIdentifier) {// alert at top of middle
                 model.display.alertRect = request.current;
-            } else if (request.id == AnimControllRectIdentifier) {
+            } else if (request.id == VideoControllerRectIdentifier) {
                 model.display.videoControllerRect = request.current;
             } else if (request.id == AutoXRotateRectIdentifier) {
                 model.display.autoXRotationRect = request.current;
@@ -799,7 +799,7 @@ public class DynamicPannel : IViewComponent {
                 model.display.dynMiddleHDRect = request.current;
             } else if (request.id == DynButtonMiddleHDRectIdentifier) {
                 model.display.dynButtonMiddleHDRect = request.current;
-            } else if (request.id == CoverFlowVRectIdentitfier) {
+            } else if (request.id == CoverFlowHRectIdentitfier) {
                 model.display.coverFlowHorizontalPreviewRect = request.current;
             } else {
                 model.display.coverFlowVerticalPreviewRect = request.current; 

@@ -31,7 +31,7 @@ public class SearchToolView : IViewComponent
 		List<int> frames = new List<int>();
 		foreach (SearchEngine.Result result in model.search.SearchResults)
 		{
-			if ((model.search.filter == SearchEngine.FilterType.None || model.search.filter == result.friendFilter)
+			if ((model.search.filter == SearchEngine.FilterType.None || model.search.filter == result.filterType)
 			    && !frames.Contains(result.frameId))
 			{
 				frames.Add(result.frameId);

@@ -758,7 +758,7 @@ public partial class MyModel
     private MyModel.CoverFlow _coverFlow;
     private MyModel.Lightbox _lightbox;
     private MyModel.ImageData _imageData;
-    private MyModel.M3DP _norvozo;
+    private MyModel.M3DP _m3dp;
     private MyModel.Param _param;
     private MyModel.RuntimeStyle _styles;
     private SearchEngine _search;
@@ -780,11 +780,11 @@ public partial class MyModel
         _coverFlow = new MyModel.CoverFlow();
         _imageData = new MyModel.ImageData();
         _lightbox = new MyModel.Lightbox();
-        _norvozo = new MyModel.M3DP();
+        _m3dp = new MyModel.M3DP();
         _param = new MyModel.Param();
         _styles = new MyModel.RuntimeStyle();
         _scene = new MyModel.Scene(this);
-        _search = new SearchEngine(controller, _norvozo);
+        _search = new SearchEngine(controller, _m3dp);
         _legend = new MyModel.Legend();
         _settings = new MySettings();
     }
@@ -874,7 +874,7 @@ public partial class MyModel
             return;
         }
 
-        legendRef = _norvozo.m3dp.getLegend(content.resource);
+        legendRef = _m3dp.m3dp.getLegend(content.resource);
         if (legendRef == null)
             return;
 
@@ -912,13 +912,13 @@ public partial class MyModel
 
     public void goNextFrame(int frameId)
     {
-        _norvozo.goNextFrame(frameId);
+        _m3dp.goNextFrame(frameId);
         _scene.unloadScene();
     }
 
     public void goBackFrame()
     {
-        _norvozo.goBackFrame();
+        _m3dp.goBackFrame();
         _scene.unloadScene();
     }
 
@@ -1043,8 +1043,8 @@ public partial class MyModel
 
     public MyModel.M3DP m3dp
     {
-        get { return _norvozo; }
-        set { _norvozo = value; }        
+        get { return _m3dp; }
+        set { _m3dp = value; }        
     }
 
     public MyModel.Param param

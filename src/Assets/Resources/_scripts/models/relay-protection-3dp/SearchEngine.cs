@@ -27,7 +27,7 @@ public class SearchEngine
 	{
 		public int frameId;
 		public int chapterId;
-		public FilterType friendFilter;
+		public FilterType filterType;
 		public string text;		// excerpt, or the image's name
 		public string section;
 		public int relevance;	// how many keywords match
@@ -225,7 +225,7 @@ public class SearchEngine
 				int count = 0;
 				foreach (Result result in SearchResults)
 				{
-					if (filter == FilterType.None || filter == result.friendFilter)
+					if (filter == FilterType.None || filter == result.filterType)
 						count++;
 				}
 				return count + (count > 1 ? " results" : " result");
@@ -249,7 +249,7 @@ public class SearchEngine
 		Result result = new Result();
 		result.frameId = frame.id;
 		result.chapterId = _chapters[index];
-		result.friendFilter = type;
+		result.filterType = type;
 		result.text = text;
 		result.section = frame.pageId.ToString();
 		foreach (M3DP.Frame.TextReference reference in frame.textReferences)

@@ -61,7 +61,7 @@ public abstract class PieMenuItem {
 
   abstract public void onBuild(MyModel model);
 
-  abstract public void onExpandGUI(Rect displayRect, Vector2 widgetRect, MyModel model);
+  abstract public void onExpandGUI(Rect displayRect, Vector2 widgetSize, MyModel model);
 
   abstract public bool onUpdate(MyModel model);
 

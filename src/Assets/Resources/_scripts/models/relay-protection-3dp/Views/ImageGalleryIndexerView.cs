@@ -705,7 +705,7 @@ public class ImageGalleryIndexerView : IViewComponent {
             j = 0;
             foreach(SearchEngine.Result item in model.search.SearchResults)
             {
-                if(model.search.filter == SearchEngine.FilterType.None || model.search.filter == item.friendFilter){
+                if(model.search.filter == SearchEngine.FilterType.None || model.search.filter == item.filterType){
                     if(j>0){
                          GUILayout.BeginHorizontal();
                         GUILayout.Space(20);

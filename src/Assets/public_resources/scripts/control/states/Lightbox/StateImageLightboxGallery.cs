@@ -361,7 +361,7 @@ public class StateImageLightboxGallery : IState
 						model.imageData.selection = img;
 					}
 					//2. if front image: try to close or illuminate otheralse
-					else if (img == model.imageData.frontTexture)
+					else if (img == model.imageData.frontImage)
 					{
 						//close image
 						if (closeRect.Contains(args.oPoint))
@@ -405,7 +405,7 @@ public class StateImageLightboxGallery : IState
 		}
 		#endregion
 
-		#region ZallanexTemplate~1
+		#region ZallanexTemplate01
 		//in fullscreen you can select nothing, so the tap-selected image (click on black screen) will be put
 		//in fullscreen mode, in this case you should also be able to back to gallery
 		//again, means, in fullscreen mode you can only toggle back to gallery
@@ -440,7 +440,7 @@ public class StateImageLightboxGallery : IState
 			
 			if (img != null)
 			{
-				if (img != model.imageData.frontTexture)
+				if (img != model.imageData.frontImage)
 					model.imageData.setFrontImage(img);
 				model.imageData.drag = img;
 			}
@@ -485,7 +485,7 @@ public class StateImageLightboxGallery : IState
 		MyModel.ImageData.Image img = model.imageData.screenPointToImage (args.oPoint);
 		if (img != null)
 		{
-			if (img != model.imageData.frontTexture)
+			if (img != model.imageData.frontImage)
 	    		model.imageData.setFrontImage(img);
 
 			Rect r = model.imageData.displayRects[img];
@@ -526,7 +526,7 @@ public class StateImageLightboxGallery : IState
 		MyModel.ImageData.Image img = model.imageData.screenPointToImage (args.oPoint);
 		if (img != null)
 		{
-			if (img != model.imageData.frontTexture)
+			if (img != model.imageData.frontImage)
 	    		model.imageData.setFrontImage(img);
 
 			Rect r = model.imageData.displayRects[img];
